@@ -10,6 +10,7 @@ public class Platform : CollidingActor
     public enum EPlatformType
     {
         UNBREAKABLE,
+        DEFAULT = UNBREAKABLE,
         BREAKABLE,
         MAX
     }

@@ -190,7 +190,7 @@ public static class SharedData
 		/// Skips null and unchanged objects like SetActive, but makes the change through NGUITools
 		/// for UI objects.
 		/// </summary>
-		public static void SetActiveUI(GameObject InGameObject, bool InActive)
+		public static void SetActiveUI(this GameObject InGameObject, bool InActive)
 		{
 			if (InGameObject != null && InGameObject.activeSelf != InActive)
 			{
@@ -355,7 +355,7 @@ public static class SharedData
     /// <summary>
     /// Edges that only touch do not count. Example: (0,0,1,1) and (1,0,1,1) give false.
     /// </summary>
-    public static bool IntersectRect(Rect InRect1, Rect InRect2)
+    public static bool IntersectRect(this Rect InRect1, Rect InRect2)
     {
       if (InRect1.x >= InRect2.x + InRect2.width || 
           InRect1.x + InRect1.width <= InRect2.x || 
@@ -382,7 +382,7 @@ public static class SharedData
       return InStrings[RandomValue];
     }
 
-    public static string RandomString(List<string> InStrings)
+    public static string RandomString(this List<string> InStrings)
     {
       if (InStrings.Count == 1)
       {
@@ -563,7 +563,7 @@ public static class SharedData
     /// True if any non-null renderer is visible. Null entries are skipped and an empty array gives
     /// false.
     /// </summary>
-    public static bool IsVisible(Renderer[] InRenderers)
+    public static bool IsVisible(this Renderer[] InRenderers)
     {
       bool Result = false;
       for (int i = 0; i < InRenderers.Length; i++)
@@ -640,7 +640,7 @@ public static class SharedData
 			return Instance (InObject, Zero, Identity);
 		}
 	
-		public static UnityEngine.Object Instance(UnityEngine.Object InObject, Vector3 InPosition, Quaternion InRotation)
+		public static UnityEngine.Object Instance(this UnityEngine.Object InObject, Vector3 InPosition, Quaternion InRotation)
 		{
 			if (InObject == null)
 			{
@@ -677,7 +677,7 @@ public static class SharedData
 			}
 		}
 
-		public static void PlayTween(UITweener InTweener, bool InForward)
+		public static void PlayTween(UITweener InTweener, bool InForward = true)
 		{
 			if (InTweener != null)
 			{

@@ -1,0 +1,92 @@
+// The example plays Unity's part: it starts the player with the first scene, runs frames and turns
+// typed commands into what a phone would do (touches, tilt, keys, app pause, keyboard text).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Host
+{
+    /// <summary>Starts the player afresh with its data in that folder: the first scene is built.</summary>
+    public static void Start(string dataFolder)
+    {
+        Engine.Reset();
+        Core.DestroyInstance();
+        Application.persistentDataPath = dataFolder;
+        PlayerPrefs.Reload();
+        Engine.SceneBuilder = Scenes.Build;
+        Engine.LoadLevelNow(Scenes.First);
+    }
+
+    /// <summary>Quits as the player does: OnApplicationQuit to every object, prefs saved.</summary>
+    public static void Stop()
+    {
+        Engine.Shutdown();
+    }
+
+    public static void Frames(int count) { Engine.Frames(count); }
+
+    public static void Tap()
+    {
+        Input.SetMouse(true);
+        Engine.Frame();
+        Input.SetMouse(false);
+        Engine.Frame();
+    }
+
+    /// <summary>The first active object of that name in the scene.</summary>
+    public static GameObject Find(string name)
+    {
+        return Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
+            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
+            ?? Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
+            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+    }
+
+    /// <summary>What NGUI does when a button is touched: OnClick, or the named handler.</summary>
+    public static bool Press(string name, string method = null)
+    {
+        GameObject go = Find(name);
+        if (go == null) { Debug.Log("No object " + name); return false; }
+        go.SendMessage(method ?? "OnClick", SendMessageOptions.DontRequireReceiver);
+        Engine.Frame();
+        return true;
+    }
+
+    /// <summary>The screen as text: the active labels and sprites.</summary>
+    public static List<string> Show()
+    {
+        List<string> lines = new List<string>();
+        foreach (GameObject root in Engine.Roots())
+            foreach (UIWidget w in root.GetComponentsInChildren<UIWidget>())
+            {
+                if (w is UILabel label && !string.IsNullOrEmpty(label.text)) lines.Add(label.name + ": " + label.text);
+                else if (w is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName)) lines.Add(sprite.name + " [" + sprite.spriteName + "]");
+            }
+        return lines;
+    }
+
+    /// <summary>Runs one typed command; false once the program should end.</summary>
+    public static bool Run(string line)
+    {
+        string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return true;
+        string arg = parts.Length > 1 ? parts[1] : string.Empty;
+        switch (parts[0])
+        {
+            case "frames": Frames(int.Parse(arg)); break;
+            case "tap": Tap(); break;
+            case "tilt": Input.acceleration = new Vector3(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), 0f, 0f); break;
+            case "key": if (arg == "escape") { Input.PressKey(KeyCode.Escape); Engine.Frame(); } break;
+            case "press":
+                string[] p = arg.Split(' ');
+                Press(p[0], p.Length > 1 ? p[1] : null);
+                break;
+            case "show": foreach (string s in Show()) Console.WriteLine("  " + s); break;
+            case "quit": Application.Quit(); break;
+            default: Console.WriteLine("Unknown command: " + parts[0]); break;
+        }
+        return !Engine.QuitRequested;
+    }
+}

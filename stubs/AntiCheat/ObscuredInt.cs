@@ -1,0 +1,43 @@
+// Stand-in for the anti-cheat toolkit's ObscuredInt: a plain int kept as it is (no hiding in
+// memory), a serializable value type like the original. Converts to and from int implicitly, so
+// int arithmetic and comparisons apply; ++ and -- give a new value.
+using System;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    [Serializable]
+    public struct ObscuredInt
+    {
+        private int value;
+
+        private ObscuredInt(int value)
+        {
+            this.value = value;
+        }
+
+        public static implicit operator ObscuredInt(int value)
+        {
+            return new ObscuredInt(value);
+        }
+
+        public static implicit operator int(ObscuredInt value)
+        {
+            return value.value;
+        }
+
+        public static ObscuredInt operator ++(ObscuredInt input)
+        {
+            return new ObscuredInt(input.value + 1);
+        }
+
+        public static ObscuredInt operator --(ObscuredInt input)
+        {
+            return new ObscuredInt(input.value - 1);
+        }
+
+        public override string ToString()
+        {
+            return value.ToString();
+        }
+    }
+}

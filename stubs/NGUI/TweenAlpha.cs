@@ -1,0 +1,37 @@
+// Stand-in for NGUI 2.x's TweenAlpha: fades the alpha of the widget (UILabel, UISprite, UITexture)
+// on its object, or the first one below it, from -> to.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    private UIWidget mWidget;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        if (mWidget == null)
+        {
+            mWidget = FindWidget();
+        }
+        if (mWidget != null)
+        {
+            mWidget.alpha = from * (1f - factor) + to * factor;
+        }
+    }
+
+    private UIWidget FindWidget()
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget == null)
+        {
+            UIWidget[] below = GetComponentsInChildren<UIWidget>(true);
+            if (below.Length > 0)
+            {
+                widget = below[0];
+            }
+        }
+        return widget;
+    }
+}

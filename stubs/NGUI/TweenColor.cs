@@ -1,0 +1,37 @@
+// Stand-in for NGUI's TweenColor: changes the colour of the widget on its object, or the first one
+// below it, from -> to.
+using UnityEngine;
+
+public class TweenColor : UITweener
+{
+    public Color from = Color.white;
+    public Color to = Color.white;
+
+    private UIWidget mWidget;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        if (mWidget == null)
+        {
+            mWidget = FindWidget();
+        }
+        if (mWidget != null)
+        {
+            mWidget.color = Color.Lerp(from, to, factor);
+        }
+    }
+
+    private UIWidget FindWidget()
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget == null)
+        {
+            UIWidget[] below = GetComponentsInChildren<UIWidget>(true);
+            if (below.Length > 0)
+            {
+                widget = below[0];
+            }
+        }
+        return widget;
+    }
+}
