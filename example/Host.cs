@@ -11,8 +11,8 @@ public static class Host
     /// <summary>Starts the player afresh with its data in that folder: the first scene is built.</summary>
     public static void Start(string dataFolder)
     {
-        Engine.Reset();
         Core.DestroyInstance();
+        Engine.Reset();
         Application.persistentDataPath = dataFolder;
         PlayerPrefs.Reload();
         Engine.SceneBuilder = Scenes.Build;
@@ -83,6 +83,9 @@ public static class Host
                 string[] p = arg.Split(' ');
                 Press(p[0], p.Length > 1 ? p[1] : null);
                 break;
+            case "type": TouchScreenKeyboard.Type(arg); Engine.Frame(); break;
+            case "pause": Engine.SendToAll("OnApplicationPause", true); Engine.Frame(); break;
+            case "resume": Engine.SendToAll("OnApplicationPause", false); Engine.Frame(); break;
             case "show": foreach (string s in Show()) Console.WriteLine("  " + s); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("Unknown command: " + parts[0]); break;

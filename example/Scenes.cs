@@ -16,6 +16,9 @@ public static partial class Scenes
         switch (name)
         {
             case First: BuildSplash(); break;
+            case Game: BuildGame(); break;
+            case Loading: BuildLoading(); break;
+            case Education: BuildEducation(); break;
             default: Debug.LogError("No scene " + name); return;
         }
         // As Unity loads a scene: every reference filled, then all objects wake together.

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,15 @@ public abstract class GameTest
     protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "jumper-tests", Path.GetRandomFileName());
 
     protected GameTest() { Host.Start(DataFolder); }
+
+    protected static ObjectManager Objects { get { return Core.GameManager.ObjectManager; } }
+
+    /// <summary>From the splash to the menu of the Game scene.</summary>
+    protected static void ToMenu()
+    {
+        Host.Tap();
+        Host.Frames(120);
+    }
 }
 
 public class StartTests : GameTest
@@ -21,5 +31,46 @@ public class StartTests : GameTest
         Assert.NotNull(Core.StatManager);
         Assert.NotNull(Core.UIManager);
         Assert.NotNull(Core.ActorManager);
+    }
+
+    [Fact]
+    public void TapOnTheSplashLoadsTheGameAndShowsTheMenu()
+    {
+        Host.Frames(2);
+        Assert.True(AudioController.IsPlaying("Music Summary"));
+        ToMenu();
+        Assert.Equal("Game", Application.loadedLevelName);
+        Assert.Null(Host.Find("UI_Splash"));
+        Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
+        Assert.True(Objects.Menu.m_root.activeInHierarchy);
+        Assert.NotEmpty(Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>());
+        Assert.NotEmpty(Objects.LevelManager.m_platforms);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void BackKeyQuits()
+    {
+        Host.Run("key escape");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void LoadLevelGoesThroughTheLoadingScene()
+    {
+        ToMenu();
+        GameObject dropped = Objects.Menu.gameObject;
+        AnalyticsControl kept = FENSANORMonoSingleton<AnalyticsControl>.instance;
+        SharedData.LoadLevel("Game");
+        Host.Frames(1);
+        Assert.Equal("Loading", Application.loadedLevelName);
+        Assert.NotNull(Host.Find("UI_Loading"));
+        Host.Frames(120);
+        Assert.Equal("Game", Application.loadedLevelName);
+        Assert.Null(Host.Find("UI_Loading"));
+        Assert.True(dropped == null);
+        Assert.Same(kept, FENSANORMonoSingleton<AnalyticsControl>.instance);
+        Assert.True(kept != null);
+        Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
     }
 }

@@ -32,6 +32,7 @@ namespace UnityEngine
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
+            Debug.ErrorCount = 0;
             Camera.s_main = null;
             Application.loadedLevelName = string.Empty;
         }

@@ -183,7 +183,7 @@ namespace UnityEngine
 
         /// <summary>
         /// What a scene's inspector would have set and nothing supplies: a GameObject gets a blank
-        /// inactive child (a popup or effect the code shows), a Transform a blank active child, an engine or NGUI component a blank child carrying it, one of the game's own
+        /// inactive child (a popup or effect the code shows), a Transform a blank active child, an engine or NGUI component a blank child carrying it, a material, shader or clip a blank one, one of the game's own
         /// components a blank prefab carrying it (kept out of the scene until instantiated).
         /// </summary>
         public static void FillPlaceholders(GameObject root)
@@ -196,13 +196,19 @@ namespace UnityEngine
 
         private static void FillReferences(Component c, Dictionary<Type, Component> prefabs, int depth)
         {
-            if (c.GetType().Assembly == typeof(Object).Assembly) return;
-            foreach (FieldInfo f in SerializedFields(c.GetType()))
+            if (c.GetType().Assembly != typeof(Object).Assembly) FillReferences(c, c, prefabs, depth);
+        }
+
+        private static void FillReferences(Component owner, object target, Dictionary<Type, Component> prefabs, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
             {
                 Type t = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(t) || f.GetValue(c) as Object != null) continue;
-                Object placeholder = Placeholder(c, f.Name, t, prefabs, depth);
-                if (placeholder != null) f.SetValue(c, placeholder);
+                object value = f.GetValue(target);
+                if (IsSerializableClass(t) && value != null && depth < 4) FillReferences(owner, value, prefabs, depth + 1);
+                if (!typeof(Object).IsAssignableFrom(t) || value as Object != null) continue;
+                Object placeholder = Placeholder(owner, f.Name, t, prefabs, depth);
+                if (placeholder != null) f.SetValue(target, placeholder);
             }
         }
 
@@ -215,6 +221,8 @@ namespace UnityEngine
                 child.transform.SetParent(owner.transform, false);
                 return t == typeof(GameObject) ? (Object)child : child.transform;
             }
+            if (t == typeof(Material) || t == typeof(AnimationClip) || t == typeof(Shader))
+                return (Object)Activator.CreateInstance(t);
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return null;
             if (t.Assembly == typeof(Object).Assembly || t.Assembly.GetName().Name == "Stubs")
             {

@@ -65,7 +65,7 @@ namespace UnityEngine
     {
         /// <summary>Where the game's Debug output goes; the example prints it.</summary>
         public static Action<string> Output = Console.WriteLine;
-        public static int ErrorCount { get; private set; }
+        public static int ErrorCount { get; internal set; }
 
         public static void Log(object message) { Output(message?.ToString()); }
         public static void Log(object message, Object context) { Log(message); }

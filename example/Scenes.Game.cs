@@ -1,0 +1,97 @@
+// The "Game" scene: the menu and the run share it. The world (player, cameras, level) and the UI
+// (HUD, menu, toast, top bar, results, education) hang off the ObjectManager with the data holders.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public const string Game = "Game";
+
+    private static void BuildGame()
+    {
+        ObjectManager om = Managers();
+        LoadData(om);
+
+        // World: the camera rig looks at the level; the menu pose looks back at the avatar.
+        GameObject intro = Root("IntroCamera");
+        intro.transform.position = new Vector3(0f, 1f, 6f);
+        GameObject rig = Root("Cameras");
+        om.Cameras = rig.AddComponent<Actor_Camera_Parent>();
+        om.Cameras.m_introCameraTransform = intro.transform;
+        om.Cameras.m_gameCameraPosition = new Vector3(0f, 4f, -10f);
+        om.Cameras.RequiresGamePlayHeartbeat = false;
+        MainCamera(rig);
+
+        GameObject player = Root("Player");
+        om.Player = player.AddComponent<Actor_Player>();
+        om.Player.RequiresGamePlayHeartbeat = false;
+        om.Player.m_animalObject = Avatar(player, om.DataHolderShop);
+
+        om.LevelManager = Root("LevelManager").AddComponent<LevelManager>();
+
+        // UI
+        GameObject ui = Root("UI");
+        om.HUD = Add<UI_Hud>(ui, "HUD");
+        om.HUD.m_friendScorePrefab = Prefab<UI_FriendScore>("FriendScore");
+        om.Menu = Add<UI_Menu>(ui, "Menu");
+        Menu(om.Menu);
+        om.Toast = Add<UI_Toast>(ui, "Toast");
+        om.TopBar = Add<UI_TopBar>(ui, "TopBar");
+        om.Results = Add<UI_Results>(ui, "Results");
+        om.Results.m_prefabLeaderboardFriend = Prefab<UI_LeaderboardFriend>("LeaderboardFriend");
+        om.Results.Summary = Add<UI_Summary>(om.Results.gameObject, "Summary");
+    }
+
+    private static void LoadData(ObjectManager om)
+    {
+        om.DataHolderShop = (DataHolder_Shop)Data("DataHolder_Shop");
+        om.DataHolderPlatform = (DataHolder_Platform)Data("DataHolder_Platform");
+        om.DataHolderTile = (DataHolder_Tile)Data("DataHolder_Tile");
+        om.DataHolderColor = (DataHolder_Color)Data("DataHolder_Color");
+        om.DataHolderPickup = (DataHolder_Pickup)Data("DataHolder_Pickup");
+        om.DataHolderEnemy = (DataHolder_Enemy)Data("DataHolder_Enemy");
+        om.DataHolderPOI = (DataHolder_POI)Data("DataHolder_POI");
+        om.DataHolderPowerups = (DataHolder_Powerups)Data("DataHolder_Powerups");
+        om.DataHolderAnimation = (DataHolder_Animation)Data("DataHolder_Animation");
+        om.DataHolderMonkey = (DataHolder_Monkey)Data("DataHolder_Monkey");
+        om.DataHolderGem = (DataHolder_Gem)Data("DataHolder_Gem");
+        om.DataHolderRegion = (DataHolder_Region)Data("DataHolder_Region");
+    }
+
+    /// <summary>A blank prefab carrying one of the game's components, its own references filled.</summary>
+    private static GameObject Prefab<T>(string name) where T : Component
+    {
+        GameObject prefab = Engine.CreatePrefab(name);
+        prefab.AddComponent<T>();
+        Serialization.FillPlaceholders(prefab);
+        return prefab;
+    }
+
+    /// <summary>The dressable avatar: the species comes from the shop data's species definitions.</summary>
+    private static AnimalObject Avatar(GameObject player, DataHolder_Shop shop)
+    {
+        AnimalObject animal = Add<AnimalObject>(player, "Animal");
+        animal.offsetBase = Child(animal.gameObject, "OffsetBase").transform;
+        foreach (DataHolder_Shop.ShopData item in shop.m_shopData)
+            if (item.m_animalSpeciesDef != null && !animal.m_speciesDefs.Contains(item.m_animalSpeciesDef))
+                animal.m_speciesDefs.Add(item.m_animalSpeciesDef);
+        return animal;
+    }
+
+    private static void Menu(UI_Menu menu)
+    {
+        menu.m_root = Child(menu.gameObject, "Root");
+        menu.m_prefabPurchaseable = Prefab<UI_ShopPurchaseable>("Purchaseable");
+        menu.m_prefabColorPicker = ColorPicker();
+        menu.m_nonePrefab = Prefab<UI_None>("None");
+    }
+
+    /// <summary>A colour tile: three pen blobs, one shown at random.</summary>
+    private static GameObject ColorPicker()
+    {
+        GameObject prefab = Prefab<UI_ColorPicker>("ColorPicker");
+        UI_ColorPicker picker = prefab.GetComponent<UI_ColorPicker>();
+        picker.m_blobList.AddRange(new[] { picker.m_blob1, picker.m_blob2, picker.m_blob3 });
+        foreach (GameObject blob in picker.m_blobList) picker.m_blobSpriteList.Add(blob.AddComponent<UISprite>());
+        return prefab;
+    }
+}
