@@ -13,6 +13,9 @@ public static class Host
     {
         Core.DestroyInstance();
         Engine.Reset();
+        // What a new process starts with: the game's statics and the random sequence.
+        UI_ColorPicker.lastRandomIndex = 0;
+        UnityEngine.Random.seed = 0;
         Application.persistentDataPath = dataFolder;
         PlayerPrefs.Reload();
         Engine.SceneBuilder = Scenes.Build;

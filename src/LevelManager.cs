@@ -123,11 +123,11 @@ public class LevelManager : Actor
         m_unloadAssets = false;
 
 
-        // Finds the world point at the viewport's bottom-left corner. Its z value, less a 0.25
+        // Finds the world point at the viewport's bottom-left corner. Its x value, less a 0.25
         // margin, sets how far NextX may place platforms either side of centre.
         float distance = -10.0f + Camera.main.nearClipPlane;
         Vector3 point = Camera.main.ViewportToWorldPoint(new Vector3(0, 0, distance));
-        m_maxPlatformPositionX = point.z - 0.25f;
+        m_maxPlatformPositionX = point.x - 0.25f;
 
         m_globalPlatformInfo.m_coordX = 0.0f;
         m_globalPlatformInfo.m_coordY = 3;

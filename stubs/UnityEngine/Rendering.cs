@@ -61,7 +61,9 @@ namespace UnityEngine
         private float HalfHeightAt(float depth)
         {
             if (orthographic) return orthographicSize;
-            return Math.Max(Math.Abs(depth), 1e-4f) * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            // A negative depth lies behind the camera: as in Unity, the point mirrors through it.
+            if (Math.Abs(depth) < 1e-4f) depth = 1e-4f;
+            return depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
         }
     }
 
