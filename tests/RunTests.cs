@@ -33,10 +33,10 @@ public class RunTests : GameTest
         }
     }
 
-    /// <summary>Lets the player fall until the revive panel is up.</summary>
+    /// <summary>Runs sideways across the screen, missing the platforms, until the revive panel is up.</summary>
     private static void Die()
     {
-        Host.Run("tilt 0");
+        Host.Run("tilt 1");
         for (int i = 0; i < 3000 && Player.ScreenProgress != Actor_Player.EScreenProgress.REVIVE; i++) Host.Frames(1);
         Host.Frames(30);
     }
@@ -61,6 +61,39 @@ public class RunTests : GameTest
         Assert.Equal(20, Objects.LevelManager.m_platforms.Count);
         Assert.Equal(3, Objects.LevelManager.m_walls.Count);
         Assert.Contains("m_labelHeight: " + SharedData.FormatNumber((int)Objects.LevelManager.HeightGainedInt), Host.Show());
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void ADeathOffersARevivePaidInGemsOrEndsTheRunToTheSummary()
+    {
+        Play();
+        Steer(300);
+        Die();
+        Assert.Equal(Actor_Player.EScreenProgress.REVIVE, Player.ScreenProgress);
+        // The region data: 100 percent of the score in gems, at least 200.
+        int cost = Mathf.Max(200, Objects.LevelManager.GetScore());
+        Assert.Contains("ReviveCost: " + SharedData.FormatNumber(cost), Host.Show());
+
+        Core.StatManager.ExternalAddGems(cost - 1 - (int)Core.StatManager.GetGems());
+        Host.Press("Revive", "BtnClicked_Revive");
+        Assert.True(Objects.TopBar.m_popupGemsNotEnough.activeSelf);
+        Assert.Equal(cost - 1, (int)Core.StatManager.GetGems());
+        Assert.Equal(Actor_Player.EScreenProgress.REVIVE, Player.ScreenProgress);
+
+        Core.StatManager.ExternalAddGems(1);
+        Host.Press("Revive", "BtnClicked_Revive");
+        Assert.Equal(0, (int)Core.StatManager.GetGems());
+        Host.Frames(60);
+        Assert.True(Player.Alive && Player.transform.position.y > 0f);
+        Assert.False(Objects.HUD.m_revive.activeInHierarchy);
+
+        Die();
+        Host.Press("Revive", "BtnClicked_EndRun");
+        Host.Frames(2);
+        Assert.Equal(Actor_Player.EScreenProgress.SUMMARY, Player.ScreenProgress);
+        Assert.False(Objects.HUD.m_root.activeSelf);
+        Assert.True(Objects.Results.Summary.gameObject.activeInHierarchy);
         Assert.Equal(0, Debug.ErrorCount);
     }
 }
