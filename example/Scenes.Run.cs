@@ -22,5 +22,7 @@ public static partial class Scenes
         results.m_summaryGO = Child(results.m_root, "SummaryPage", false);
         results.Summary.transform.SetParent(results.m_summaryGO.transform, false);
         results.m_unlocksGO = Child(results.m_root, "Unlocks", false);
+        results.m_unlockedSprite = Add<UISprite>(results.m_unlocksGO, "UnlockedSprite");
+        results.m_labelUnlockedAmount = Add<UILabel>(results.m_unlocksGO, "UnlockedAmount");
     }
 }

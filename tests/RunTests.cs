@@ -94,6 +94,90 @@ public class RunTests : GameTest
         Assert.Equal(Actor_Player.EScreenProgress.SUMMARY, Player.ScreenProgress);
         Assert.False(Objects.HUD.m_root.activeSelf);
         Assert.True(Objects.Results.Summary.gameObject.activeInHierarchy);
+
+        // From the results, Menu goes back to the menu.
+        Until(() => Objects.Results.Summary.m_buttonFinish.activeSelf);
+        Host.Press("Summary", "BtnClicked_SummaryFinish");
+        Host.Press("TopBar", "BtnClicked_LoginClose");
+        Host.Press("Results", "BtnClicked_Menu");
+        Host.Frames(150);
+        Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
+        Assert.True(Objects.Menu.m_root.activeInHierarchy);
         Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    private static void Until(System.Func<bool> done, int frames = 1200)
+    {
+        for (int i = 0; i < frames && !done(); i++) Host.Frames(1);
+    }
+
+    [Fact]
+    public void ARunEndsWithTheSummaryAndTheResultsAndStaysOnTheLocalBoard()
+    {
+        ToMenu();
+        Host.Press("Menu", "Debug_AddGems");
+        Host.Press("Menu", "BtnClicked_Play");
+        Steer(1500);
+        Die();
+        Host.Press("Revive", "BtnClicked_Revive");
+        Steer(1500);
+        Die();
+        Host.Press("Revive", "BtnClicked_EndRun");
+
+        // The summary counts height and gems, then each pickup's bonus, and awards the bonus gems.
+        int height = (int)Objects.LevelManager.HeightGainedInt, gems = (int)Core.StatManager.GetGems();
+        int bonus = Objects.LevelManager.BonusesUsed.Select((used, i) => used * Objects.DataHolderPickup.m_pickups[i].m_useBonus).Sum();
+        int score = height + (int)Objects.LevelManager.GemsGained + bonus;
+        Until(() => Objects.Results.Summary.m_buttonFinish.activeSelf);
+        Host.Frames(120);
+        Assert.Equal(gems + bonus, (int)Core.StatManager.GetGems());
+        Assert.Contains("m_labelHeight: " + SharedData.FormatNumber(height), Host.Show());
+        Assert.Contains("m_labelScore: " + SharedData.FormatNumber(score), Host.Show());
+
+        // Finish: above 1000 the Joey popup, then the login offer (online, never asked), closed to
+        // the results.
+        Host.Press("Summary", "BtnClicked_SummaryFinish");
+        Assert.Equal(Actor_Player.EScreenProgress.JOEY_UNLOCKED, Player.ScreenProgress);
+        Host.Press("TopBar", "BtnClicked_JoeyUnlocked_Closed");
+        Assert.Equal(Actor_Player.EScreenProgress.LOGIN, Player.ScreenProgress);
+        Host.Press("TopBar", "BtnClicked_LoginClose");
+        Host.Frames(5);
+        Assert.True(Objects.Results.m_leaderboardGO.activeInHierarchy);
+        Assert.Equal(score, (int)Core.StatManager.GetScore());
+
+        // The unlock carousel shows what the run unlocked; closing it opens the name entry.
+        Assert.Contains("UnlockedSprite [icn_boots]", Host.Show());
+        Host.Press("Results", "BtnClicked_UnlockedNext");
+        Host.Press("Results", "BtnClicked_UnlockedPrev");
+        Assert.Contains("UnlockedAmount: 1/1", Host.Show());
+        Host.Press("Results", "BtnClicked_UnlocksClose");
+        Host.Frames(2);
+        Assert.False(Objects.Results.m_unlocksGO.activeSelf);
+        Host.Run("type Ann");
+        Host.Frames(2);
+        Assert.Contains("m_labelName: Ann", Host.Show());
+
+        Host.Press("Results", "BtnClicked_Replay");
+        Host.Frames(150);
+        Assert.Equal(StatManager.ELocalStateManager.GAMEPLAY, Core.StatManager.LocalStateManager);
+        Assert.True(Player.InGamePlay && Player.ScreenProgress == Actor_Player.EScreenProgress.UNASSIGNED);
+
+        Host.Stop();
+        Host.Start(DataFolder);
+        Assert.Contains(Core.StatManager.LocalLeaderboardPlayers, p => p.m_name == "Ann" && p.m_score == score);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void TheLocalBoardKeepsTheTenBestHighestFirst()
+    {
+        ToMenu();
+        Core.StatManager.ExternalSetScore(5500, 1, 0, 0, 0, 0, 0, 0, 0, 0);
+        Core.StatManager.ExternalSetScore(500, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+        Host.Stop();
+        Host.Start(DataFolder);
+        int[] expected = { 10000, 9000, 8000, 7000, 6000, 5500, 5000, 4000, 3000, 2000 };
+        Assert.Equal(expected, Core.StatManager.LocalLeaderboardPlayers.Select(p => p.m_score));
+        Assert.Equal(5500, (int)Core.StatManager.GetScore());
     }
 }
