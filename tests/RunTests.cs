@@ -18,10 +18,10 @@ public class RunTests : GameTest
     }
 
     /// <summary>Plays like a player watching the screen: tilts towards the highest platform in view
-    /// below; stops when the player is down.</summary>
-    private static void Steer(int frames)
+    /// below; stops when the player is down or at what it waits for.</summary>
+    private static void Steer(int frames, System.Func<bool> done = null)
     {
-        for (int i = 0; i < frames && Player.ScreenProgress != Actor_Player.EScreenProgress.REVIVE; i++)
+        for (int i = 0; i < frames && Player.ScreenProgress != Actor_Player.EScreenProgress.REVIVE && (done == null || !done()); i++)
         {
             Vector3 at = Player.transform.position;
             Platform below = Objects.LevelManager.m_platforms
@@ -179,5 +179,27 @@ public class RunTests : GameTest
         int[] expected = { 10000, 9000, 8000, 7000, 6000, 5500, 5000, 4000, 3000, 2000 };
         Assert.Equal(expected, Core.StatManager.LocalLeaderboardPlayers.Select(p => p.m_score));
         Assert.Equal(5500, (int)Core.StatManager.GetScore());
+    }
+
+    [Fact]
+    public void GemsAreCollectedAndAMonkeyThrowsOneToThePlayer()
+    {
+        Play();
+        // A monkey in reach takes a gem in its hand and throws it; it homes in on the player.
+        Steer(900, () => Object.FindObjectOfType<Monkey_Gem>() != null);
+        Bonus_Gem thrown = Object.FindObjectOfType<Monkey_Gem>().m_gemAttached;
+        int before = 0;
+        Steer(300, () =>
+        {
+            if (!thrown.gameObject.activeInHierarchy) return true;
+            before = (int)Objects.LevelManager.GemsGained;
+            return false;
+        });
+        Assert.Equal(before + thrown.m_value, (int)Objects.LevelManager.GemsGained);
+
+        int gems = (int)Core.StatManager.GetGems();
+        Assert.Equal((int)Objects.LevelManager.GemsGained, gems);
+        Host.Frames(1);
+        Assert.Contains("m_labelGems: " + SharedData.FormatNumber(gems), Host.Show());
     }
 }
