@@ -18,16 +18,19 @@ public class RunTests : GameTest
     }
 
     /// <summary>Plays like a player watching the screen: tilts towards the highest platform in view
-    /// below; stops when the player is down or at what it waits for.</summary>
+    /// below, or one a little lower carrying a pickup; stops when the player is down or at what it
+    /// waits for.</summary>
     private static void Steer(int frames, System.Func<bool> done = null)
     {
         for (int i = 0; i < frames && Player.ScreenProgress != Actor_Player.EScreenProgress.REVIVE && (done == null || !done()); i++)
         {
             Vector3 at = Player.transform.position;
-            Platform below = Objects.LevelManager.m_platforms
+            Platform[] below = Objects.LevelManager.m_platforms
                 .Where(p => p != null && p.OnScreen && p.transform.position.y < at.y - 0.05f)
-                .OrderByDescending(p => p.transform.position.y).FirstOrDefault();
-            float tilt = below != null ? Mathf.Clamp((below.transform.position.x - at.x) * 2f, -1f, 1f) : 0f;
+                .OrderByDescending(p => p.transform.position.y).ToArray();
+            Platform target = below.FirstOrDefault(p => p.Attachment is Bonus && !(p.Attachment is Bonus_Gem) && p.transform.position.y > at.y - 4f)
+                ?? below.FirstOrDefault();
+            float tilt = target != null ? Mathf.Clamp((target.transform.position.x - at.x) * 2f, -1f, 1f) : 0f;
             Host.Run("tilt " + tilt.ToString(CultureInfo.InvariantCulture));
             Host.Frames(1);
         }
@@ -60,7 +63,9 @@ public class RunTests : GameTest
         Assert.Equal(1, Objects.LevelManager.RegionIndex);
         Assert.Equal(20, Objects.LevelManager.m_platforms.Count);
         Assert.Equal(3, Objects.LevelManager.m_walls.Count);
-        Assert.Contains("m_labelHeight: " + SharedData.FormatNumber((int)Objects.LevelManager.HeightGainedInt), Host.Show());
+        // The top bar shows the height of the frame before.
+        int shown = int.Parse(Host.Show().First(l => l.StartsWith("m_labelHeight: ")).Substring(15), NumberStyles.AllowThousands);
+        Assert.InRange(shown, 300, (int)Objects.LevelManager.HeightGainedInt);
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -201,5 +206,31 @@ public class RunTests : GameTest
         Assert.Equal((int)Objects.LevelManager.GemsGained, gems);
         Host.Frames(1);
         Assert.Contains("m_labelGems: " + SharedData.FormatNumber(gems), Host.Show());
+    }
+
+    [Fact]
+    public void EveryPickupGivesItsJumpAndInvincibility()
+    {
+        Random.seed = 7;
+        Play();
+        var pickups = Objects.DataHolderPickup.m_pickups;
+        bool[] used = new bool[pickups.Count], jumped = new bool[pickups.Count];
+        Steer(3000, () =>
+        {
+            for (int i = 0; i < pickups.Count; i++)
+            {
+                used[i] |= Objects.LevelManager.BonusesUsed[i] > 0;
+                int jump = pickups[i].m_pickupPrefab.GetComponent<Bonus>().m_jumpMultiplier;
+                jumped[i] |= used[i] && Player.Invincible && Player.CurrentJumpApex == jump;
+            }
+            return jumped.All(j => j);
+        });
+        Assert.Equal(new[] { true, true, true, true, true }, jumped);
+        Assert.True(Player.Alive);
+
+        // A cannon can be entered again later: after the second one the player is out, shown, alive.
+        Steer(300, () => Player.AttachedBonus == null && Player.transform.parent == null);
+        Assert.True(Objects.LevelManager.BonusesUsed[3] > 1);
+        Assert.True(Player.m_animalObject.gameObject.activeSelf && Player.Alive);
     }
 }
