@@ -233,4 +233,24 @@ public class RunTests : GameTest
         Assert.True(Objects.LevelManager.BonusesUsed[3] > 1);
         Assert.True(Player.m_animalObject.gameObject.activeSelf && Player.Alive);
     }
+
+    [Fact]
+    public void EnemiesPortalInShootAndHurtAndLandmarksAppear()
+    {
+        Random.seed = 14;
+        Play();
+        // Past its height a landmark comes in from above; its sound plays once it is in view.
+        Steer(900, () => AudioController.IsPlaying("Windmill"));
+        Assert.NotNull(Object.FindObjectOfType<PointOfInterest>());
+
+        // An enemy portals in where it comes into view, shoots, and kills on contact.
+        Steer(900, () => Object.FindObjectOfType<FX_Portal>() != null);
+        Assert.True(Vector3.Distance(Object.FindObjectOfType<Enemy>().transform.position, Object.FindObjectOfType<FX_Portal>().transform.position) < 0.5f);
+        Assert.True(AudioController.IsPlaying("Phantom Intro"));
+        Steer(900, () => Object.FindObjectOfType<Enemy_Projectile>() != null);
+        Assert.NotNull(Object.FindObjectOfType<Enemy_Projectile>());
+        Steer(3000);
+        Assert.Contains("TrackEvent /death/ phantom", FENSANORMonoSingleton<AnalyticsControl>.instance.Received);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
 }

@@ -24,7 +24,11 @@ namespace UnityEngine
         /// <summary>Clears the scene, the queues, time and input: a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_objects.ToArray()) go.m_destroyed = true;
+            foreach (GameObject go in s_objects.ToArray())
+            {
+                foreach (Component c in go.m_components) c.m_destroyed = true;
+                go.m_destroyed = true;
+            }
             s_objects.Clear();
             s_destroyQueue.Clear();
             s_pendingLevel = null;
