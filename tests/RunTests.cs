@@ -253,4 +253,49 @@ public class RunTests : GameTest
         Assert.Contains("TrackEvent /death/ phantom", FENSANORMonoSingleton<AnalyticsControl>.instance.Received);
         Assert.Equal(0, Debug.ErrorCount);
     }
+
+    [Fact]
+    public void BoughtPowerupsAreUsedAtTheStartOfARun()
+    {
+        Random.seed = 11;
+        ToMenu();
+        Host.Press("Menu", "Debug_AddGems");
+        DataHolder_Shop.ShopData[] bought = new[] { 10, 11, 12 }.Select(id =>
+        {
+            UI_ShopPurchaseable tile = Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>().First(p => p.ShopData.m_id == id);
+            tile.SendMessage("BtnClicked");
+            tile.SendMessage("BtnClicked_Buy");
+            Host.Frames(1);
+            return tile.ShopData;
+        }).ToArray();
+        Assert.All(bought, b => Assert.Equal(1, (int)Core.StatManager.GetPowerupUses(b)));
+
+        // The jetpack replaces the first bounce; each powerup spends its use.
+        Play();
+        Steer(30);
+        Assert.All(bought, b => Assert.Equal(0, (int)Core.StatManager.GetPowerupUses(b)));
+        Assert.Equal(Objects.DataHolderPowerups.m_powerupBoosts[0].m_prefabInfo.GetComponent<Powerup_Jetpack>().m_multiplier, (int)Player.CurrentJumpApex);
+        Assert.True(Player.Invincible && Player.Magnet.m_particles.activeSelf && Player.Shield.m_particles.activeSelf);
+
+        // The magnet pulls a gem in range to the player.
+        Steer(600, () => Objects.LevelManager.GemsOnScreen.Any(g => g.MovingToPlayer) && Object.FindObjectOfType<Monkey_Gem>() == null);
+        Bonus_Gem pulled = Objects.LevelManager.GemsOnScreen.First(g => g.MovingToPlayer);
+        int gems = (int)Objects.LevelManager.GemsGained;
+        Steer(120, () => !pulled.gameObject.activeInHierarchy);
+        Assert.True((int)Objects.LevelManager.GemsGained > gems);
+
+        // With the shield up the player flies at an enemy above: the hit is absorbed.
+        string saved = "TrackEvent /shop/powerups/ shieldsave";
+        System.Collections.Generic.List<string> received = FENSANORMonoSingleton<AnalyticsControl>.instance.Received;
+        for (int i = 0; i < 600 && !received.Contains(saved) && Player.Alive; i++)
+        {
+            float y = Player.transform.position.y;
+            Enemy foe = Object.FindObjectsOfType<Enemy>().FirstOrDefault(e => e.transform.position.y > y && e.transform.position.y < 9f);
+            if (foe == null || Player.Falling) { Steer(1); continue; }
+            Host.Run("tilt " + Mathf.Clamp((foe.transform.position.x - Player.transform.position.x) * 2f, -1f, 1f).ToString(CultureInfo.InvariantCulture));
+            Host.Frames(1);
+        }
+        Assert.Contains(saved, received);
+        Assert.True(Player.Alive);
+    }
 }
