@@ -298,4 +298,39 @@ public class RunTests : GameTest
         Assert.Contains(saved, received);
         Assert.True(Player.Alive);
     }
+
+    [Fact]
+    public void TheHudShowsTheClimbFriendsAndUnlocksAndPauses()
+    {
+        Play();
+        // Friends' markers: the local board's names, lower on the screen as the player climbs.
+        UI_FriendScore lowest = Object.FindObjectsOfType<UI_FriendScore>().First(f => f.Score == 1000);
+        Assert.Equal(10, Object.FindObjectsOfType<UI_FriendScore>().Length);
+        float markerY = lowest.transform.position.y;
+        Steer(300, () => Objects.HUD.UnlockedItems.Count > 0);
+        Assert.True(lowest.transform.position.y < markerY);
+        Assert.Contains("m_labelName: " + lowest.Name, Host.Show());
+
+        // Passing 100 unlocks the boots: a toast and the unlocked list.
+        Host.Frames(30);
+        Assert.Equal("icn_boots", Objects.HUD.UnlockedItems.Single().m_spriteName);
+        Assert.Contains("m_spriteR [icn_boots]", Host.Show());
+
+        // Pause freezes the run; coming back counts down 3-2-1 before play goes on.
+        Host.Press("HUD", "BtnClicked_Pause");
+        Vector3 at = Player.transform.position;
+        Host.Frames(60);
+        Assert.True(Core.GameManager.GetPaused());
+        Assert.Equal(at, Player.transform.position);
+        Host.Run("resume");
+        System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 300 && Core.GameManager.GetPaused(); i++)
+        {
+            shown.AddRange(Host.Show().Where(l => l.StartsWith("m_labelResumeTime")).Except(shown));
+            Host.Frames(1);
+        }
+        Assert.Equal(new[] { "m_labelResumeTime: 3", "m_labelResumeTime: 2", "m_labelResumeTime: 1" }, shown);
+        Steer(30);
+        Assert.NotEqual(at, Player.transform.position);
+    }
 }
