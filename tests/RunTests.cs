@@ -333,4 +333,51 @@ public class RunTests : GameTest
         Steer(30);
         Assert.NotEqual(at, Player.transform.position);
     }
+
+    /// <summary>Moves a platform's level coordinates so that it stands at that point.</summary>
+    private static void Place(Platform platform, Vector3 at)
+    {
+        platform.Moveable.CoordX += at.x - platform.transform.position.x;
+        platform.Moveable.CoordY += at.y - platform.transform.position.y;
+    }
+
+    [Fact]
+    public void PlatformsAreLandedOnOnlyWhileFallingAndBreakablesBreak()
+    {
+        ToMenu();
+        Host.Press("Menu", "BtnClicked_Play");
+        System.Func<Platform> breakables = () => Objects.LevelManager.m_platforms.First(p => p.m_type == Platform.EPlatformType.BREAKABLE);
+        Until(() => Player.Alive && !Player.Falling);
+        Platform breakable = breakables();
+
+        // Rising, the player passes through a platform just above.
+        Place(breakable, Player.transform.position + Vector3.up * 0.5f);
+        Until(() => Player.transform.position.y > breakable.transform.position.y + 0.5f, 60);
+        Assert.False(Player.Falling);
+        Assert.True(breakable.gameObject.activeInHierarchy);
+
+        // Falling, the player lands on the platform below, bounces, and the breakable one breaks.
+        Until(() => Player.Falling);
+        breakable = breakables();
+        Place(breakable, Player.transform.position + Vector3.down * 0.1f);
+        Host.Frames(5);
+        Assert.False(Player.Falling);
+        Assert.False(breakable.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TheRegionIsTheLastOneWhoseStartHeightIsReached()
+    {
+        ToMenu();
+        Host.Press("Menu", "BtnClicked_Play");
+        LevelManager level = Objects.LevelManager;
+        level.HeightGainedInt = 299;
+        Host.Frames(1);
+        Assert.Equal(0, level.RegionIndex);
+        level.HeightGainedInt = 300;
+        Host.Frames(40);
+        Assert.Equal(1, level.RegionIndex);
+        Assert.True(AudioController.IsPlaying("Ambience Sky"));
+        Assert.False(AudioController.IsPlaying("Ambience Grassland"));
+    }
 }
