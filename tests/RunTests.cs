@@ -44,6 +44,18 @@ public class RunTests : GameTest
         Host.Frames(30);
     }
 
+    private static void Until(System.Func<bool> done, int frames = 1200)
+    {
+        for (int i = 0; i < frames && !done(); i++) Host.Frames(1);
+    }
+
+    /// <summary>Moves a platform's level coordinates so that it stands at that point.</summary>
+    private static void Place(Platform platform, Vector3 at)
+    {
+        platform.Moveable.CoordX += at.x - platform.transform.position.x;
+        platform.Moveable.CoordY += at.y - platform.transform.position.y;
+    }
+
     [Fact]
     public void PlayStartsARunThatBouncesUpThePlatforms()
     {
@@ -109,11 +121,6 @@ public class RunTests : GameTest
         Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
         Assert.True(Objects.Menu.m_root.activeInHierarchy);
         Assert.Equal(0, Debug.ErrorCount);
-    }
-
-    private static void Until(System.Func<bool> done, int frames = 1200)
-    {
-        for (int i = 0; i < frames && !done(); i++) Host.Frames(1);
     }
 
     [Fact]
@@ -332,13 +339,6 @@ public class RunTests : GameTest
         Assert.Equal(new[] { "m_labelResumeTime: 3", "m_labelResumeTime: 2", "m_labelResumeTime: 1" }, shown);
         Steer(30);
         Assert.NotEqual(at, Player.transform.position);
-    }
-
-    /// <summary>Moves a platform's level coordinates so that it stands at that point.</summary>
-    private static void Place(Platform platform, Vector3 at)
-    {
-        platform.Moveable.CoordX += at.x - platform.transform.position.x;
-        platform.Moveable.CoordY += at.y - platform.transform.position.y;
     }
 
     [Fact]
