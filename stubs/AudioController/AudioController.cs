@@ -66,6 +66,8 @@ public static class AudioController
         s_categoryVolumes[name] = volume;
     }
 
+    public static float GetCategoryVolume(string name) { return s_categoryVolumes.TryGetValue(name, out float volume) ? volume : 1f; }
+
     public static void PauseCategory(string categoryName)
     {
         foreach (AudioObject audio in Playing())

@@ -1,0 +1,100 @@
+// The screens over the menu and the run (options, tutorial, toasts, popups, the menu's play,
+// rankings and debug buttons, the rankings panel) and the Education scene's book controls, with the
+// small widgets that animate them. Buttons are labels with a UIButtonMessage, so `press NAME` works.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    /// <summary>The Game scene's screens; called at the end of BuildGame.</summary>
+    private static void Screens(ObjectManager om)
+    {
+        OptionsPanel(om.TopBar);
+        TopBarPopups(om.TopBar);
+        UILabel resume = om.HUD.m_labelResumeTime ?? (om.HUD.m_labelResumeTime = TextLabel(om.HUD.gameObject, "ResumeTime", "", false));
+        TweenColor flash = StillTween<TweenColor>(resume.gameObject, 0.5f);
+        flash.from = Color.yellow;
+        resume.gameObject.AddComponent<UITweenCoReset>().TweenCo = flash;
+    }
+
+    private static void OptionsPanel(UI_TopBar top)
+    {
+        GameObject go = top.m_options = Child(top.gameObject, "Options", false);
+        UI_Options options = go.AddComponent<UI_Options>();
+        options.m_tween = SlideTween(go, new Vector3(0f, -1000f, 0f), Vector3.zero, 0.5f);
+        options.m_sliderMusic = FillSlider(go, "SliderMusic");
+        options.m_sliderSfx = FillSlider(go, "SliderSfx");
+        options.m_loggedIn = TextLabel(go, "LoggedIn", "logout", false).gameObject;
+        options.m_loggedOut = TextLabel(go, "LoggedOut", "login", false).gameObject;
+        options.m_exitAJJump = MessageButton(go, "ExitAJJump", "exit", top.gameObject, "BtnClicked_QuitAJJump");
+        MessageButton(go, "OptionsBack", "back", go, "BtnClicked_OptionsBack").AddComponent<UI_ButtonSound>().m_audio = SharedData.EMenuAudio.BACK;
+        go.AddComponent<UI_Gears>().m_panels.Add(go);
+        go.AddComponent<UI_Tweens_Play_Pat>();
+    }
+
+    /// <summary>A slider whose fill sprite follows the thumb.</summary>
+    private static UISlider FillSlider(GameObject parent, string name)
+    {
+        UISlider slider = Add<UISlider>(parent, name);
+        slider.foreground = Child(slider.gameObject, "Foreground").transform;
+        slider.foreground.localPosition = new Vector3(-100f, 0f, 0f);
+        slider.foreground.localScale = new Vector3(200f, 20f, 1f);
+        slider.thumb = Child(slider.gameObject, "Thumb").transform;
+        UI_SliderFill_Pat fill = slider.gameObject.AddComponent<UI_SliderFill_Pat>();
+        fill.m_slider = slider;
+        fill.m_fill = Add<UISprite>(slider.gameObject, "Fill");
+        fill.m_fill.transform.localPosition = slider.foreground.localPosition;
+        return slider;
+    }
+
+    /// <summary>The top bar's popups replay their tween each time they open.</summary>
+    private static void TopBarPopups(UI_TopBar top)
+    {
+        GameObject error = top.m_popupError ?? (top.m_popupError = Child(top.gameObject, "PopupError", false));
+        TweenScale pop = StillTween<TweenScale>(error, 0.3f);
+        pop.from = Vector3.zero;
+        error.AddComponent<UITweenScReset>().TweenSc = pop;
+        GameObject talking = top.m_popupTalking ?? (top.m_popupTalking = Child(top.gameObject, "PopupTalking", false));
+        TweenRotation spin = StillTween<TweenRotation>(talking, 1f);
+        spin.to = new Vector3(0f, 0f, -180f);
+        spin.style = UITweener.Style.Loop;
+        talking.AddComponent<UITweenRotReset>().TweenRot = spin;
+        GameObject login = top.m_popupLogin ?? (top.m_popupLogin = Child(top.gameObject, "PopupLogin", false));
+        login.AddComponent<UITweenPosReset>().TweenPos = SlideTween(login, new Vector3(0f, 1000f, 0f), Vector3.zero, 0.3f);
+    }
+
+    private static UILabel TextLabel(GameObject parent, string name, string text, bool active)
+    {
+        UILabel label = Child(parent, name, active).AddComponent<UILabel>();
+        label.text = text;
+        return label;
+    }
+
+    /// <summary>A label that, touched, sends that method to the target.</summary>
+    private static GameObject MessageButton(GameObject parent, string name, string text, GameObject target, string method)
+    {
+        GameObject go = TextLabel(parent, name, text, true).gameObject;
+        UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+        message.target = target;
+        message.functionName = method;
+        return go;
+    }
+
+    /// <summary>A tween left still until the code plays it; when done it sends the message to its own object.</summary>
+    private static T StillTween<T>(GameObject go, float duration, string callWhenFinished = "") where T : UITweener
+    {
+        T tween = go.AddComponent<T>();
+        tween.duration = duration;
+        tween.eventReceiver = go;
+        tween.callWhenFinished = callWhenFinished;
+        tween.enabled = false;
+        return tween;
+    }
+
+    private static TweenPosition SlideTween(GameObject go, Vector3 from, Vector3 to, float duration)
+    {
+        TweenPosition tween = StillTween<TweenPosition>(go, duration);
+        tween.from = from;
+        tween.to = to;
+        return tween;
+    }
+}

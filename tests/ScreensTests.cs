@@ -1,0 +1,97 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Options, tutorial, toasts, the education book, the small widgets and the app pause.</summary>
+public class ScreensTests : GameTest
+{
+    private static StatManager.ELocalStateManager State { get { return Core.StatManager.LocalStateManager; } }
+
+    private static UI_Options Options { get { return Objects.TopBar.m_options.GetComponent<UI_Options>(); } }
+
+    private static bool Shown(string name) { return Host.Find(name).activeInHierarchy; }
+
+    /// <summary>From the menu into a run, as Play does once the tutorial has been seen, past the start jump.</summary>
+    private static void ToRun()
+    {
+        Core.StatManager.SetTutorial(true);
+        Host.Press("Menu", "BtnClicked_Play");
+        Host.Frames(70);
+    }
+
+    private static float[] AnimationSpeeds()
+    {
+        return Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>()
+            .SelectMany(a => a.Cast<AnimationState>()).Select(s => s.speed).ToArray();
+    }
+
+    [Fact]
+    public void OptionsPauseSetTheVolumesLiveKeepThemAndLeaveARun()
+    {
+        ToMenu();
+        Host.Press("TopBar", "BtnClicked_Options");
+        Assert.True(Core.GameManager.GetPaused());
+        Assert.True(Shown("LoggedOut"));
+        Assert.False(Shown("LoggedIn"));
+        Assert.False(Shown("ExitAJJump"));
+        Options.m_sliderMusic.sliderValue = 0.25f;
+        Options.m_sliderSfx.sliderValue = 0.5f;
+        Host.Frames(1);
+        Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
+        Assert.Equal(0.5f, AudioController.GetCategoryVolume("Ambience"));
+        Host.Press("OptionsBack");
+        Host.Frames(40);
+        Assert.False(Objects.TopBar.m_options.activeSelf);
+        Assert.False(Core.GameManager.GetPaused());
+
+        Host.Stop();
+        Host.Start(DataFolder);
+        Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
+        ToMenu();
+        ToRun();
+        Host.Press("TopBar", "BtnClicked_Options");
+        Assert.Equal(0.5f, Options.m_sliderSfx.sliderValue);
+        Host.Press("ExitAJJump");
+        Host.Frames(120);
+        Assert.Equal(StatManager.ELocalStateManager.MENU, State);
+        Assert.True(Objects.Menu.m_root.activeInHierarchy);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void AppResumeInARunCountsDownUnlessOptionsOrLoginAreOpen()
+    {
+        ToMenu();
+        ToRun();
+        Host.Run("pause");
+        Assert.True(Core.GameManager.GetPaused());
+        Assert.NotEmpty(AnimationSpeeds());
+        Assert.All(AnimationSpeeds(), speed => Assert.Equal(0f, speed));
+        Host.Run("resume");
+        UILabel count = Objects.HUD.m_labelResumeTime;
+        Assert.Equal("3", count.text);
+        Assert.True(AudioController.IsPlaying("Count Down"));
+        Host.Frames(60);
+        Assert.Equal("2", count.text);
+        Host.Frames(60);
+        Assert.Equal("1", count.text);
+        Host.Frames(50);
+        Assert.False(Core.GameManager.GetPaused());
+        Assert.False(count.gameObject.activeSelf);
+        Assert.All(AnimationSpeeds(), speed => Assert.Equal(1f, speed));
+
+        Host.Press("TopBar", "BtnClicked_Options");
+        Host.Run("pause");
+        Host.Run("resume");
+        Host.Frames(240);
+        Assert.True(Core.GameManager.GetPaused());
+        Host.Press("OptionsBack");
+        Host.Frames(240);
+        Host.Press("TopBar", "BtnClicked_AJLogin");
+        Host.Run("pause");
+        Host.Run("resume");
+        Host.Frames(240);
+        Assert.True(Core.GameManager.GetPaused());
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+}
