@@ -9,7 +9,10 @@ public static partial class Scenes
     private static void Screens(ObjectManager om)
     {
         OptionsPanel(om.TopBar);
+        TutorialPanel(om.TopBar);
         TopBarPopups(om.TopBar);
+        ToastPanel(om.Toast);
+        MenuButtons(om.Menu);
         UILabel resume = om.HUD.m_labelResumeTime ?? (om.HUD.m_labelResumeTime = TextLabel(om.HUD.gameObject, "ResumeTime", "", false));
         TweenColor flash = StillTween<TweenColor>(resume.gameObject, 0.5f);
         flash.from = Color.yellow;
@@ -46,6 +49,42 @@ public static partial class Scenes
         return slider;
     }
 
+    /// <summary>Three pages sliding sideways; the close button's press slide ends in DisableAll.</summary>
+    private static void TutorialPanel(UI_TopBar top)
+    {
+        GameObject go = top.m_tutorial = Child(top.gameObject, "Tutorial", false);
+        UI_Tutorial tutorial = go.AddComponent<UI_Tutorial>();
+        UI_Gears_Horizontal gears = go.AddComponent<UI_Gears_Horizontal>();
+        TweenPosition[] pages = new TweenPosition[3];
+        for (int i = 0; i < pages.Length; i++)
+        {
+            pages[i] = StillTween<TweenPosition>(TextLabel(go, "Page" + (i + 1), "tutorial" + (i + 1), false).gameObject, 0f);
+            pages[i].eventReceiver = go;
+            gears.m_panels.Add(pages[i].gameObject);
+        }
+        tutorial.m_tweenpg1 = pages[0];
+        tutorial.m_tweenpg2 = pages[1];
+        tutorial.m_tweenpg3 = pages[2];
+        tutorial.m_page1 = pages[0].gameObject;
+        tutorial.m_page2 = pages[1].gameObject;
+        tutorial.m_page3 = pages[2].gameObject;
+        tutorial.m_rDist = new Vector3(640f, 0f, 0f);
+        tutorial.m_lDist = new Vector3(-640f, 0f, 0f);
+        tutorial.m_tweenDuration = 0.3f;
+        tutorial.m_enabledColor = Color.white;
+        tutorial.m_disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+
+        GameObject close = MessageButton(go, "TutorialClose", "close", top.gameObject, "BtnClicked_TutorialClose");
+        close.AddComponent<UI_ButtonSound>().m_audio = SharedData.EMenuAudio.ACCEPT;
+        UI_Button_Click_Pat click = close.AddComponent<UI_Button_Click_Pat>();
+        click.m_posTween = SlideTween(close, Vector3.zero, new Vector3(0f, -10f, 0f), 0.2f);
+        click.m_posTween.eventReceiver = go;
+        click.m_functionName = "DisableAll";
+        UI_DisableAfterTween disable = go.AddComponent<UI_DisableAfterTween>();
+        disable.m_allTweens.Add(click.m_posTween);
+        disable.m_allGameobjects.Add(go);
+    }
+
     /// <summary>The top bar's popups replay their tween each time they open.</summary>
     private static void TopBarPopups(UI_TopBar top)
     {
@@ -60,6 +99,30 @@ public static partial class Scenes
         talking.AddComponent<UITweenRotReset>().TweenRot = spin;
         GameObject login = top.m_popupLogin ?? (top.m_popupLogin = Child(top.gameObject, "PopupLogin", false));
         login.AddComponent<UITweenPosReset>().TweenPos = SlideTween(login, new Vector3(0f, 1000f, 0f), Vector3.zero, 0.3f);
+    }
+
+    private static void ToastPanel(UI_Toast toast)
+    {
+        GameObject panel = Child(toast.gameObject, "ToastPanel", false);
+        toast.m_tween = SlideTween(panel, new Vector3(0f, 600f, 0f), new Vector3(0f, 400f, 0f), 1.5f);
+        toast.m_tween.eventReceiver = toast.gameObject;
+        toast.m_spriteL = Add<UISprite>(panel, "ToastIconL");
+        toast.m_spriteR = Add<UISprite>(panel, "ToastIconR");
+        toast.m_locKey = TextLabel(panel, "ToastText", "", true).gameObject.AddComponent<UILocalize>();
+        TweenAlpha fade = StillTween<TweenAlpha>(panel, 0.5f);
+        fade.from = 0f;
+        panel.AddComponent<UITweenAReset>().TweenA = fade;
+    }
+
+    /// <summary>Play spins before it calls BtnClicked_Play.</summary>
+    private static void MenuButtons(UI_Menu menu)
+    {
+        GameObject play = menu.m_buttonPlay ?? (menu.m_buttonPlay = TextLabel(menu.m_root, "ButtonPlay", "play", true).gameObject);
+        UI_Button_Click_Pat click = play.AddComponent<UI_Button_Click_Pat>();
+        click.m_targetGO = menu.gameObject;
+        click.m_functionName = "BtnClicked_Play";
+        click.m_tweenTime = 0.3f;
+        click.m_rotTween = StillTween<TweenRotation>(play, 0.3f);
     }
 
     private static UILabel TextLabel(GameObject parent, string name, string text, bool active)

@@ -1391,6 +1391,7 @@ public class UI_Menu : UI
         if (ShowHelp)
         {
             Core.GameManager.ObjectManager.TopBar.ShowTutorial();
+            return;
         }
 
         // The state moves to TRANS_TO_GAMEPLAY before the session starts. From the next heartbeat

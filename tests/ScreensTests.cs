@@ -59,6 +59,59 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void FirstPlayShowsTheTutorialAndItsCloseStartsTheRun()
+    {
+        ToMenu();
+        Host.Press("ButtonPlay");
+        Host.Frames(30);
+        Assert.True(Shown("Tutorial"));
+        Assert.Equal(StatManager.ELocalStateManager.MENU, State);
+        Host.Press("Tutorial", "NextClick");
+        Host.Frames(30);
+        Assert.Equal(new Vector3(-640f, 0f, 0f), Host.Find("Page1").transform.localPosition);
+        Assert.Equal(Vector3.zero, Host.Find("Page2").transform.localPosition);
+        Host.Press("Tutorial", "PrevClick");
+        Host.Frames(30);
+        Assert.Equal(Vector3.zero, Host.Find("Page1").transform.localPosition);
+        Host.Press("TutorialClose");
+        Host.Frames(30);
+        Assert.False(Shown("Tutorial"));
+        Assert.Equal(StatManager.ELocalStateManager.GAMEPLAY, State);
+        Assert.Equal(Core.StatManager.LocalLeaderboardPlayers.Count, Object.FindObjectsOfType(typeof(UI_FriendScore)).Length);
+
+        Host.Stop();
+        Host.Start(DataFolder);
+        ToMenu();
+        Host.Press("ButtonPlay");
+        Host.Frames(30);
+        Assert.False(Shown("Tutorial"));
+        Assert.Equal(StatManager.ELocalStateManager.GAMEPLAY, State);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void ToastsShowInTurnSlideInAndOutAndUnlocksPlayTheUnlockSound()
+    {
+        ToMenu();
+        Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "unlocked", m_spriteL = "icn_unlock" }, true);
+        Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "successlogin" });
+        Host.Frames(1);
+        GameObject panel = Host.Find("ToastPanel");
+        Assert.True(panel.activeSelf);
+        Assert.Equal("unlocked", Host.Find("ToastText").GetComponent<UILabel>().text);
+        Assert.True(AudioController.IsPlaying("Items Unlocked"));
+        Host.Frames(45);
+        Assert.InRange(panel.transform.localPosition.y, 401f, 599f);
+        Host.Frames(150);
+        Assert.Equal("successlogin", Host.Find("ToastText").GetComponent<UILabel>().text);
+        Assert.True(AudioController.IsPlaying("Menu Toast"));
+        Host.Frames(200);
+        Assert.Empty(Objects.Toast.m_toasts);
+        Assert.False(panel.activeSelf);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void AppResumeInARunCountsDownUnlessOptionsOrLoginAreOpen()
     {
         ToMenu();
@@ -93,5 +146,29 @@ public class ScreensTests : GameTest
         Host.Frames(240);
         Assert.True(Core.GameManager.GetPaused());
         Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void AToastWhoseKeyIsAlreadyQueuedIsDropped()
+    {
+        ToMenu();
+        Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "connectionlost" });
+        Host.Frames(1);
+        Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "connectionlost" });
+        Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "successlogin" });
+        Assert.Equal(new[] { "connectionlost", "successlogin" }, Objects.Toast.m_toasts.Select(t => t.m_locKey));
+    }
+
+    [Fact]
+    public void TutorialPagesStopAtTheFirstAndTheThird()
+    {
+        ToMenu();
+        Host.Press("ButtonPlay");
+        Host.Frames(30);
+        UI_Tutorial tutorial = Objects.TopBar.m_tutorial.GetComponent<UI_Tutorial>();
+        for (int i = 0; i < 4; i++) Host.Press("Tutorial", "NextClick");
+        Assert.Equal(3, tutorial.m_currentPage);
+        for (int i = 0; i < 4; i++) Host.Press("Tutorial", "PrevClick");
+        Assert.Equal(1, tutorial.m_currentPage);
     }
 }
