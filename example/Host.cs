@@ -35,6 +35,21 @@ public static class Host
         Engine.Frame();
     }
 
+    /// <summary>A swipe: the finger goes down at fromX (mid-height), moves to toX over ten frames, lifts.</summary>
+    public static void Drag(float fromX, float toX)
+    {
+        Input.mousePosition = new Vector3(fromX, Screen.height / 2f, 0f);
+        Input.SetMouse(true);
+        for (int i = 1; i <= 10; i++)
+        {
+            Engine.Frame();
+            Input.mousePosition.x = fromX + (toX - fromX) * i / 10f;
+        }
+        Engine.Frame();
+        Input.SetMouse(false);
+        Engine.Frame();
+    }
+
     /// <summary>The first active object of that name in the scene.</summary>
     public static GameObject Find(string name)
     {
@@ -77,6 +92,10 @@ public static class Host
         {
             case "frames": Frames(int.Parse(arg)); break;
             case "tap": Tap(); break;
+            case "drag":
+                float[] x = arg.Split(' ').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                Drag(x[0], x[1]);
+                break;
             case "tilt": Input.acceleration = new Vector3(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), 0f, 0f); break;
             case "key": if (arg == "escape") { Input.PressKey(KeyCode.Escape); Engine.Frame(); } break;
             case "press":

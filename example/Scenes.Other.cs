@@ -28,5 +28,6 @@ public static partial class Scenes
         Animation book = om.Education.m_book.AddComponent<Animation>();
         book.AddClip(new AnimationClip(), "Intro");
         om.Education.m_bookOpenDelay = 0.5f;
+        BookControls(om);
     }
 }

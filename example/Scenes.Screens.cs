@@ -19,6 +19,27 @@ public static partial class Scenes
         resume.gameObject.AddComponent<UITweenCoReset>().TweenCo = flash;
     }
 
+    /// <summary>The Education scene's book controls; called at the end of BuildEducation.</summary>
+    private static void BookControls(ObjectManager om)
+    {
+        UI_Education book = om.Education;
+        book.m_animTurnPage = new AnimationClip { name = "TurnPage" };
+        book.m_book.animation.AddClip(book.m_animTurnPage, "TurnPage");
+        // The controls wait under the cover until its fade has ended.
+        GameObject controls = Child(book.gameObject, "Controls", false);
+        book.m_arrowNext = MessageButton(controls, "ArrowNext", ">", book.gameObject, "BtnClicked_NextPage");
+        book.m_arrowPrior = MessageButton(controls, "ArrowPrior", "<", book.gameObject, "BtnClicked_PriorPage");
+        book.m_movieButton = MessageButton(controls, "MovieButton", "movie", book.gameObject, "BtnClicked_PlayMovie");
+        MessageButton(controls, "BookBack", "back", book.gameObject, "BtnClicked_Back");
+        GameObject cover = Add<UISprite>(book.gameObject, "Cover").gameObject;
+        cover.AddComponent<UI_Education_Pat>().m_UI = controls;
+        TweenAlpha fade = StillTween<TweenAlpha>(cover, 1f, "ShowUIHideCover");
+        fade.from = 1f;
+        fade.to = 0f;
+        fade.enabled = true;
+        TopBarPopups(om.TopBar);
+    }
+
     private static void OptionsPanel(UI_TopBar top)
     {
         GameObject go = top.m_options = Child(top.gameObject, "Options", false);

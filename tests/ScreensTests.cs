@@ -19,6 +19,15 @@ public class ScreensTests : GameTest
         Host.Frames(70);
     }
 
+    /// <summary>From the menu to the book, its cover faded and its intro over.</summary>
+    private static void ToEducation()
+    {
+        ToMenu();
+        Host.Press("Menu", "BtnClicked_Education");
+        for (int i = 0; i < 300 && Application.loadedLevelName != "Education"; i++) Host.Frames(1);
+        Host.Frames(120);
+    }
+
     private static float[] AnimationSpeeds()
     {
         return Object.FindObjectsOfType(typeof(Animation)).Cast<Animation>()
@@ -112,6 +121,38 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void EducationBookTurnsByButtonAndSwipePlaysTheMovieAndGoesBack()
+    {
+        ToMenu();
+        Host.Press("Menu", "BtnClicked_Education");
+        Assert.Equal("Loading", Application.loadedLevelName);
+        for (int i = 0; i < 300 && Application.loadedLevelName != "Education"; i++) Host.Frames(1);
+        UI_Education book = Objects.Education;
+        Host.Frames(40);
+        Assert.True(book.m_book.animation.IsPlaying("Intro"));
+        Assert.Equal("Page1", book.m_page1_mat.mainTexture.name);
+        Assert.Equal("Page2", book.m_page2_mat.mainTexture.name);
+        Host.Frames(80);
+        Assert.True(Shown("ArrowNext"));
+        Assert.False(Shown("MovieButton"));
+        Host.Press("ArrowNext");
+        Assert.True(book.m_book.animation.IsPlaying("TurnPage"));
+        Host.Frames(40);
+        Assert.True(Shown("MovieButton"));
+        Host.Run("drag 100 400");
+        Host.Frames(30);
+        Assert.False(Shown("MovieButton"));
+        Host.Run("drag 400 100");
+        Host.Frames(40);
+        Host.Press("MovieButton");
+        Assert.Equal("Education.mp4", Handheld.LastMovie);
+        Host.Press("BookBack");
+        Host.Frames(120);
+        Assert.Equal("Game", Application.loadedLevelName);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void AppResumeInARunCountsDownUnlessOptionsOrLoginAreOpen()
     {
         ToMenu();
@@ -157,6 +198,20 @@ public class ScreensTests : GameTest
         Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "connectionlost" });
         Objects.Toast.AddToast(new UI_Toast.Toast { m_locKey = "successlogin" });
         Assert.Equal(new[] { "connectionlost", "successlogin" }, Objects.Toast.m_toasts.Select(t => t.m_locKey));
+    }
+
+    [Fact]
+    public void ASwipeTurnsOnlyPastFifteenPercentOfTheWidthAndNotPastTheFirstPage()
+    {
+        ToEducation();
+        Host.Run("drag 100 500");
+        Host.Frames(30);
+        Host.Run("drag 300 220");
+        Host.Frames(30);
+        Assert.False(Shown("ArrowPrior"));
+        Host.Run("drag 300 190");
+        Host.Frames(30);
+        Assert.True(Shown("ArrowPrior"));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's rendering and animation pieces. Nothing is drawn: Camera keeps a real
 // perspective projection, Renderer.isVisible is the renderer's position inside the main camera's
-// view, materials keep their colours and textures, and Animation plays blank clips of one length.
+// view, materials keep their colours and textures, and Animation plays blank clips of one length,
+// forwards or backwards (negative speed).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -254,7 +255,9 @@ namespace UnityEngine
             m_queue.Clear();
             s.m_playing = s.enabled = true;
             s.weight = 1f;
-            if (s.time >= s.length || s.time < 0f || Wrap(s) == WrapMode.Once) s.time = 0f;
+            // A state played backwards (negative speed) starts where its time was set, or at its end.
+            if (s.speed < 0f) { if (s.time <= 0f || s.time > s.length) s.time = s.length; }
+            else if (s.time >= s.length || s.time < 0f || Wrap(s) == WrapMode.Once) s.time = 0f;
             return true;
         }
 
@@ -307,9 +310,9 @@ namespace UnityEngine
             {
                 s.time += dt * s.speed;
                 WrapMode mode = Wrap(s);
-                if (s.time < s.length) continue;
-                if (mode == WrapMode.Loop || mode == WrapMode.PingPong) s.time %= s.length;
-                else if (mode == WrapMode.ClampForever) s.time = s.length;
+                if (s.time >= 0f && s.time < s.length) continue;
+                if (mode == WrapMode.Loop || mode == WrapMode.PingPong) s.time = (s.time % s.length + s.length) % s.length;
+                else if (mode == WrapMode.ClampForever) s.time = s.time < 0f ? 0f : s.length;
                 else
                 {
                     s.m_playing = s.enabled = false;
