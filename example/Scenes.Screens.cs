@@ -11,8 +11,9 @@ public static partial class Scenes
         OptionsPanel(om.TopBar);
         TutorialPanel(om.TopBar);
         TopBarPopups(om.TopBar);
+        EquippedIcons(om.TopBar);
         ToastPanel(om.Toast);
-        MenuButtons(om.Menu);
+        RankingsPanel(om.Results, MenuButtons(om.Menu));
         UILabel resume = om.HUD.m_labelResumeTime ?? (om.HUD.m_labelResumeTime = TextLabel(om.HUD.gameObject, "ResumeTime", "", false));
         TweenColor flash = StillTween<TweenColor>(resume.gameObject, 0.5f);
         flash.from = Color.yellow;
@@ -122,6 +123,15 @@ public static partial class Scenes
         login.AddComponent<UITweenPosReset>().TweenPos = SlideTween(login, new Vector3(0f, 1000f, 0f), Vector3.zero, 0.3f);
     }
 
+    /// <summary>The run's magnet and shield icons give a little jolt when touched.</summary>
+    private static void EquippedIcons(UI_TopBar top)
+    {
+        GameObject magnet = top.m_equippedMagnet ?? (top.m_equippedMagnet = TextLabel(top.gameObject, "EquippedMagnet", "magnet", false).gameObject);
+        GameObject shield = top.m_equippedShield ?? (top.m_equippedShield = TextLabel(top.gameObject, "EquippedShield", "shield", false).gameObject);
+        foreach (GameObject icon in new[] { magnet, shield })
+            icon.AddComponent<UIEquipped_Hit_Pat>().m_tween = SlideTween(icon, new Vector3(0f, 20f, 0f), Vector3.zero, 0.25f);
+    }
+
     private static void ToastPanel(UI_Toast toast)
     {
         GameObject panel = Child(toast.gameObject, "ToastPanel", false);
@@ -135,8 +145,8 @@ public static partial class Scenes
         panel.AddComponent<UITweenAReset>().TweenA = fade;
     }
 
-    /// <summary>Play spins before it calls BtnClicked_Play.</summary>
-    private static void MenuButtons(UI_Menu menu)
+    /// <summary>Play spins before it calls BtnClicked_Play; the main grid's tiles fly in; a debug panel.</summary>
+    private static UI_Btn_Rankings_Pat MenuButtons(UI_Menu menu)
     {
         GameObject play = menu.m_buttonPlay ?? (menu.m_buttonPlay = TextLabel(menu.m_root, "ButtonPlay", "play", true).gameObject);
         UI_Button_Click_Pat click = play.AddComponent<UI_Button_Click_Pat>();
@@ -144,7 +154,51 @@ public static partial class Scenes
         click.m_functionName = "BtnClicked_Play";
         click.m_tweenTime = 0.3f;
         click.m_rotTween = StillTween<TweenRotation>(play, 0.3f);
+        GameObject grid = menu.m_selectionMain ?? (menu.m_selectionMain = Child(menu.m_root, "SelectionMain"));
+        UI_GridAnimate tiles = grid.AddComponent<UI_GridAnimate>();
+        tiles.delay = 0.1f;
+        tiles.duration = 0.3f;
+        GameObject rankings = MessageButton(grid, "ButtonRankings", "rankings", null, "BtnClicked_Category");
+        rankings.AddComponent<UI_ShopCategory>().m_category = DataHolder_Shop.EShopCategory.LEADERBOARDS;
+
+        GameObject debug = Child(menu.m_root, "Debug");
+        GameObject buttons = Child(debug, "DebugButtons");
+        GameObject close = TextLabel(debug, "DebugClose", "x", true).gameObject;
+        UIDebug_pat fold = close.AddComponent<UIDebug_pat>();
+        fold.m_buttonsObject = buttons;
+        fold.m_closeButton = close;
+        fold.m_rotTween = StillTween<TweenRotation>(buttons, 0.3f);
+        fold.m_rotTween.eventReceiver = close;
+        TextLabel(buttons, "DebugFPS", "fps", true).gameObject.AddComponent<UI_Debug_FPS_Btn>().m_fps = TextLabel(buttons, "FPS", "60 fps", false).gameObject;
+        // Screenshot mode (what the eye button's camera icon shows): its buttons slide in, a hint fades.
+        GameObject shot = TextLabel(menu.m_root, "ScreenshotMode", "camera", false).gameObject;
+        UIScreenShot_Pat overlay = shot.AddComponent<UIScreenShot_Pat>();
+        overlay.m_screenshotGO = TextLabel(shot, "ScreenshotHint", "tap the camera", true).gameObject;
+        overlay.m_tweenAlpha = StillTween<TweenAlpha>(overlay.m_screenshotGO, 0f);
+        overlay.m_tweenAlpha.eventReceiver = shot;
+        overlay.m_duration = 1f;
+        return rankings.AddComponent<UI_Btn_Rankings_Pat>();
     }
+
+    /// <summary>The rankings panel (the results root in the leaderboard category) and its menu button.</summary>
+    private static void RankingsPanel(UI_Results results, UI_Btn_Rankings_Pat open)
+    {
+        GameObject root = results.m_root ?? (results.m_root = Child(results.gameObject, "Root", false));
+        TweenPosition background = SlideTween(root, Vector3.zero, Vector3.zero, 0.5f);
+        background.eventReceiver = results.gameObject;
+        GameObject menuButton = MessageButton(root, "ButtonMenu", "menu", results.gameObject, "BtnClicked_Menu");
+        UI_Btn_Menu_pat toMenu = menuButton.AddComponent<UI_Btn_Menu_pat>();
+        toMenu.m_tweenBG = background;
+        toMenu.m_pScript = menuButton.GetComponent<UIButtonMessage>();
+        open.m_tweenBG = background;
+        open.m_pScript = toMenu.m_pScript;
+        UI_Results_Pat place = root.AddComponent<UI_Results_Pat>();
+        place.m_mainTween = background;
+        place.m_buttonMenu = menuButton;
+        root.AddComponent<UI_Rankings_HideOtherUI>();
+    }
+
+    // ----- Widgets ----------------------------------------------------------------------------------
 
     private static UILabel TextLabel(GameObject parent, string name, string text, bool active)
     {

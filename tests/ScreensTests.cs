@@ -153,6 +153,38 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void SmallWidgetsRunOnTheirScreens()
+    {
+        ToMenu();
+        Host.Press("TopBar", "BtnClicked_Options");
+        Host.Frames(10);
+        Assert.NotEqual(0f, Host.Find("m_gear_T_LG").transform.eulerAngles.z);
+        Assert.Equal(200f, Options.m_sliderMusic.GetComponent<UI_SliderFill_Pat>().m_fill.transform.localScale.x);
+        Host.Press("OptionsBack");
+        Assert.True(AudioController.IsPlaying("Menu Back"));
+        Host.Frames(40);
+        Host.Press("DebugFPS");
+        Assert.True(Shown("FPS"));
+        Host.Press("DebugClose");
+        Host.Frames(2);
+        Assert.False(Shown("DebugButtons"));
+        Host.Press("ButtonRankings");
+        Host.Frames(40);
+        Assert.True(Objects.Results.m_root.activeInHierarchy);
+        Host.Press("ButtonMenu");
+        Host.Frames(40);
+        Assert.False(Objects.Results.m_root.activeInHierarchy);
+        Assert.True(Shown("ButtonPlay"));
+        SharedData.SetActiveUI(Host.Find("ScreenshotMode"), true);
+        Host.Frames(70);
+        Assert.False(Shown("ScreenshotHint"));
+        Host.Press("TopBar", "BtnClicked_TransferGems");
+        Host.Frames(20);
+        Assert.Equal(Vector3.one, Host.Find("PopupError").transform.localScale);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void AppResumeInARunCountsDownUnlessOptionsOrLoginAreOpen()
     {
         ToMenu();
