@@ -72,7 +72,7 @@ public static partial class Scenes
         AnimalObject animal = Add<AnimalObject>(player, "Animal");
         animal.offsetBase = Child(animal.gameObject, "OffsetBase").transform;
         foreach (DataHolder_Shop.ShopData item in shop.m_shopData)
-            if (item.m_animalSpeciesDef != null && !animal.m_speciesDefs.Contains(item.m_animalSpeciesDef))
+            if (!string.IsNullOrEmpty(item.m_animalSpeciesDef.defID) && !animal.m_speciesDefs.Contains(item.m_animalSpeciesDef))
                 animal.m_speciesDefs.Add(item.m_animalSpeciesDef);
         return animal;
     }

@@ -85,7 +85,7 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 
-        public Shader shader;
+        public Shader shader = new Shader();
         public Texture mainTexture;
 
         public Material() { }
