@@ -8,6 +8,9 @@ using UnityEngine;
 
 public static class Host
 {
+    /// <summary>The game server MobileConnect posts to: the stand-in on this machine, never the game's own.</summary>
+    public static string Gateway = "http://127.0.0.1:8400/";
+
     /// <summary>Starts the player afresh with its data in that folder: the first scene is built.</summary>
     public static void Start(string dataFolder)
     {
@@ -15,6 +18,7 @@ public static class Host
         Engine.Reset();
         Application.persistentDataPath = dataFolder;
         PlayerPrefs.Reload();
+        MobileConnect.prodGatewayURL = Gateway;
         Engine.SceneBuilder = Scenes.Build;
         Engine.LoadLevelNow(Scenes.First);
     }
@@ -44,11 +48,12 @@ public static class Host
             .Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
     }
 
-    /// <summary>What NGUI does when a button is touched: OnClick, or the named handler.</summary>
+    /// <summary>What NGUI does when a button is touched: OnSelect(true) and OnClick, or the named handler.</summary>
     public static bool Press(string name, string method = null)
     {
         GameObject go = Find(name);
         if (go == null) { Debug.Log("No object " + name); return false; }
+        if (method == null) go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage(method ?? "OnClick", SendMessageOptions.DontRequireReceiver);
         Engine.Frame();
         return true;

@@ -12,6 +12,7 @@ public static class Program
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--gateway") Host.Gateway = args[++i];
         }
         Host.Start(data);
         string line;

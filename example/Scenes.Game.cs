@@ -39,6 +39,7 @@ public static partial class Scenes
         om.Results = Add<UI_Results>(ui, "Results");
         om.Results.m_prefabLeaderboardFriend = Prefab<UI_LeaderboardFriend>("LeaderboardFriend");
         om.Results.Summary = Add<UI_Summary>(om.Results.gameObject, "Summary");
+        Online(om);
     }
 
     private static void LoadData(ObjectManager om)

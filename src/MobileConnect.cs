@@ -20,7 +20,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 	string gatewayURL;
 
 	string devGatewayURL = "http://203.0.113.38:80";
-	string prodGatewayURL = "http://gateway.example";
+	public static string prodGatewayURL = "http://gateway.example";
 
 	string clientVersion = "1.0";
 

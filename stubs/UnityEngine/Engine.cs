@@ -24,7 +24,11 @@ namespace UnityEngine
         /// <summary>Clears the scene, the queues, time and input: a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_objects.ToArray()) go.m_destroyed = true;
+            foreach (GameObject go in s_objects.ToArray())
+            {
+                go.m_destroyed = true;
+                foreach (Component c in go.m_components) c.m_destroyed = true;
+            }
             s_objects.Clear();
             s_destroyQueue.Clear();
             s_pendingLevel = null;
@@ -240,9 +244,10 @@ namespace UnityEngine
 
         // ----- The frame -------------------------------------------------------------------------
 
-        /// <summary>Runs one frame of Time.deltaTime.</summary>
+        /// <summary>Runs one frame of Time.deltaTime; in real time while a WWW is on its way, as on a phone.</summary>
         public static void Frame()
         {
+            if (WWW.s_inFlight > 0) System.Threading.Thread.Sleep(1000 / 60);
             Time.Advance();
             bool startedAny = true;
             while (startedAny)

@@ -1,9 +1,11 @@
 // Stand-in for UnityEngine.WWW and WWWForm: a real HTTP POST of the form's fields; a coroutine that
-// yields the WWW resumes once the reply (text) or the failure (error) is in.
+// yields the WWW resumes once the reply (text) or the failure (error) is in. While one is on its
+// way the player loop keeps real time (Engine.Frame).
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -21,6 +23,7 @@ namespace UnityEngine
     {
         private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private readonly Task m_task;
+        internal static int s_inFlight;
 
         public string url { get; private set; }
         public string text { get; private set; }
@@ -30,6 +33,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
+            Interlocked.Increment(ref s_inFlight);
             m_task = Post(url, form);
         }
 
@@ -45,6 +49,10 @@ namespace UnityEngine
             {
                 text = string.Empty;
                 error = e.Message;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref s_inFlight);
             }
         }
 

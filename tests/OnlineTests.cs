@@ -1,0 +1,81 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The online account (J22-J27) against the game server stand-in on a free loopback port.</summary>
+public class OnlineTests : GameTest, IDisposable
+{
+    private readonly GatewayServer m_server = GatewayServer.Start(0, "--account", "ann:secret", "--account", "bob:pass", "--buddy", "ann:bob");
+
+    public OnlineTests() { MobileConnect.prodGatewayURL = Host.Gateway = m_server.Url; }
+
+    public void Dispose() { m_server.Stop(); }
+
+    /// <summary>Types the name and password into the login popup and logs in; a reply keeps frames in real time.</summary>
+    private static void LogIn(string name, string password)
+    {
+        Host.Press("TopBar", "BtnClicked_AJLogin");
+        Host.Press("m_fensaRioName");
+        Host.Run("type " + name);
+        Host.Press("m_fensaRioPassword");
+        Host.Run("type " + password);
+        Host.Press("TopBar", "BtnClicked_AJLoginServer");
+        Host.Frames(120);
+    }
+
+    [Fact]
+    public void LoginWithTheTypedNameLogsInAgainAtTheNextStartUntilLogout()
+    {
+        ToMenu();
+        LogIn("ann", "secret");
+        Assert.True(Core.FensaRioManager.IsLoggedIn);
+        Assert.False(Objects.TopBar.m_popupLogin.activeSelf);
+        Assert.Contains("m_loggedInName: ann", Host.Show());
+        Host.Stop();
+        Host.Start(DataFolder);
+        ToMenu();
+        Host.Frames(60);
+        Assert.True(Core.FensaRioManager.IsLoggedIn);
+        Host.Press("TopBar", "BtnClicked_AJLogout");
+        Assert.False(Core.FensaRioManager.IsLoggedIn);
+        Assert.Equal("", Core.StatManager.GetFensaRioLoginName());
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    // ----- Rules the jobs rest on -------------------------------------------------------------------
+
+    [Fact]
+    public void AWrongPasswordShowsTheLoginError()
+    {
+        ToMenu();
+        LogIn("ann", "wrong");
+        Assert.False(Core.FensaRioManager.IsLoggedIn);
+        Assert.Contains("m_locError: errorlogin", Host.Show());
+    }
+
+    [Theory]
+    [InlineData(2, "Out of Date")]
+    [InlineData(403, "Error 403")]
+    [InlineData(500, "Error 500")]
+    public void ServerErrorNumbersShowTheirPopups(int number, string title)
+    {
+        ToMenu();
+        m_server.Error = number;
+        LogIn("ann", "secret");
+        Assert.Contains("m_locErrorTitle: " + title, Host.Show());
+        Assert.Equal(number != 403, Core.FensaRioManager.IsLoggedIn);
+    }
+
+    [Fact]
+    public void WithTheServerStoppedTheLoginTimesOutAfterTwentySeconds()
+    {
+        ToMenu();
+        m_server.Stop();
+        LogIn("ann", "secret");
+        Host.Frames(1050);
+        Assert.Contains("m_locTalking: talkinglogin", Host.Show());
+        Host.Frames(40);
+        Assert.Contains("m_locError: errortimeout", Host.Show());
+        Assert.False(Core.FensaRioManager.LoggingIn);
+    }
+}
