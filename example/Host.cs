@@ -85,8 +85,9 @@ public static class Host
             case "tilt": Input.acceleration = new Vector3(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), 0f, 0f); break;
             case "key": if (arg == "escape") { Input.PressKey(KeyCode.Escape); Engine.Frame(); } break;
             case "press":
-                string[] p = arg.Split(' ');
-                Press(p[0], p.Length > 1 ? p[1] : null);
+                int cut = arg.LastIndexOf(' '); // an object name may hold spaces ("Friend: 0")
+                if (Find(arg) != null || cut < 0) Press(arg);
+                else Press(arg.Substring(0, cut), arg.Substring(cut + 1));
                 break;
             case "type": TouchScreenKeyboard.Type(arg); Engine.Frame(); break;
             case "pause": Engine.SendToAll("OnApplicationPause", true); Engine.Frame(); break;

@@ -1,5 +1,5 @@
 // The online account's parts of the "Game" scene: the top bar's login popup with its two inputs,
-// the error and working popups with their texts.
+// the error and working popups with their texts; the menu's rankings tab.
 using UnityEngine;
 
 public static partial class Scenes
@@ -15,6 +15,9 @@ public static partial class Scenes
         bar.m_locError = Text(bar.m_popupError, "m_locError");
         bar.m_popupTalking = Child(bar.gameObject, "m_popupTalking", false);
         bar.m_locTalking = Text(bar.m_popupTalking, "m_locTalking");
+
+        // The menu's rankings tab opens the results' boards.
+        Add<UI_ShopCategory>(om.Menu.m_root, "Rankings").m_category = DataHolder_Shop.EShopCategory.LEADERBOARDS;
     }
 
     private static UIInput TypedInput(GameObject parent, string name)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +41,35 @@ public class OnlineTests : GameTest, IDisposable
         Assert.False(Core.FensaRioManager.IsLoggedIn);
         Assert.Equal("", Core.StatManager.GetFensaRioLoginName());
         Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void BoardsShowTheLocalRowsTheBuddiesAndTheWorldAndARowsDetails()
+    {
+        GatewayServer.Account bob = m_server.Find("bob");
+        bob.HasScore = true;
+        bob.Best = 900;
+        bob.Counts[5] = 2; // rockets
+        ToMenu();
+        Host.Press("Rankings", "BtnClicked_Category");
+        Host.Press("Results", "BtnClicked_AJ");
+        Assert.True(Objects.Results.m_notLoggedIn.activeSelf);
+        LogIn("ann", "secret");
+        Host.Press("Results", "BtnClicked_Buddies");
+        Host.Frames(60);
+        Assert.Equal(new[] { "bob", "ann", "" }, Rows(3));
+        Host.Press("Results", "BtnClicked_AJ");
+        Host.Frames(60);
+        Assert.Equal(new[] { "bob", "" }, Rows(2));
+        Host.Run("press Friend: 0 BtnClicked");
+        Assert.Equal("2", Objects.Results.m_friendDetails.m_labelRocketAmount.text);
+        Host.Press("Results", "BtnClicked_Local");
+        Assert.Equal(Core.StatManager.LocalLeaderboardPlayers[0].m_name, Rows(1)[0]);
+    }
+
+    private static string[] Rows(int count)
+    {
+        return Objects.Results.m_leaderboardFriends.Take(count).Select(row => row.m_labelName.text).ToArray();
     }
 
     // ----- Rules the jobs rest on -------------------------------------------------------------------
