@@ -67,6 +67,33 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(Core.StatManager.LocalLeaderboardPlayers[0].m_name, Rows(1)[0]);
     }
 
+    [Fact]
+    public void ARunsScoreGoesToTheServerAndABestMadeLoggedOutGoesAfterTheNextLogin()
+    {
+        GatewayServer.Account ann = m_server.Find("ann");
+        ToMenu();
+        LogIn("ann", "secret");
+        EndRun(1000, 2);
+        Assert.Equal(1000, ann.Best);
+        Assert.Equal(2, ann.Counts[5]);
+        Host.Press("TopBar", "BtnClicked_AJLogout");
+        EndRun(1500, 1);
+        Assert.Equal(1000, ann.Best);
+        LogIn("ann", "secret");
+        Assert.Equal(1500, ann.Best);
+        Assert.Equal(3, ann.Counts[5]);
+        Assert.Equal(0, (int)Core.StatManager.GetHighestScore());
+    }
+
+    /// <summary>The end of a run as the results screen saves it: height, rockets used, Actor_Player.SaveStats.</summary>
+    private static void EndRun(int height, int rockets)
+    {
+        Objects.LevelManager.HeightGainedInt = height;
+        for (int i = 0; i < rockets; i++) Objects.Player.AddRockets();
+        Objects.Player.SaveStats();
+        Host.Frames(60);
+    }
+
     private static string[] Rows(int count)
     {
         return Objects.Results.m_leaderboardFriends.Take(count).Select(row => row.m_labelName.text).ToArray();
