@@ -94,6 +94,27 @@ public class OnlineTests : GameTest, IDisposable
         Host.Frames(60);
     }
 
+    [Fact]
+    public void GemsMoveToTheAccountAndASecondTransferInsideTheWaitShowsTheWaitTime()
+    {
+        m_server.Clock = () => 1000000;
+        ToMenu();
+        LogIn("ann", "secret");
+        for (int i = 0; i < 11; i++) Host.Press("Menu", "Debug_AddGems");
+        Host.Press("TopBar", "BtnClicked_TransferGems");
+        Assert.Contains("m_gemTransferAmount: 11,000", Host.Show());
+        Host.Press("TopBar", "BtnClicked_TransferGemsYes");
+        Host.Frames(60);
+        Assert.Equal(10000, m_server.Find("ann").Gems);
+        Assert.Contains("m_labelGems: 1,000", Host.Show());
+        Assert.Contains("m_locErrorTitle: Success", Host.Show());
+        Host.Press("TopBar", "BtnClicked_TransferGems");
+        Host.Press("TopBar", "BtnClicked_TransferGemsYes");
+        Host.Frames(60);
+        Assert.Contains("m_locError: Next Gem transfer available in 1 day ", Host.Show());
+        Assert.Equal(1000, (int)Core.StatManager.GetGems());
+    }
+
     private static string[] Rows(int count)
     {
         return Objects.Results.m_leaderboardFriends.Take(count).Select(row => row.m_labelName.text).ToArray();
