@@ -115,6 +115,33 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(1000, (int)Core.StatManager.GetGems());
     }
 
+    [Fact]
+    public void Height1000UnlocksTheJoeyTheAccountGetsItAndAnotherFromThisDeviceCosts5000Gems()
+    {
+        ToMenu();
+        LogIn("ann", "secret");
+        Objects.LevelManager.HeightGainedInt = 1000;
+        Host.Press("Summary", "BtnClicked_SummaryFinish");
+        Host.Frames(1);
+        Assert.True(Objects.TopBar.m_popupJoeyUnlocked.activeSelf);
+        Host.Press("TopBar", "BtnClicked_JoeyUnlocked_Closed");
+        Host.Frames(120);
+        Assert.True(Objects.TopBar.m_popupJoeyTransferred.activeSelf);
+        Assert.True(m_server.Find("ann").HasJoey);
+        Host.Press("TopBar", "BtnClicked_JoeyTransfered_Closed");
+        Host.Press("TopBar", "BtnClicked_AJLogout");
+        LogIn("bob", "pass");
+        m_server.JoeyWaitSeconds = 0;
+        for (int i = 0; i < 5; i++) Host.Press("Menu", "Debug_AddGems");
+        Host.Press("TopBar", "BtnClicked_TransferJoey");
+        Host.Frames(60);
+        Assert.True(Objects.TopBar.m_popupJoeyTransferredDevice.activeSelf);
+        Host.Press("TopBar", "BtnClicked_SendAnotherJoeyYes");
+        Host.Frames(60);
+        Assert.True(m_server.Find("bob").HasJoey);
+        Assert.Equal(0, (int)Core.StatManager.GetGems());
+    }
+
     private static string[] Rows(int count)
     {
         return Objects.Results.m_leaderboardFriends.Take(count).Select(row => row.m_labelName.text).ToArray();
