@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>The online account (J22-J27) against the game server stand-in on a free loopback port.</summary>
 public class OnlineTests : GameTest, IDisposable
 {
-    private readonly GatewayServer m_server = GatewayServer.Start(0, "--account", "ann:secret", "--account", "bob:pass", "--buddy", "ann:bob");
+    private readonly GatewayServer m_server = GatewayServer.Start(0, "--account", "ann:secret", "--account", "bob:pass", "--buddy", "ann:bob", "--account", "a&b=c:p=w&d");
 
     public OnlineTests() { MobileConnect.prodGatewayURL = Host.Gateway = m_server.Url; }
 
@@ -142,6 +142,19 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(0, (int)Core.StatManager.GetGems());
     }
 
+    [Fact]
+    public void AnalyticsEventsAndTheRunsSessionReachThePublisherServices()
+    {
+        ToMenu();
+        LogIn("ann", "secret");
+        EndRun(120, 0);
+        string player = "SetPlayerIdentifier " + m_server.Find("ann").Id;
+        Assert.Contains("TrackEvent /settings/ loginsuccess", AnalyticsControl.instance.Received);
+        Assert.Contains(player, AnalyticsControl.instance.Received);
+        Assert.Contains(player, MetricsControl.instance.Received);
+        Assert.Contains("LogSession score=120 seconds=0 height=120 gems=0 modeOfDeath=0", MetricsControl.instance.Received);
+    }
+
     private static string[] Rows(int count)
     {
         return Objects.Results.m_leaderboardFriends.Take(count).Select(row => row.m_labelName.text).ToArray();
@@ -158,6 +171,19 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Contains("m_locError: errorlogin", Host.Show());
     }
 
+    [Fact]
+    public void ANameWithAmpersandAndEqualsComesBackWholeInTheReplyEnvelope()
+    {
+        ToMenu();
+        LogIn("a&b=c", "p=w&d");
+        EndRun(300, 0);
+        Host.Press("Rankings", "BtnClicked_Category");
+        Host.Press("Results", "BtnClicked_AJ");
+        Host.Frames(60);
+        Assert.Equal(new[] { "a&b=c", "" }, Rows(2));
+        Assert.Equal("300", Objects.Results.m_leaderboardFriends[0].m_labelScore.text);
+    }
+
     [Theory]
     [InlineData(2, "Out of Date")]
     [InlineData(403, "Error 403")]
@@ -169,6 +195,23 @@ public class OnlineTests : GameTest, IDisposable
         LogIn("ann", "secret");
         Assert.Contains("m_locErrorTitle: " + title, Host.Show());
         Assert.Equal(number != 403, Core.FensaRioManager.IsLoggedIn);
+    }
+
+    [Fact]
+    public void WithoutAConnectionTheRequestsShowTheirPopups()
+    {
+        ToMenu();
+        LogIn("ann", "secret");
+        m_server.Stop();
+        Host.Press("Results", "BtnClicked_Buddies");
+        Host.Frames(60);
+        Assert.Contains("m_locError: Unable to connect to FensaRio.com servers", Host.Show());
+        Host.Press("TopBar", "BtnClicked_AJLogout");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Host.Frames(1);
+        Host.Press("TopBar", "BtnClicked_AJLogin");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Assert.Contains("m_locError: errorinternet", Host.Show());
     }
 
     [Fact]
