@@ -35,23 +35,41 @@ public static class Host
         Engine.Frame();
     }
 
-    /// <summary>The first active object of that name in the scene.</summary>
+    /// <summary>The first active object of that name ("parent/name" for one under that parent) in the scene.</summary>
     public static GameObject Find(string name)
     {
-        return Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
-            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy)
-            ?? Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
-            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        int cut = name.LastIndexOf('/');
+        GameObject[] named = Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
+            .Where(g => g.name == name.Substring(cut + 1) && (cut < 0 || g.transform.parent?.name == name.Substring(0, cut))).ToArray();
+        return named.FirstOrDefault(g => g.activeInHierarchy) ?? named.FirstOrDefault();
     }
 
-    /// <summary>What NGUI does when a button is touched: OnClick, or the named handler.</summary>
+    /// <summary>What NGUI does when a button is touched: OnSelect(true) and OnClick, or the named handler.</summary>
     public static bool Press(string name, string method = null)
     {
         GameObject go = Find(name);
         if (go == null) { Debug.Log("No object " + name); return false; }
+        if (method == null) go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage(method ?? "OnClick", SendMessageOptions.DontRequireReceiver);
         Engine.Frame();
         return true;
+    }
+
+    /// <summary>A finger put on that object (OnPress), moved dx pixels over a third of a second and lifted; dx 0 is a poke.</summary>
+    public static void Drag(string name, float dx)
+    {
+        GameObject go = Find(name);
+        Input.SetMouse(true);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        Engine.Frame();
+        for (int i = 0; i < 20 && dx != 0f; i++)
+        {
+            Input.mousePosition += new Vector3(dx / 20f, 0f, 0f);
+            Engine.Frame();
+        }
+        Input.SetMouse(false);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        Engine.Frame();
     }
 
     /// <summary>The screen as text: the active labels and sprites.</summary>
@@ -80,8 +98,13 @@ public static class Host
             case "tilt": Input.acceleration = new Vector3(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), 0f, 0f); break;
             case "key": if (arg == "escape") { Input.PressKey(KeyCode.Escape); Engine.Frame(); } break;
             case "press":
-                string[] p = arg.Split(' ');
-                Press(p[0], p.Length > 1 ? p[1] : null);
+                int cut = arg.LastIndexOf(' ');
+                if (Find(arg) == null && cut > 0) Press(arg.Substring(0, cut), arg.Substring(cut + 1));
+                else Press(arg);
+                break;
+            case "drag":
+                int space = arg.LastIndexOf(' ');
+                Drag(arg.Substring(0, space), float.Parse(arg.Substring(space + 1), System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "type": TouchScreenKeyboard.Type(arg); Engine.Frame(); break;
             case "pause": Engine.SendToAll("OnApplicationPause", true); Engine.Frame(); break;

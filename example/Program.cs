@@ -1,6 +1,6 @@
 // The start: `dotnet run --project example [--data FOLDER] [--gateway URL]`, then commands on
-// standard input (frames N, tap, tilt X, key escape, press OBJECT [METHOD], type TEXT, pause, resume,
-// show, quit). The game's Debug output is printed.
+// standard input (frames N, tap, tilt X, key escape, press OBJECT [METHOD], drag OBJECT DX, type TEXT,
+// pause, resume, show, quit). The game's Debug output is printed.
 using System;
 using System.IO;
 

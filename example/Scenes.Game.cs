@@ -33,12 +33,12 @@ public static partial class Scenes
         om.HUD = Add<UI_Hud>(ui, "HUD");
         om.HUD.m_friendScorePrefab = Prefab<UI_FriendScore>("FriendScore");
         om.Menu = Add<UI_Menu>(ui, "Menu");
-        Menu(om.Menu);
         om.Toast = Add<UI_Toast>(ui, "Toast");
         om.TopBar = Add<UI_TopBar>(ui, "TopBar");
         om.Results = Add<UI_Results>(ui, "Results");
         om.Results.m_prefabLeaderboardFriend = Prefab<UI_LeaderboardFriend>("LeaderboardFriend");
         om.Results.Summary = Add<UI_Summary>(om.Results.gameObject, "Summary");
+        Menu(om);
     }
 
     private static void LoadData(ObjectManager om)
@@ -75,23 +75,5 @@ public static partial class Scenes
             if (item.m_animalSpeciesDef != null && !animal.m_speciesDefs.Contains(item.m_animalSpeciesDef))
                 animal.m_speciesDefs.Add(item.m_animalSpeciesDef);
         return animal;
-    }
-
-    private static void Menu(UI_Menu menu)
-    {
-        menu.m_root = Child(menu.gameObject, "Root");
-        menu.m_prefabPurchaseable = Prefab<UI_ShopPurchaseable>("Purchaseable");
-        menu.m_prefabColorPicker = ColorPicker();
-        menu.m_nonePrefab = Prefab<UI_None>("None");
-    }
-
-    /// <summary>A colour tile: three pen blobs, one shown at random.</summary>
-    private static GameObject ColorPicker()
-    {
-        GameObject prefab = Prefab<UI_ColorPicker>("ColorPicker");
-        UI_ColorPicker picker = prefab.GetComponent<UI_ColorPicker>();
-        picker.m_blobList.AddRange(new[] { picker.m_blob1, picker.m_blob2, picker.m_blob3 });
-        foreach (GameObject blob in picker.m_blobList) picker.m_blobSpriteList.Add(blob.AddComponent<UISprite>());
-        return prefab;
     }
 }

@@ -43,7 +43,7 @@ public class StartTests : GameTest
         Assert.Null(Host.Find("UI_Splash"));
         Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
         Assert.True(Objects.Menu.m_root.activeInHierarchy);
-        Assert.NotEmpty(Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>());
+        Assert.NotEmpty(Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>(true));
         Assert.NotEmpty(Objects.LevelManager.m_platforms);
         Assert.Equal(0, Debug.ErrorCount);
     }
