@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class NGUI_CenterOnChild : MonoBehaviour
 {
-	public GameObject centeredObject;
+	public GameObject centeredObject { get; private set; }
 
 	// Each frame an animated move covers deltaTime times this of the distance left.
 	private static float m_springStrength = 8f;

@@ -801,8 +801,8 @@ public class UI_Menu : UI
         }
         else if (IsClothingHead)
         {
-            // The accessory helpers take MAIN or SECONDARY here but never read that argument. They
-            // pick the slot from the previewed item's attach point instead.
+            // The accessory helpers take MAIN or SECONDARY here for the colour they save. They pick
+            // the slot from the previewed item's attach point.
             this.m_accessoryHeadCenteredPickerL = this.AccessoryColorPicker(this.m_uiAccessoryHeadCenterOnChildL, this.m_accessoryHeadCenteredPickerL, StatManager.EColors.MAIN);
             this.m_accessoryHeadCenteredPickerR = this.AccessoryColorPicker(this.m_uiAccessoryHeadCenterOnChildR, this.m_accessoryHeadCenteredPickerR, StatManager.EColors.SECONDARY);
         }
@@ -1058,6 +1058,7 @@ public class UI_Menu : UI
             {
                 ColorPicker.TweenBlob();
                 UIColorPickerRetVal = ColorPicker;
+                this.PickColor(ColorPicker, InAvatarEnum == StatManager.EColors.PATTERN ? this.m_itemPreviewed.ShopData : null, InAvatarEnum);
             }
         }
         else if (InAvatarEnum == StatManager.EColors.MAIN)
@@ -1092,6 +1093,19 @@ public class UI_Menu : UI
     }
 
     /// <summary>
+    /// A picker newly centred is the picked colour: its index, the number in its name, is saved for
+    /// the item and slot, and the saved colours of that slot are applied again. An eye or pattern
+    /// colour belongs to the eye or pattern previewed, so InitColor reads that one's colour.
+    /// </summary>
+    private void PickColor(UI_ColorPicker InColorPicker, DataHolder_Shop.ShopData InShopData, StatManager.EColors InColorEnum)
+    {
+        Core.StatManager.SaveColor(int.Parse(InColorPicker.name.Substring("Color: ".Length)), InShopData, InColorEnum);
+        this.m_eyeData = InColorEnum == StatManager.EColors.EYE ? InShopData : this.m_eyeData;
+        this.m_patternData = InColorEnum == StatManager.EColors.PATTERN ? InShopData : this.m_patternData;
+        this.InitColor(InColorEnum);
+    }
+
+    /// <summary>
     /// This works the same way as AvatarColorPicker, except that the blob is tweened after the new
     /// picker is recorded. Centring waits until an eye is previewed.
     /// </summary>
@@ -1108,6 +1122,7 @@ public class UI_Menu : UI
             {
                 UIColorPickerRetVal = ColorPicker;
                 ColorPicker.TweenBlob();
+                this.PickColor(ColorPicker, this.m_itemPreviewed.ShopData, StatManager.EColors.EYE);
             }
         }
         else if (this.m_itemPreviewed != null)
@@ -1139,6 +1154,7 @@ public class UI_Menu : UI
             {
                 ColorPicker.TweenBlob();
                 UIColorPickerRetVal = ColorPicker;
+                this.PickColor(ColorPicker, this.m_itemPreviewed.ShopData, InAccEnum == StatManager.EColors.MAIN ? StatManager.EColors.ACCESSORY_MAIN : StatManager.EColors.ACCESSORY_SECONDARY);
             }
         }
         else if (this.m_itemPreviewed != null)

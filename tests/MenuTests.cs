@@ -69,6 +69,24 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void PickedColoursAreSavedAppliedAndComeBack()
+    {
+        Run("press Avatar BtnClicked_Category", "press Color BtnClicked_Customize", "press AvatarLColors/Color: 3 BtnClicked_ColorPicker");
+        Core.StatManager.ExternalAddGems(400);
+        Run("press Back", "press Avatar BtnClicked_Category", "press Eyes BtnClicked_Customize", "press 1 BtnClicked", "press 1 BtnClicked_Buy",
+            "press EyeLColors/Color: 2 BtnClicked_ColorPicker", "press Back", "press Pattern BtnClicked_Customize", "press 1 BtnClicked",
+            "press 1 BtnClicked_Buy");
+        Assert.Equal(Objects.DataHolderColor.m_eyeColors[2], Host.Find("Eye_L").GetComponent<Renderer>().material.GetColor("_RedColor"));
+        Assert.Equal(0, Debug.ErrorCount);
+        Restart();
+        Material body = Host.Find("Body_Kangaroo").GetComponent<Renderer>().material;
+        Assert.Equal(Objects.DataHolderColor.m_avatarColors1[3], body.GetColor("_RedColor"));
+        Assert.Equal(Objects.DataHolderColor.m_patternColors[1], body.GetColor("_BlueColor"));
+        Assert.Equal(Item(31).m_animalSpeciesPatternResource.texture, body.GetTexture("_PatternTex"));
+        Assert.Equal(Objects.DataHolderColor.m_eyeColors[2], Host.Find("Eye_L").GetComponent<Renderer>().material.GetColor("_RedColor"));
+    }
+
+    [Fact]
     public void TheTypedNameIsSaved()
     {
         Run("press Name", "type Skippy");
@@ -144,5 +162,17 @@ public class MenuTests : GameTest
         Assert.False(Core.StatManager.ExternalGetShopDataIsEquipped(Item(1)));
         Assert.True(Core.StatManager.ExternalGetShopDataIsEquipped(Item(2)));
         Assert.True(Core.StatManager.ExternalGetShopDataIsEquipped(Item(3)));
+    }
+
+    [Fact]
+    public void AColourIsKeptPerItem()
+    {
+        Core.StatManager.ExternalAddGems(500);
+        Run("press Clothing BtnClicked_Category", "press Hats BtnClicked_Location", "press 0 BtnClicked", "press HeadLColors/Color: 3 BtnClicked_ColorPicker",
+            "press 500 BtnClicked", "press 500 BtnClicked_Buy", "press HeadRColors/Color: 0 BtnClicked_ColorPicker");
+        Assert.Equal(3, Core.StatManager.GetColor(Item(1), StatManager.EColors.ACCESSORY_MAIN));
+        Assert.Equal(2, Core.StatManager.GetColor(Item(2), StatManager.EColors.ACCESSORY_MAIN));
+        Assert.Equal(0, Core.StatManager.GetColor(Item(2), StatManager.EColors.ACCESSORY_SECONDARY));
+        Assert.Equal(Objects.DataHolderColor.m_accessoryColors2[0], Worn("Head", "Crown").GetComponent<Renderer>().material.GetColor("_GreenColor"));
     }
 }
