@@ -1753,8 +1753,8 @@ public class UI_Menu : UI
     }
 
     /// <summary>
-    /// These only run when the slot has a cached accessory. They clear it from the animal and save
-    /// "_none" for that slot.
+    /// These only run when the slot has a cached accessory. They clear it and its shop data from the
+    /// animal, so InitColor skips the slot, and save "_none" for that slot.
     /// </summary>
     public void ResetClothingHead()
     {
@@ -1762,6 +1762,7 @@ public class UI_Menu : UI
         {
             this.ResetAccessory(AnimalAccessoryAttachPoint.Head);
             this.m_accessoryHead = null;
+            this.m_accessoryHeadShopData = null;
             Core.StatManager.ExternalSaveAccessoryAttached("_none", AnimalAccessoryAttachPoint.Head);
         }
     }
@@ -1772,6 +1773,7 @@ public class UI_Menu : UI
         {
             this.ResetAccessory(AnimalAccessoryAttachPoint.Back);
             this.m_accessoryBody = null;
+            this.m_accessoryBodyShopData = null;
             Core.StatManager.ExternalSaveAccessoryAttached("_none", AnimalAccessoryAttachPoint.Back);
         }
     }
@@ -1782,6 +1784,7 @@ public class UI_Menu : UI
         {
             this.ResetAccessory(AnimalAccessoryAttachPoint.Feet);
             this.m_accessoryFeet = null;
+            this.m_accessoryFeetShopData = null;
             Core.StatManager.ExternalSaveAccessoryAttached("_none", AnimalAccessoryAttachPoint.Feet);
         }
     }

@@ -69,6 +69,29 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ClothingGoesOnItsAttachPointAndTheNoneTileTakesItOff()
+    {
+        Run("press Clothing BtnClicked_Category", "press Shoes BtnClicked_Location", "press 0 BtnClicked");
+        Assert.Null(Worn("Feet_L", "Sneakers_L"));
+        Core.StatManager.ExternalAddGems(200);
+        Run("press 200 BtnClicked", "press 200 BtnClicked_Buy");
+        Assert.NotNull(Worn("Feet_L", "Sneakers_L"));
+        Assert.NotNull(Worn("Feet_R", "Sneakers_R"));
+        Run("press -1_none BtnClicked_None", "press Back", "press Hats BtnClicked_Location", "press 0 BtnClicked", "press HeadLColors/Color: 1 BtnClicked_ColorPicker");
+        Assert.Null(Worn("Feet_L", "Sneakers_L"));
+        Assert.Equal(0, Debug.ErrorCount);
+        Restart();
+        Assert.Null(Objects.Player.m_animalObject.GetAttachedAccessoryOnAttachPoint(AnimalAccessoryAttachPoint.Feet));
+        Core.StatManager.ExternalAddGems(100);
+        Run("press Powerups BtnClicked_Category", "press Magnets BtnClicked_Powerup", "press 100 BtnClicked", "press 100 BtnClicked_Buy");
+        Assert.NotNull(Objects.Player.Magnet);
+        Assert.Same(Objects.Player.Magnet.transform.parent, Objects.Player.transform.FindChildByName("Magnet_Attach", false));
+        Run("press -1_none BtnClicked_None");
+        Assert.True(Objects.Player.Magnet == null);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void PickedColoursAreSavedAppliedAndComeBack()
     {
         Run("press Avatar BtnClicked_Category", "press Color BtnClicked_Customize", "press AvatarLColors/Color: 3 BtnClicked_ColorPicker");
