@@ -51,7 +51,7 @@ public class OnlineTests : GameTest, IDisposable
         bob.Best = 900;
         bob.Counts[5] = 2; // rockets
         ToMenu();
-        Host.Press("Rankings", "BtnClicked_Category");
+        Host.Press("Leaderboards", "BtnClicked_Category");
         Host.Press("Results", "BtnClicked_AJ");
         Assert.True(Objects.Results.m_notLoggedIn.activeSelf);
         LogIn("ann", "secret");
@@ -177,7 +177,7 @@ public class OnlineTests : GameTest, IDisposable
         ToMenu();
         LogIn("a&b=c", "p=w&d");
         EndRun(300, 0);
-        Host.Press("Rankings", "BtnClicked_Category");
+        Host.Press("Leaderboards", "BtnClicked_Category");
         Host.Press("Results", "BtnClicked_AJ");
         Host.Frames(60);
         Assert.Equal(new[] { "a&b=c", "" }, Rows(2));
