@@ -1,6 +1,6 @@
 // The start: `dotnet run --project example [--data FOLDER] [--gateway URL]`, then commands on
-// standard input (frames N, tap, drag X1 X2 (a swipe), tilt X, key escape, press OBJECT [METHOD],
-// type TEXT, pause, resume, show, quit). The game's Debug output is printed.
+// standard input (frames N, tap, tilt X, key escape, press OBJECT [METHOD], drag OBJECT DX, type TEXT,
+// pause, resume, show, quit). The game's Debug output is printed.
 using System;
 using System.IO;
 
@@ -12,6 +12,7 @@ public static class Program
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--gateway") Host.Gateway = args[++i];
         }
         Host.Start(data);
         string line;

@@ -1,6 +1,8 @@
-// The screens over the menu and the run (options, tutorial, toasts, popups, the menu's play,
-// rankings and debug buttons, the rankings panel) and the Education scene's book controls, with the
-// small widgets that animate them. Buttons are labels with a UIButtonMessage, so `press NAME` works.
+// The screens over the menu and the run (options, tutorial, toasts, popups, the menu's grid,
+// rankings tab, debug and photo buttons, the rankings panel) and the Education scene's book
+// controls, with the small widgets that animate them. Buttons are labels with a UIButtonMessage,
+// so `press NAME` works.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -145,21 +147,13 @@ public static partial class Scenes
         panel.AddComponent<UITweenAReset>().TweenA = fade;
     }
 
-    /// <summary>Play spins before it calls BtnClicked_Play; the main grid's tiles fly in; a debug panel.</summary>
+    /// <summary>The main grid's tiles fly in; the rankings tab slides its panel in; a debug panel; the
+    /// photo's camera icon slides in with a hint that fades.</summary>
     private static UI_Btn_Rankings_Pat MenuButtons(UI_Menu menu)
     {
-        GameObject play = menu.m_buttonPlay ?? (menu.m_buttonPlay = TextLabel(menu.m_root, "ButtonPlay", "play", true).gameObject);
-        UI_Button_Click_Pat click = play.AddComponent<UI_Button_Click_Pat>();
-        click.m_targetGO = menu.gameObject;
-        click.m_functionName = "BtnClicked_Play";
-        click.m_tweenTime = 0.3f;
-        click.m_rotTween = StillTween<TweenRotation>(play, 0.3f);
-        GameObject grid = menu.m_selectionMain ?? (menu.m_selectionMain = Child(menu.m_root, "SelectionMain"));
-        UI_GridAnimate tiles = grid.AddComponent<UI_GridAnimate>();
+        UI_GridAnimate tiles = menu.m_selectionMain.AddComponent<UI_GridAnimate>();
         tiles.delay = 0.1f;
         tiles.duration = 0.3f;
-        GameObject rankings = MessageButton(grid, "ButtonRankings", "rankings", null, "BtnClicked_Category");
-        rankings.AddComponent<UI_ShopCategory>().m_category = DataHolder_Shop.EShopCategory.LEADERBOARDS;
 
         GameObject debug = Child(menu.m_root, "Debug");
         GameObject buttons = Child(debug, "DebugButtons");
@@ -170,13 +164,16 @@ public static partial class Scenes
         fold.m_rotTween = StillTween<TweenRotation>(buttons, 0.3f);
         fold.m_rotTween.eventReceiver = close;
         TextLabel(buttons, "DebugFPS", "fps", true).gameObject.AddComponent<UI_Debug_FPS_Btn>().m_fps = TextLabel(buttons, "FPS", "60 fps", false).gameObject;
-        // Screenshot mode (what the eye button's camera icon shows): its buttons slide in, a hint fades.
-        GameObject shot = TextLabel(menu.m_root, "ScreenshotMode", "camera", false).gameObject;
-        UIScreenShot_Pat overlay = shot.AddComponent<UIScreenShot_Pat>();
-        overlay.m_screenshotGO = TextLabel(shot, "ScreenshotHint", "tap the camera", true).gameObject;
+
+        GameObject camera = menu.m_eyeball.GetComponent<UI_Button_Eye>().m_cameraIcon;
+        UIScreenShot_Pat overlay = camera.AddComponent<UIScreenShot_Pat>();
+        overlay.m_screenshotGO = TextLabel(camera, "ScreenshotHint", "tap the camera", true).gameObject;
         overlay.m_tweenAlpha = StillTween<TweenAlpha>(overlay.m_screenshotGO, 0f);
-        overlay.m_tweenAlpha.eventReceiver = shot;
+        overlay.m_tweenAlpha.eventReceiver = camera;
         overlay.m_duration = 1f;
+        GameObject rankings = menu.m_selectionMain.GetComponentsInChildren<UI_ShopCategory>(true)
+            .First(tab => tab.m_category == DataHolder_Shop.EShopCategory.LEADERBOARDS).gameObject;
+        rankings.AddComponent<UIButtonMessage>().functionName = "BtnClicked_Category";
         return rankings.AddComponent<UI_Btn_Rankings_Pat>();
     }
 

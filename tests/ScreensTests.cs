@@ -71,7 +71,7 @@ public class ScreensTests : GameTest
     public void FirstPlayShowsTheTutorialAndItsCloseStartsTheRun()
     {
         ToMenu();
-        Host.Press("ButtonPlay");
+        Host.Press("Play");
         Host.Frames(30);
         Assert.True(Shown("Tutorial"));
         Assert.Equal(StatManager.ELocalStateManager.MENU, State);
@@ -91,7 +91,7 @@ public class ScreensTests : GameTest
         Host.Stop();
         Host.Start(DataFolder);
         ToMenu();
-        Host.Press("ButtonPlay");
+        Host.Press("Play");
         Host.Frames(30);
         Assert.False(Shown("Tutorial"));
         Assert.Equal(StatManager.ELocalStateManager.GAMEPLAY, State);
@@ -139,10 +139,10 @@ public class ScreensTests : GameTest
         Assert.True(book.m_book.animation.IsPlaying("TurnPage"));
         Host.Frames(40);
         Assert.True(Shown("MovieButton"));
-        Host.Run("drag 100 400");
+        Host.Run("drag Book 300");
         Host.Frames(30);
         Assert.False(Shown("MovieButton"));
-        Host.Run("drag 400 100");
+        Host.Run("drag Book -300");
         Host.Frames(40);
         Host.Press("MovieButton");
         Assert.Equal("Education.mp4", Handheld.LastMovie);
@@ -168,19 +168,20 @@ public class ScreensTests : GameTest
         Host.Press("DebugClose");
         Host.Frames(2);
         Assert.False(Shown("DebugButtons"));
-        Host.Press("ButtonRankings");
+        Host.Press("Leaderboards");
         Host.Frames(40);
         Assert.True(Objects.Results.m_root.activeInHierarchy);
         Host.Press("ButtonMenu");
         Host.Frames(40);
         Assert.False(Objects.Results.m_root.activeInHierarchy);
-        Assert.True(Shown("ButtonPlay"));
-        SharedData.SetActiveUI(Host.Find("ScreenshotMode"), true);
+        Assert.True(Shown("Play"));
+        Host.Press("Eye");
         Host.Frames(70);
-        Assert.False(Shown("ScreenshotHint"));
+        Assert.True(Shown("Camera") && !Shown("ScreenshotHint"));
+        Host.Press("Close");
         Host.Press("TopBar", "BtnClicked_TransferGems");
         Host.Frames(20);
-        Assert.Equal(Vector3.one, Host.Find("PopupError").transform.localScale);
+        Assert.Equal(Vector3.one, Objects.TopBar.m_popupError.transform.localScale);
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -236,12 +237,12 @@ public class ScreensTests : GameTest
     public void ASwipeTurnsOnlyPastFifteenPercentOfTheWidthAndNotPastTheFirstPage()
     {
         ToEducation();
-        Host.Run("drag 100 500");
+        Host.Run("drag Book 400");
         Host.Frames(30);
-        Host.Run("drag 300 220");
+        Host.Run("drag Book -80");
         Host.Frames(30);
         Assert.False(Shown("ArrowPrior"));
-        Host.Run("drag 300 190");
+        Host.Run("drag Book -110");
         Host.Frames(30);
         Assert.True(Shown("ArrowPrior"));
     }
@@ -250,7 +251,7 @@ public class ScreensTests : GameTest
     public void TutorialPagesStopAtTheFirstAndTheThird()
     {
         ToMenu();
-        Host.Press("ButtonPlay");
+        Host.Press("Play");
         Host.Frames(30);
         UI_Tutorial tutorial = Objects.TopBar.m_tutorial.GetComponent<UI_Tutorial>();
         for (int i = 0; i < 4; i++) Host.Press("Tutorial", "NextClick");
