@@ -6,14 +6,21 @@ using Xunit;
 /// <summary>A run, from the menu's Play to the results.</summary>
 public class RunTests : GameTest
 {
-    public RunTests() { Random.seed = 5; }
-
     private static Actor_Player Player { get { return Objects.Player; } }
 
-    private static void Play()
+    /// <summary>A returning player's Play (the tutorial was seen before); the run's random draws
+    /// start from the seed, whatever the menu drew.</summary>
+    private static void PressPlay(int seed = 5)
+    {
+        Core.StatManager.SetTutorial(true);
+        Random.seed = seed;
+        Host.Press("Menu", "BtnClicked_Play");
+    }
+
+    private static void Play(int seed = 5)
     {
         ToMenu();
-        Host.Press("Menu", "BtnClicked_Play");
+        PressPlay(seed);
         Host.Frames(90);
     }
 
@@ -128,7 +135,7 @@ public class RunTests : GameTest
     {
         ToMenu();
         Host.Press("Menu", "Debug_AddGems");
-        Host.Press("Menu", "BtnClicked_Play");
+        PressPlay();
         Steer(1500);
         Die();
         Host.Press("Revive", "BtnClicked_Revive");
@@ -218,8 +225,7 @@ public class RunTests : GameTest
     [Fact]
     public void EveryPickupGivesItsJumpAndInvincibility()
     {
-        Random.seed = 7;
-        Play();
+        Play(69);
         var pickups = Objects.DataHolderPickup.m_pickups;
         bool[] used = new bool[pickups.Count], jumped = new bool[pickups.Count];
         Steer(3000, () =>
@@ -244,8 +250,7 @@ public class RunTests : GameTest
     [Fact]
     public void EnemiesPortalInShootAndHurtAndLandmarksAppear()
     {
-        Random.seed = 14;
-        Play();
+        Play(36);
         // Past its height a landmark comes in from above; its sound plays once it is in view.
         Steer(900, () => AudioController.IsPlaying("Windmill"));
         Assert.NotNull(Object.FindObjectOfType<PointOfInterest>());
@@ -264,21 +269,26 @@ public class RunTests : GameTest
     [Fact]
     public void BoughtPowerupsAreUsedAtTheStartOfARun()
     {
-        Random.seed = 11;
         ToMenu();
         Host.Press("Menu", "Debug_AddGems");
-        DataHolder_Shop.ShopData[] bought = new[] { 10, 11, 12 }.Select(id =>
+        Host.Press("Powerups", "BtnClicked_Category");
+        Host.Frames(2);
+        DataHolder_Shop.ShopData[] bought = new[] { "Jetpacks", "Magnets", "Shields" }.Select(tab =>
         {
-            UI_ShopPurchaseable tile = Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>().First(p => p.ShopData.m_id == id);
+            Host.Press(tab, "BtnClicked_Powerup");
+            Host.Frames(2);
+            UI_ShopPurchaseable tile = Objects.Menu.GetComponentsInChildren<UI_ShopPurchaseable>().Single();
             tile.SendMessage("BtnClicked");
             tile.SendMessage("BtnClicked_Buy");
-            Host.Frames(1);
+            Host.Press("Back");
+            Host.Frames(2);
             return tile.ShopData;
         }).ToArray();
+        Host.Press("Back");
         Assert.All(bought, b => Assert.Equal(1, (int)Core.StatManager.GetPowerupUses(b)));
 
         // The jetpack replaces the first bounce; each powerup spends its use.
-        Play();
+        Play(31);
         Steer(30);
         Assert.All(bought, b => Assert.Equal(0, (int)Core.StatManager.GetPowerupUses(b)));
         Assert.Equal(Objects.DataHolderPowerups.m_powerupBoosts[0].m_prefabInfo.GetComponent<Powerup_Jetpack>().m_multiplier, (int)Player.CurrentJumpApex);
@@ -321,7 +331,7 @@ public class RunTests : GameTest
         // Passing 100 unlocks the boots: a toast and the unlocked list.
         Host.Frames(30);
         Assert.Equal("icn_boots", Objects.HUD.UnlockedItems.Single().m_spriteName);
-        Assert.Contains("m_spriteR [icn_boots]", Host.Show());
+        Assert.Contains("ToastIconR [icn_boots]", Host.Show());
 
         // Pause freezes the run; coming back counts down 3-2-1 before play goes on.
         Host.Press("HUD", "BtnClicked_Pause");
@@ -333,10 +343,10 @@ public class RunTests : GameTest
         System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
         for (int i = 0; i < 300 && Core.GameManager.GetPaused(); i++)
         {
-            shown.AddRange(Host.Show().Where(l => l.StartsWith("m_labelResumeTime")).Except(shown));
+            shown.AddRange(Host.Show().Where(l => l.StartsWith("ResumeTime")).Except(shown));
             Host.Frames(1);
         }
-        Assert.Equal(new[] { "m_labelResumeTime: 3", "m_labelResumeTime: 2", "m_labelResumeTime: 1" }, shown);
+        Assert.Equal(new[] { "ResumeTime: 3", "ResumeTime: 2", "ResumeTime: 1" }, shown);
         Steer(30);
         Assert.NotEqual(at, Player.transform.position);
     }
@@ -345,7 +355,7 @@ public class RunTests : GameTest
     public void PlatformsAreLandedOnOnlyWhileFallingAndBreakablesBreak()
     {
         ToMenu();
-        Host.Press("Menu", "BtnClicked_Play");
+        PressPlay();
         System.Func<Platform> breakables = () => Objects.LevelManager.m_platforms.First(p => p.m_type == Platform.EPlatformType.BREAKABLE);
         Until(() => Player.Alive && !Player.Falling);
         Platform breakable = breakables();
@@ -356,20 +366,22 @@ public class RunTests : GameTest
         Assert.False(Player.Falling);
         Assert.True(breakable.gameObject.activeInHierarchy);
 
-        // Falling, the player lands on the platform below, bounces, and the breakable one breaks.
+        // Falling, the player lands on the platform below, bounces, and the breakable one breaks:
+        // it leaves its place (the pool may hand it out again at once, higher up).
         Until(() => Player.Falling);
         breakable = breakables();
-        Place(breakable, Player.transform.position + Vector3.down * 0.1f);
+        Vector3 at = Player.transform.position + Vector3.down * 0.1f;
+        Place(breakable, at);
         Host.Frames(5);
         Assert.False(Player.Falling);
-        Assert.False(breakable.gameObject.activeInHierarchy);
+        Assert.False(breakable.gameObject.activeInHierarchy && Vector3.Distance(breakable.transform.position, at) < 1f);
     }
 
     [Fact]
     public void TheRegionIsTheLastOneWhoseStartHeightIsReached()
     {
         ToMenu();
-        Host.Press("Menu", "BtnClicked_Play");
+        PressPlay();
         LevelManager level = Objects.LevelManager;
         level.HeightGainedInt = 299;
         Host.Frames(1);

@@ -26,8 +26,8 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_objects.ToArray())
             {
-                foreach (Component c in go.m_components) c.m_destroyed = true;
                 go.m_destroyed = true;
+                foreach (Component c in go.m_components) c.m_destroyed = true;
             }
             s_objects.Clear();
             s_destroyQueue.Clear();
@@ -244,9 +244,10 @@ namespace UnityEngine
 
         // ----- The frame -------------------------------------------------------------------------
 
-        /// <summary>Runs one frame of Time.deltaTime.</summary>
+        /// <summary>Runs one frame of Time.deltaTime; in real time while a WWW is on its way, as on a phone.</summary>
         public static void Frame()
         {
+            if (WWW.s_inFlight > 0) System.Threading.Thread.Sleep(1000 / 60);
             Time.Advance();
             bool startedAny = true;
             while (startedAny)
