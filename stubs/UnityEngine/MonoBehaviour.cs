@@ -85,8 +85,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
         internal readonly List<KeyValuePair<string, double>> m_invokes = new List<KeyValuePair<string, double>>();
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -159,8 +157,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.Key == methodName); }
 
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.Key == methodName); }
-
         internal void RunInvokes()
         {
             foreach (KeyValuePair<string, double> i in m_invokes.ToArray())
@@ -170,7 +166,5 @@ namespace UnityEngine
                 Engine.Call(this, i.Key);
             }
         }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

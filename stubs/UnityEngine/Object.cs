@@ -23,8 +23,6 @@ namespace UnityEngine
             set { m_name = value ?? string.Empty; }
         }
 
-        public int GetInstanceID() { return m_id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
@@ -46,8 +44,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
 
         public static void Destroy(Object obj, float delay) { Engine.Destroy(obj, delay); }
-
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object obj)
         {
@@ -93,7 +89,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -190,12 +185,6 @@ namespace UnityEngine
             if (value && parentActive && m_inScene) Engine.Activated(this);
         }
 
-        public void SetActiveRecursively(bool value)
-        {
-            foreach (Transform t in m_transform.AllDescendants()) t.gameObject.m_activeSelf = true;
-            SetActive(value);
-        }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -282,7 +271,5 @@ namespace UnityEngine
                 if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 }

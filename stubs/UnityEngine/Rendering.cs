@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
 
@@ -46,17 +45,6 @@ namespace UnityEngine
             float halfWidth = halfHeight * aspect;
             Vector3 local = new Vector3((viewport.x - 0.5f) * 2f * halfWidth, (viewport.y - 0.5f) * 2f * halfHeight, viewport.z);
             return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 world)
-        {
-            Vector3 v = WorldToViewportPoint(world);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 screen)
-        {
-            return ViewportToWorldPoint(new Vector3(screen.x / Screen.width, screen.y / Screen.height, screen.z));
         }
 
         private float HalfHeightAt(float depth)
@@ -102,7 +90,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string property, Color value) { m_colors[property] = value; }
         public Color GetColor(string property) { return m_colors.TryGetValue(property, out Color c) ? c : Color.white; }
-        public bool HasProperty(string property) { return true; }
         public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else m_textures[property] = value; }
         public Texture GetTexture(string property) { return property == "_MainTex" ? mainTexture : m_textures.TryGetValue(property, out Texture t) ? t : null; }
     }
@@ -127,7 +114,6 @@ namespace UnityEngine
         }
 
         public Material[] materials { get { return new[] { material }; } }
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } }
 
         public bool isVisible
         {
@@ -215,13 +201,10 @@ namespace UnityEngine
         [SerializeField] private List<AnimationClip> m_clips = new List<AnimationClip>();
         public AnimationClip clip;
         public WrapMode wrapMode;
-        public bool playAutomatically = true;
 
         public AnimationState this[string name] { get { return State(name); } }
 
         public bool isPlaying { get { return m_states.Any(s => s.m_playing); } }
-
-        public int GetClipCount() { return m_states.Count; }
 
         public IEnumerator GetEnumerator() { return m_states.ToList().GetEnumerator(); }
 
@@ -232,8 +215,6 @@ namespace UnityEngine
             if (s == null) m_states.Add(s = new AnimationState { name = name, wrapMode = c.wrapMode });
             s.clip = c;
         }
-
-        public void RemoveClip(string name) { m_states.RemoveAll(s => s.name == name); }
 
         public AnimationClip GetClip(string name) { return State(name)?.clip; }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         internal static double timeAsDouble { get; private set; }
         public static float time { get { return (float)timeAsDouble; } }
-        public static float realtimeSinceStartup { get { return (float)timeAsDouble; } }
 
         internal static void Advance() { frameCount++; timeAsDouble += FixedDelta; }
 
@@ -119,8 +118,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -193,7 +190,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
