@@ -1,5 +1,6 @@
 // The "Game" scene: the menu and the run share it. The world (player, cameras, level) and the UI
 // (HUD, menu, toast, top bar, results, education) hang off the ObjectManager with the data holders.
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -44,20 +45,11 @@ public static partial class Scenes
         Screens(om);
     }
 
+    /// <summary>Each data holder field from the data file of its class.</summary>
     private static void LoadData(ObjectManager om)
     {
-        om.DataHolderShop = (DataHolder_Shop)Data("DataHolder_Shop");
-        om.DataHolderPlatform = (DataHolder_Platform)Data("DataHolder_Platform");
-        om.DataHolderTile = (DataHolder_Tile)Data("DataHolder_Tile");
-        om.DataHolderColor = (DataHolder_Color)Data("DataHolder_Color");
-        om.DataHolderPickup = (DataHolder_Pickup)Data("DataHolder_Pickup");
-        om.DataHolderEnemy = (DataHolder_Enemy)Data("DataHolder_Enemy");
-        om.DataHolderPOI = (DataHolder_POI)Data("DataHolder_POI");
-        om.DataHolderPowerups = (DataHolder_Powerups)Data("DataHolder_Powerups");
-        om.DataHolderAnimation = (DataHolder_Animation)Data("DataHolder_Animation");
-        om.DataHolderMonkey = (DataHolder_Monkey)Data("DataHolder_Monkey");
-        om.DataHolderGem = (DataHolder_Gem)Data("DataHolder_Gem");
-        om.DataHolderRegion = (DataHolder_Region)Data("DataHolder_Region");
+        foreach (FieldInfo field in typeof(ObjectManager).GetFields())
+            if (typeof(DataHolder).IsAssignableFrom(field.FieldType)) field.SetValue(om, Data(field.FieldType.Name));
     }
 
     /// <summary>A blank prefab carrying one of the game's components, its own references filled.</summary>

@@ -20,18 +20,4 @@ public class TweenAlpha : UITweener
             mWidget.alpha = from * (1f - factor) + to * factor;
         }
     }
-
-    private UIWidget FindWidget()
-    {
-        UIWidget widget = GetComponent<UIWidget>();
-        if (widget == null)
-        {
-            UIWidget[] below = GetComponentsInChildren<UIWidget>(true);
-            if (below.Length > 0)
-            {
-                widget = below[0];
-            }
-        }
-        return widget;
-    }
 }

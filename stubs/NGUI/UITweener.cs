@@ -43,6 +43,21 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
+    /// <summary>The widget a colour or alpha tween drives: on its object, or the first one below it.</summary>
+    protected UIWidget FindWidget()
+    {
+        UIWidget widget = GetComponent<UIWidget>();
+        if (widget == null)
+        {
+            UIWidget[] below = GetComponentsInChildren<UIWidget>(true);
+            if (below.Length > 0)
+            {
+                widget = below[0];
+            }
+        }
+        return widget;
+    }
+
     protected void Start()
     {
         Sample(mFactor, false);

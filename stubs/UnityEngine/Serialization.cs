@@ -126,7 +126,7 @@ namespace UnityEngine
             if (parent != null)
             {
                 parent.m_children.Add(t);
-                typeof(Transform).GetField("m_parent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, parent);
+                t.m_parent = parent;
             }
             t.localPosition = source.transform.localPosition;
             t.localRotation = source.transform.localRotation;

@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        private Transform m_parent;
+        internal Transform m_parent;
         internal readonly List<Transform> m_children = new List<Transform>();
 
         public Vector3 localPosition = Vector3.zero;
