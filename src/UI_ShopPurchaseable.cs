@@ -97,6 +97,7 @@ public class UI_ShopPurchaseable : UI
         m_equipped = Core.StatManager.ExternalGetShopDataIsEquipped(m_shopData);
         if( m_equipped )
         {
+            IsPurchased(); // the menu saves the selected tile's equipped flag as its purchased flag
             Core.GameManager.ObjectManager.Menu.SetSelectedItem( this );
         }
 

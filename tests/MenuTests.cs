@@ -63,7 +63,8 @@ public class MenuTests : GameTest
         Assert.True(AudioController.IsPlaying("Menu Purchase"));
         Restart();
         Assert.NotNull(Worn("Head", "Crown"));
-        Run("press Clothing BtnClicked_Category", "press Shoes BtnClicked_Location", "press 400 BtnClicked");
+        Run("press Clothing BtnClicked_Category", "press Hats BtnClicked_Location", "press Back", "press Shoes BtnClicked_Location", "press 400 BtnClicked");
+        Assert.True(Core.StatManager.ExternalGetShopDataIsEquipped(Item(2)));
         Assert.True(Shown("400/m_lockedGO") && !Shown("400/m_buy"));
         Assert.Equal("locked_desc", Objects.Menu.m_itemDescription.key);
     }
