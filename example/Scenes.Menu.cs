@@ -86,6 +86,9 @@ public static partial class Scenes
         notEnough.spriteName = "popup_gems_not_enough";
         bar.m_popupGemsNotEnough = notEnough.gameObject;
         bar.m_popupGemsNotEnough.SetActive(false);
+        // Each time it opens its timer (a still slide) runs again; then it hides.
+        UITweenPosReset timer = bar.m_popupGemsNotEnough.AddComponent<UITweenPosReset>();
+        HideAfter(bar.m_popupGemsNotEnough, timer.TweenPos = SlideTween(bar.m_popupGemsNotEnough, Vector3.zero, Vector3.zero, 2f));
 
         // A touch on the avatar reaches the camera rig, which turns the avatar or pokes it.
         UIButtonMessage touch = Add<UIButtonMessage>(om.Player.gameObject, "Kangaroo");

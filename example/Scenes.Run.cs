@@ -19,6 +19,9 @@ public static partial class Scenes
         results.m_root = Child(results.gameObject, "ResultsRoot", false);
         results.m_leaderboardGO = Child(results.m_root, "Leaderboard", false);
         results.m_leaderboardGrid = Add<UIGrid>(results.m_leaderboardGO, "Grid");
+        results.m_labelScore = Add<UILabel>(results.m_leaderboardGO, "m_labelScore");
+        results.m_labelBonus = Add<UILabel>(results.m_leaderboardGO, "m_labelBonus");
+        results.m_labelRecord = Add<UILabel>(results.m_leaderboardGO, "m_labelRecord");
         results.m_summaryGO = Child(results.m_root, "SummaryPage", false);
         results.Summary.transform.SetParent(results.m_summaryGO.transform, false);
         results.m_unlocksGO = Child(results.m_root, "Unlocks", false);

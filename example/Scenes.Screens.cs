@@ -51,6 +51,7 @@ public static partial class Scenes
         options.m_sliderMusic = FillSlider(go, "SliderMusic");
         options.m_sliderSfx = FillSlider(go, "SliderSfx");
         options.m_loggedIn = TextLabel(go, "LoggedIn", "logout", false).gameObject;
+        top.m_loggedInName = Add<UILabel>(options.m_loggedIn, "m_loggedInName");
         options.m_loggedOut = TextLabel(go, "LoggedOut", "login", false).gameObject;
         options.m_exitAJJump = MessageButton(go, "ExitAJJump", "exit", top.gameObject, "BtnClicked_QuitAJJump");
         MessageButton(go, "OptionsBack", "back", go, "BtnClicked_OptionsBack").AddComponent<UI_ButtonSound>().m_audio = SharedData.EMenuAudio.BACK;
@@ -98,31 +99,49 @@ public static partial class Scenes
         tutorial.m_enabledColor = Color.white;
         tutorial.m_disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-        GameObject close = MessageButton(go, "TutorialClose", "close", top.gameObject, "BtnClicked_TutorialClose");
-        close.AddComponent<UI_ButtonSound>().m_audio = SharedData.EMenuAudio.ACCEPT;
-        UI_Button_Click_Pat click = close.AddComponent<UI_Button_Click_Pat>();
-        click.m_posTween = SlideTween(close, Vector3.zero, new Vector3(0f, -10f, 0f), 0.2f);
-        click.m_posTween.eventReceiver = go;
-        click.m_functionName = "DisableAll";
-        UI_DisableAfterTween disable = go.AddComponent<UI_DisableAfterTween>();
-        disable.m_allTweens.Add(click.m_posTween);
-        disable.m_allGameobjects.Add(go);
+        CloseButton(go, top, "BtnClicked_TutorialClose").AddComponent<UI_ButtonSound>().m_audio = SharedData.EMenuAudio.ACCEPT;
     }
 
-    /// <summary>The top bar's popups replay their tween each time they open.</summary>
+    /// <summary>A popup's close button NAMEClose: it sends the handler to the top bar, slides and then hides the popup.</summary>
+    private static GameObject CloseButton(GameObject popup, UI_TopBar top, string handler)
+    {
+        GameObject close = MessageButton(popup, popup.name + "Close", "close", top.gameObject, handler);
+        UI_Button_Click_Pat click = close.AddComponent<UI_Button_Click_Pat>();
+        click.m_functionName = "DisableAll";
+        HideAfter(popup, click.m_posTween = SlideTween(close, Vector3.zero, new Vector3(0f, -10f, 0f), 0.2f));
+        return close;
+    }
+
+    /// <summary>The popup hides once that position tween has ended.</summary>
+    private static void HideAfter(GameObject popup, TweenPosition tween)
+    {
+        tween.eventReceiver = popup;
+        UI_DisableAfterTween disable = popup.AddComponent<UI_DisableAfterTween>();
+        disable.m_allTweens.Add(tween);
+        disable.m_allGameobjects.Add(popup);
+    }
+
+    /// <summary>The top bar's popups replay their tween each time they open; each has its close button.</summary>
     private static void TopBarPopups(UI_TopBar top)
     {
-        GameObject error = top.m_popupError ?? (top.m_popupError = Child(top.gameObject, "PopupError", false));
+        GameObject error = top.m_popupError ?? (top.m_popupError = Child(top.gameObject, "m_popupError", false));
         TweenScale pop = StillTween<TweenScale>(error, 0.3f);
         pop.from = Vector3.zero;
         error.AddComponent<UITweenScReset>().TweenSc = pop;
-        GameObject talking = top.m_popupTalking ?? (top.m_popupTalking = Child(top.gameObject, "PopupTalking", false));
+        GameObject talking = top.m_popupTalking ?? (top.m_popupTalking = Child(top.gameObject, "m_popupTalking", false));
         TweenRotation spin = StillTween<TweenRotation>(talking, 1f);
         spin.to = new Vector3(0f, 0f, -180f);
         spin.style = UITweener.Style.Loop;
         talking.AddComponent<UITweenRotReset>().TweenRot = spin;
-        GameObject login = top.m_popupLogin ?? (top.m_popupLogin = Child(top.gameObject, "PopupLogin", false));
+        GameObject login = top.m_popupLogin ?? (top.m_popupLogin = Child(top.gameObject, "m_popupLogin", false));
         login.AddComponent<UITweenPosReset>().TweenPos = SlideTween(login, new Vector3(0f, 1000f, 0f), Vector3.zero, 0.3f);
+        CloseButton(error, top, "BtnClicked_CloseError");
+        CloseButton(login, top, "BtnClicked_LoginClose");
+        CloseButton(top.m_popupJoeyUnlocked = Child(top.gameObject, "m_popupJoeyUnlocked", false), top, "BtnClicked_JoeyUnlocked_Closed");
+        CloseButton(top.m_popupJoeyTransferred = Child(top.gameObject, "m_popupJoeyTransferred", false), top, "BtnClicked_JoeyTransfered_Closed");
+        CloseButton(top.m_popupJoeyTransferredAccount = Child(top.gameObject, "m_popupJoeyTransferredAccount", false), top, "BtnClicked_JoeyTransfered_Closed");
+        CloseButton(top.m_popupJoeyRequirement = Child(top.gameObject, "m_popupJoeyRequirement", false), top, "");
+        CloseButton(top.m_popupGemsTransfer = Child(top.gameObject, "m_popupGemsTransfer", false), top, "");
     }
 
     /// <summary>The run's magnet and shield icons give a little jolt when touched.</summary>

@@ -31,14 +31,18 @@ public class OnlineTests : GameTest, IDisposable
         LogIn("ann", "secret");
         Assert.True(Core.FensaRioManager.IsLoggedIn);
         Assert.False(Objects.TopBar.m_popupLogin.activeSelf);
+        Host.Press("TopBar", "BtnClicked_Options");
         Assert.Contains("m_loggedInName: ann", Host.Show());
         Host.Stop();
         Host.Start(DataFolder);
         ToMenu();
         Host.Frames(60);
         Assert.True(Core.FensaRioManager.IsLoggedIn);
+        Host.Press("TopBar", "BtnClicked_Options");
         Host.Press("TopBar", "BtnClicked_AJLogout");
+        Host.Frames(1);
         Assert.False(Core.FensaRioManager.IsLoggedIn);
+        Assert.DoesNotContain(Host.Show(), line => line.StartsWith("m_loggedInName"));
         Assert.Equal("", Core.StatManager.GetFensaRioLoginName());
         Assert.Equal(0, Debug.ErrorCount);
     }
@@ -126,11 +130,11 @@ public class OnlineTests : GameTest, IDisposable
         Host.Press("Summary", "BtnClicked_SummaryFinish");
         Host.Frames(1);
         Assert.True(Objects.TopBar.m_popupJoeyUnlocked.activeSelf);
-        Host.Press("TopBar", "BtnClicked_JoeyUnlocked_Closed");
+        Host.Press("m_popupJoeyUnlockedClose");
         Host.Frames(120);
         Assert.True(Objects.TopBar.m_popupJoeyTransferred.activeSelf);
         Assert.True(m_server.Find("ann").HasJoey);
-        Host.Press("TopBar", "BtnClicked_JoeyTransfered_Closed");
+        Host.Press("m_popupJoeyTransferredClose");
         Host.Press("TopBar", "BtnClicked_AJLogout");
         LogIn("bob", "pass");
         m_server.JoeyWaitSeconds = 0;
@@ -197,6 +201,18 @@ public class OnlineTests : GameTest, IDisposable
         LogIn("ann", "secret");
         Assert.Contains("m_locErrorTitle: " + title, Host.Show());
         Assert.Equal(number != 403, Core.FensaRioManager.IsLoggedIn);
+    }
+
+    [Fact]
+    public void ClosingTheCredentialsErrorInTheMenuHidesItAndOpensTheLoginAgain()
+    {
+        ToMenu();
+        m_server.Error = 403;
+        LogIn("ann", "secret");
+        Host.Press("m_popupErrorClose");
+        Host.Frames(20);
+        Assert.False(Objects.TopBar.m_popupError.activeSelf);
+        Assert.True(Objects.TopBar.m_popupLogin.activeSelf);
     }
 
     [Fact]

@@ -122,7 +122,7 @@ public class RunTests : GameTest
         // From the results, Menu goes back to the menu.
         Until(() => Objects.Results.Summary.m_buttonFinish.activeSelf);
         Host.Press("Summary", "BtnClicked_SummaryFinish");
-        Host.Press("TopBar", "BtnClicked_LoginClose");
+        Host.Press("m_popupLoginClose");
         Host.Press("Results", "BtnClicked_Menu");
         Host.Frames(150);
         Assert.Equal(StatManager.ELocalStateManager.MENU, Core.StatManager.LocalStateManager);
@@ -157,9 +157,9 @@ public class RunTests : GameTest
         // the results.
         Host.Press("Summary", "BtnClicked_SummaryFinish");
         Assert.Equal(Actor_Player.EScreenProgress.JOEY_UNLOCKED, Player.ScreenProgress);
-        Host.Press("TopBar", "BtnClicked_JoeyUnlocked_Closed");
+        Host.Press("m_popupJoeyUnlockedClose");
         Assert.Equal(Actor_Player.EScreenProgress.LOGIN, Player.ScreenProgress);
-        Host.Press("TopBar", "BtnClicked_LoginClose");
+        Host.Press("m_popupLoginClose");
         Host.Frames(5);
         Assert.True(Objects.Results.m_leaderboardGO.activeInHierarchy);
         Assert.Equal(score, (int)Core.StatManager.GetScore());

@@ -43,9 +43,8 @@ public class ScreensTests : GameTest
         Assert.True(Shown("LoggedOut"));
         Assert.False(Shown("LoggedIn"));
         Assert.False(Shown("ExitAJJump"));
-        Options.m_sliderMusic.sliderValue = 0.25f;
-        Options.m_sliderSfx.sliderValue = 0.5f;
-        Host.Frames(1);
+        Host.Run("drag SliderMusic -150");
+        Host.Run("drag SliderSfx -100");
         Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
         Assert.Equal(0.5f, AudioController.GetCategoryVolume("Ambience"));
         Host.Press("OptionsBack");

@@ -1,57 +1,64 @@
-// Stand-in for NGUI 2.x's UISlider (horizontal): sliderValue runs from 0 to 1. Setting it scales
-// the foreground to that fraction of the full size along x and moves the thumb to the
-// foreground's end, so whatever follows the thumb sees the value. The full size is fullSize, or
-// the foreground's scale when fullSize is left at zero. Dragging is the example's part: it sets
-// sliderValue.
+// Stand-in for NGUI 2.x's UISlider, laid out along x. sliderValue runs from 0 to 1; the
+// foreground's x scale when first shown is the slider's width. A value stretches the foreground to
+// that share of the width and puts the thumb at its end, so whatever follows the thumb sees it.
+// A finger held on the slider (OnPress) moves the value by its travel along x over the width.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
 {
     public Transform foreground;
     public Transform thumb;
-    public Vector2 fullSize = Vector2.zero;
 
     [SerializeField] private float rawValue = 1f;
 
-    private bool mInitDone;
-    private Vector2 mSize;
+    private float m_width = -1f;
+    private bool m_held;
+    private float m_heldAtX;
+    private float m_heldAtValue;
 
     public float sliderValue
     {
         get { return rawValue; }
-        set { Set(value); }
+        set { Show(value); }
     }
 
     protected void Start()
     {
-        Set(rawValue);
+        Show(rawValue);
     }
 
-    private void Set(float value)
+    protected void Update()
     {
-        if (!mInitDone)
+        if (m_held)
         {
-            mInitDone = true;
-            mSize = fullSize;
-            if (mSize == Vector2.zero && foreground != null)
-            {
-                mSize = new Vector2(foreground.localScale.x, foreground.localScale.y);
-            }
+            Show(m_heldAtValue + (Input.mousePosition.x - m_heldAtX) / m_width);
         }
+    }
 
+    public void OnPress(bool pressed)
+    {
+        m_held = pressed && m_width > 0f;
+        m_heldAtX = Input.mousePosition.x;
+        m_heldAtValue = rawValue;
+    }
+
+    private void Show(float value)
+    {
+        if (m_width < 0f)
+        {
+            m_width = foreground != null ? foreground.localScale.x : 0f;
+        }
         rawValue = Mathf.Clamp01(value);
 
+        float end = m_width * rawValue;
         if (foreground != null)
         {
-            Vector3 scale = foreground.localScale;
-            scale.x = mSize.x * rawValue;
-            foreground.localScale = scale;
+            foreground.localScale = new Vector3(end, foreground.localScale.y, foreground.localScale.z);
         }
         if (thumb != null)
         {
-            Vector3 pos = thumb.localPosition;
-            pos.x = (foreground != null ? foreground.localPosition.x : 0f) + mSize.x * rawValue;
-            thumb.localPosition = pos;
+            float start = foreground != null ? foreground.localPosition.x : 0f;
+            thumb.localPosition = new Vector3(start + end, thumb.localPosition.y, thumb.localPosition.z);
         }
     }
 }
