@@ -7,17 +7,17 @@ public class TweenAlpha : UITweener
     public float from = 1f;
     public float to = 1f;
 
-    private UIWidget mWidget;
+    private UIWidget m_widget;
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        if (mWidget == null)
+        if (m_widget == null)
         {
-            mWidget = FindWidget();
+            m_widget = FindWidget();
         }
-        if (mWidget != null)
+        if (m_widget != null)
         {
-            mWidget.alpha = from * (1f - factor) + to * factor;
+            m_widget.alpha = from * (1f - factor) + to * factor;
         }
     }
 }

@@ -7,17 +7,17 @@ public class TweenColor : UITweener
     public Color from = Color.white;
     public Color to = Color.white;
 
-    private UIWidget mWidget;
+    private UIWidget m_widget;
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        if (mWidget == null)
+        if (m_widget == null)
         {
-            mWidget = FindWidget();
+            m_widget = FindWidget();
         }
-        if (mWidget != null)
+        if (m_widget != null)
         {
-            mWidget.color = Color.Lerp(from, to, factor);
+            m_widget.color = Color.Lerp(from, to, factor);
         }
     }
 }

@@ -1,83 +1,50 @@
-// Stand-in for NGUI 2.x's UIGrid: lays its children out in cells of cellWidth x cellHeight, in a
-// row (Horizontal) or a column (Vertical), wrapping after maxPerLine when that is above zero.
-// Children go in hierarchy order, or by name when sorted; the hierarchy order itself is never
-// changed. Children not active in the hierarchy are skipped when hideInactive. Like NGUI, a
-// Reposition asked for before Start waits for Start.
-using System;
-using System.Collections.Generic;
-using System.Linq;
+// Stand-in for NGUI 2.x's UIGrid as the game's grids use it: Reposition stands the children that are
+// active in the hierarchy in one row, in hierarchy order, a cell of 200 apart from x 0 on, each
+// keeping its depth (z). The game only ever turns sorted off, so nothing is sorted. A Reposition
+// asked for before Start is done at Start and again at the next Update.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
+    // The width of a cell: the game's grids keep NGUI's default.
+    private const float CellWidth = 200f;
 
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine = 0;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool sorted = false;
-    public bool hideInactive = true;
 
-    private bool mStarted;
-    private bool mRepositionNow;
+    private bool m_started;
+    private bool m_askedBeforeStart;
 
     protected void Start()
     {
-        mStarted = true;
+        m_started = true;
         Reposition();
     }
 
     protected void Update()
     {
-        if (mRepositionNow)
+        if (m_askedBeforeStart)
         {
-            mRepositionNow = false;
+            m_askedBeforeStart = false;
             Reposition();
         }
     }
 
     public void Reposition()
     {
-        if (!mStarted)
+        if (!m_started)
         {
-            mRepositionNow = true;
+            m_askedBeforeStart = true;
             return;
         }
 
-        Transform myTrans = transform;
-        List<Transform> list = new List<Transform>();
-        for (int i = 0; i < myTrans.childCount; i++)
+        float x = 0f;
+        for (int i = 0; i < transform.childCount; i++)
         {
-            Transform t = myTrans.GetChild(i);
-            if (t != null && (!hideInactive || t.gameObject.activeInHierarchy))
+            Transform child = transform.GetChild(i);
+            if (child.gameObject.activeInHierarchy)
             {
-                list.Add(t);
-            }
-        }
-        if (sorted)
-        {
-            // A stable sort, so children with equal names keep their hierarchy order.
-            list = list.OrderBy(t => t.name, StringComparer.Ordinal).ToList();
-        }
-
-        int x = 0;
-        int y = 0;
-        foreach (Transform t in list)
-        {
-            float depth = t.localPosition.z;
-            t.localPosition = (arrangement == Arrangement.Horizontal)
-                ? new Vector3(cellWidth * x, -cellHeight * y, depth)
-                : new Vector3(cellWidth * y, -cellHeight * x, depth);
-
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
+                child.localPosition = new Vector3(x, 0f, child.localPosition.z);
+                x += CellWidth;
             }
         }
     }

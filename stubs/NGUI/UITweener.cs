@@ -1,10 +1,11 @@
-// Stand-in for NGUI 2.x's UITweener, the base of the Tween* components. Each Update (after delay)
-// moves the tween factor by Time.deltaTime / duration, forward or backward as the last Play said,
-// and samples the subclass at that factor (linear). Once: the factor stops at its end, the tween
-// sends callWhenFinished to eventReceiver (when both are set, with the tweener as argument) and
-// disables itself unless the message played it the other way. Loop: wraps round. PingPong: turns
-// back at each end. Play enables the tween; Reset puts the factor back at its start for the
-// current direction and samples it.
+// Stand-in for NGUI 2.x's UITweener, the base of the Tween* components. A tween runs its subclass
+// between from (0) and to (1) over duration seconds, a straight line in time, each Update while it
+// is enabled, in the direction the last Play gave (forward at first). Once: it stops at the end it
+// was heading for, sends callWhenFinished to eventReceiver (when both are set, with the tweener as
+// argument) and switches itself off, unless that message played it again the other way, when it
+// keeps running. Loop: past the end it starts over. PingPong: it turns round at either end. A tween
+// without a duration gets to its end in one frame. Play switches the tween on; Reset puts it at the
+// start of its direction and shows it there.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -17,31 +18,14 @@ public abstract class UITweener : MonoBehaviour
     }
 
     public Style style = Style.Once;
-    public float delay = 0f;
     public float duration = 1f;
     public int tweenGroup = 0;
     public GameObject eventReceiver;
     public string callWhenFinished = "";
 
-    private bool mStarted;
-    private float mDelayLeft;
-    private float mDuration = 0f;
-    private float mAmountPerDelta = 1000f;
-    private float mFactor = 0f;
-
-    private float amountPerDelta
-    {
-        get
-        {
-            if (mDuration != duration)
-            {
-                mDuration = duration;
-                float amount = duration > 0f ? 1f / duration : 1000f;
-                mAmountPerDelta = mAmountPerDelta < 0f ? -amount : amount;
-            }
-            return mAmountPerDelta;
-        }
-    }
+    // How far along the tween is, 0 at from and 1 at to, and which way it is going.
+    private float m_progress;
+    private bool m_forward = true;
 
     /// <summary>The widget a colour or alpha tween drives: on its object, or the first one below it.</summary>
     protected UIWidget FindWidget()
@@ -60,91 +44,66 @@ public abstract class UITweener : MonoBehaviour
 
     protected void Start()
     {
-        Sample(mFactor, false);
+        Show();
     }
 
     protected void Update()
     {
-        float delta = Time.deltaTime;
+        float step = duration > 0f ? (1f / duration) * Time.deltaTime : 2f;
+        m_progress += m_forward ? step : -step;
 
-        if (!mStarted)
+        if (m_progress >= 0f && m_progress <= 1f)
         {
-            mStarted = true;
-            mDelayLeft = delay;
+            Show();
         }
-        if (mDelayLeft > 0f)
+        else if (style == Style.Loop)
         {
-            mDelayLeft -= delta;
-            return;
-        }
-
-        mFactor += amountPerDelta * delta;
-
-        if (style == Style.Loop)
-        {
-            if (mFactor > 1f || mFactor < 0f)
-            {
-                mFactor -= Mathf.Floor(mFactor);
-            }
+            m_progress += m_progress > 1f ? -1f : 1f;
+            Show();
         }
         else if (style == Style.PingPong)
         {
-            if (mFactor > 1f)
-            {
-                mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-                mAmountPerDelta = -mAmountPerDelta;
-            }
-            else if (mFactor < 0f)
-            {
-                mFactor = -mFactor;
-                mFactor -= Mathf.Floor(mFactor);
-                mAmountPerDelta = -mAmountPerDelta;
-            }
-        }
-
-        if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
-        {
-            mFactor = Mathf.Clamp01(mFactor);
-            Sample(mFactor, true);
-
-            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-            {
-                eventReceiver.SendMessage(callWhenFinished, this,
-                    SendMessageOptions.DontRequireReceiver);
-            }
-
-            // The message may have played the tween again the other way; then it keeps running.
-            if ((mFactor == 1f && mAmountPerDelta > 0f) || (mFactor == 0f && mAmountPerDelta < 0f))
-            {
-                enabled = false;
-            }
+            m_progress = m_progress > 1f ? 2f - m_progress : -m_progress;
+            m_forward = !m_forward;
+            Show();
         }
         else
         {
-            Sample(mFactor, false);
+            Finish();
+        }
+    }
+
+    private void Finish()
+    {
+        float end = m_forward ? 1f : 0f;
+        m_progress = end;
+        OnUpdate(end, true);
+        if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+        {
+            eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+        }
+        // Played the other way (or reset) by the message, it goes on; otherwise it is done.
+        if (m_progress == (m_forward ? 1f : 0f))
+        {
+            enabled = false;
         }
     }
 
     public void Play(bool forward)
     {
-        mAmountPerDelta = Mathf.Abs(amountPerDelta);
-        if (!forward)
-        {
-            mAmountPerDelta = -mAmountPerDelta;
-        }
+        m_forward = forward;
         enabled = true;
     }
 
     public void Reset()
     {
-        mStarted = false;
-        mFactor = amountPerDelta < 0f ? 1f : 0f;
-        Sample(mFactor, false);
+        m_progress = m_forward ? 0f : 1f;
+        Show();
     }
 
-    private void Sample(float factor, bool isFinished)
+    private void Show()
     {
-        OnUpdate(Mathf.Clamp01(factor), isFinished);
+        OnUpdate(Mathf.Clamp01(m_progress), false);
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);
