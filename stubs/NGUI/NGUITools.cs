@@ -1,6 +1,6 @@
-// Stand-in for NGUI 2.x's NGUITools (SetActive only). Activating an object also activates all its
-// children, recursively, when none of them is active: NGUI 2.x's fix for engines whose active
-// state was not nested. Deactivating only turns the object itself off.
+// Stand-in for NGUI 2.x's NGUITools (SetActive only). Turning an object on also turns on its
+// children when none of them is on, and theirs in the same way, as NGUI 2.x did for engines whose
+// active state was not nested. Turning an object off only turns that object off.
 using UnityEngine;
 
 public static class NGUITools
@@ -11,19 +11,12 @@ public static class NGUITools
         {
             return;
         }
-        if (state)
+        go.SetActive(state);
+        if (!state)
         {
-            Activate(go.transform);
+            return;
         }
-        else
-        {
-            go.SetActive(false);
-        }
-    }
-
-    private static void Activate(Transform t)
-    {
-        t.gameObject.SetActive(true);
+        Transform t = go.transform;
         for (int i = 0; i < t.childCount; i++)
         {
             if (t.GetChild(i).gameObject.activeSelf)
@@ -33,7 +26,7 @@ public static class NGUITools
         }
         for (int i = 0; i < t.childCount; i++)
         {
-            Activate(t.GetChild(i));
+            SetActive(t.GetChild(i).gameObject, true);
         }
     }
 }

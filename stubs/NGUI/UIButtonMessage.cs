@@ -1,6 +1,6 @@
-// Stand-in for NGUI 2.x's UIButtonMessage: when its object is clicked (or pressed or released, as
-// its trigger says) it sends functionName to the target, with the clicked object as argument. No
-// target means its own object.
+// Stand-in for NGUI 2.x's UIButtonMessage: when its object is clicked (or pressed, as its trigger
+// says) it sends functionName to the target, with the clicked object as argument. No target means
+// its own object.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
@@ -9,7 +9,6 @@ public class UIButtonMessage : MonoBehaviour
     {
         OnClick,
         OnPress,
-        OnRelease,
     }
 
     public GameObject target;
@@ -18,7 +17,7 @@ public class UIButtonMessage : MonoBehaviour
 
     public void OnClick()
     {
-        if (enabled && trigger == Trigger.OnClick)
+        if (trigger == Trigger.OnClick)
         {
             Send();
         }
@@ -26,8 +25,7 @@ public class UIButtonMessage : MonoBehaviour
 
     public void OnPress(bool isPressed)
     {
-        bool fires = isPressed ? trigger == Trigger.OnPress : trigger == Trigger.OnRelease;
-        if (enabled && fires)
+        if (isPressed && trigger == Trigger.OnPress)
         {
             Send();
         }
@@ -35,14 +33,11 @@ public class UIButtonMessage : MonoBehaviour
 
     private void Send()
     {
-        if (string.IsNullOrEmpty(functionName))
+        if (!enabled || string.IsNullOrEmpty(functionName))
         {
             return;
         }
-        if (target == null)
-        {
-            target = gameObject;
-        }
-        target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        GameObject receiver = target != null ? target : gameObject;
+        receiver.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIButtonSound: plays a click sound when its trigger fires. There is no sound
-// device and no clip, so the base click plays nothing; OnClick is virtual so the game's own
+// Stand-in for NGUI's UIButtonSound: plays a click sound when its object is clicked. There is no
+// sound device and no clip, so the base click plays nothing; OnClick is virtual so the game's own
 // button sound can override it.
 using UnityEngine;
 
@@ -8,8 +8,6 @@ public class UIButtonSound : MonoBehaviour
     public enum Trigger
     {
         OnClick,
-        OnPress,
-        OnRelease,
     }
 
     public Trigger trigger = Trigger.OnClick;

@@ -11,12 +11,10 @@ public class UIGrid : MonoBehaviour
 
     public bool sorted = false;
 
-    private bool m_started;
     private bool m_askedBeforeStart;
 
     protected void Start()
     {
-        m_started = true;
         Reposition();
     }
 
@@ -31,6 +29,7 @@ public class UIGrid : MonoBehaviour
 
     public void Reposition()
     {
+        // The engine marks a behaviour started just before its Start.
         if (!m_started)
         {
             m_askedBeforeStart = true;

@@ -1,11 +1,11 @@
 // Stand-in for NGUI 2.x's UIInput on a mobile device. Selecting the input (NGUI sends
-// OnSelect(true) when it is touched, or set selected) opens the on-screen keyboard
-// (TouchScreenKeyboard) with its text; each frame the keyboard's text is copied in and shown on
-// the label followed by caratChar. When the keyboard is done, the input submits: it sends
-// functionName (default "OnSubmit") with the text to eventReceiver (its own object when none is
-// set), then deselects. A cancelled or closed keyboard deselects without submitting. The label's
-// text at the start is the default text, shown again whenever the input is empty and not
-// selected. One input is selected at a time.
+// OnSelect(true) when it is touched) opens the on-screen keyboard (TouchScreenKeyboard) with its
+// text; each frame the keyboard's text is copied in and shown on the label followed by caratChar.
+// When the keyboard is done, the input submits: it sends functionName (default "OnSubmit") with the
+// text to eventReceiver (its own object when none is set), then lets go. A cancelled or closed
+// keyboard lets go without submitting. What the label says when the input is first used is its
+// placeholder, shown again whenever the input is empty and not selected. One input is selected at
+// a time.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -15,86 +15,65 @@ public class UIInput : MonoBehaviour
     public GameObject eventReceiver;
     public string functionName = "OnSubmit";
 
-    private static UIInput mSelected;
+    private static UIInput s_focused;
 
-    private string mText = "";
-    private string mDefaultText = "";
-    private bool mDoInit = true;
-    private TouchScreenKeyboard mKeyboard;
+    private string m_typed = "";
+    private string m_placeholder;
+    private TouchScreenKeyboard m_keyboard;
 
     public string text
     {
         get
         {
-            Init();
-            return mText;
+            ReadPlaceholder();
+            return m_typed;
         }
         set
         {
-            Init();
-            mText = value ?? "";
+            ReadPlaceholder();
+            m_typed = value ?? "";
             UpdateLabel();
         }
     }
 
     public bool selected
     {
-        get { return mSelected == this; }
-        set
-        {
-            if (value && mSelected != this)
-            {
-                UIInput previous = mSelected;
-                mSelected = this;
-                if (previous != null)
-                {
-                    previous.OnSelect(false);
-                }
-                OnSelect(true);
-            }
-            else if (!value && mSelected == this)
-            {
-                mSelected = null;
-                OnSelect(false);
-            }
-        }
+        get { return s_focused == this; }
     }
 
-    private void Init()
+    // The label's text the first time the input is used.
+    private void ReadPlaceholder()
     {
-        if (mDoInit)
+        if (m_placeholder == null)
         {
-            mDoInit = false;
-            if (label != null)
-            {
-                mDefaultText = label.text;
-            }
+            m_placeholder = label != null ? label.text : "";
         }
     }
 
-    // NGUI's selection message; also what the selected setter calls.
+    // NGUI's selection message.
     public void OnSelect(bool isSelected)
     {
-        Init();
+        ReadPlaceholder();
         if (isSelected)
         {
-            if (mSelected != this)
+            UIInput previous = s_focused;
+            s_focused = this;
+            if (previous != null && previous != this)
             {
-                selected = true;
-                return;
+                previous.OnSelect(false);
             }
-            mKeyboard = TouchScreenKeyboard.Open(mText);
+            m_keyboard = TouchScreenKeyboard.Open(m_typed);
         }
         else
         {
-            if (mSelected == this)
+            if (selected)
             {
-                mSelected = null;
+                s_focused = null;
             }
-            if (mKeyboard != null)
+            if (m_keyboard != null)
             {
-                mKeyboard.active = false;
-                mKeyboard = null;
+                m_keyboard.active = false;
+                m_keyboard = null;
             }
         }
         UpdateLabel();
@@ -102,45 +81,46 @@ public class UIInput : MonoBehaviour
 
     protected void Update()
     {
-        if (mKeyboard == null || !selected)
+        if (m_keyboard == null || !selected)
         {
             return;
         }
 
-        string typed = mKeyboard.text ?? "";
-        if (typed != mText)
+        TouchScreenKeyboard keyboard = m_keyboard;
+        string typed = keyboard.text ?? "";
+        if (typed != m_typed)
         {
-            mText = typed;
+            m_typed = typed;
             UpdateLabel();
         }
 
-        if (mKeyboard.wasCanceled || (!mKeyboard.done && !mKeyboard.active))
+        bool closed = keyboard.wasCanceled || (!keyboard.done && !keyboard.active);
+        if (!closed && keyboard.done)
         {
-            selected = false;
-        }
-        else if (mKeyboard.done)
-        {
-            mKeyboard = null;
+            m_keyboard = null;
             GameObject receiver = eventReceiver != null ? eventReceiver : gameObject;
-            receiver.SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
-            selected = false;
+            receiver.SendMessage(functionName, m_typed, SendMessageOptions.DontRequireReceiver);
+        }
+        if ((closed || keyboard.done) && selected)
+        {
+            OnSelect(false);
         }
     }
 
     public void UpdateLabel()
     {
-        Init();
+        ReadPlaceholder();
         if (label == null)
         {
             return;
         }
         if (selected)
         {
-            label.text = mText + caratChar;
+            label.text = m_typed + caratChar;
         }
         else
         {
-            label.text = mText.Length > 0 ? mText : mDefaultText;
+            label.text = m_typed.Length > 0 ? m_typed : m_placeholder;
         }
     }
 }

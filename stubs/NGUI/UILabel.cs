@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-    [SerializeField] private string mText = "";
+    [SerializeField] private string m_text = "";
 
     public string text
     {
-        get { return mText; }
-        set { mText = value ?? ""; }
+        get { return m_text; }
+        set { m_text = value ?? ""; }
     }
 }

@@ -7,17 +7,15 @@ public class UILocalize : MonoBehaviour
 {
     public string key = "";
 
-    private bool mStarted;
-
     protected void Start()
     {
-        mStarted = true;
         Localize();
     }
 
     protected void OnEnable()
     {
-        if (mStarted)
+        // Before Start the label is left alone: Start localizes it.
+        if (m_started)
         {
             Localize();
         }
@@ -34,6 +32,6 @@ public class UILocalize : MonoBehaviour
         {
             key = label.text;
         }
-        label.text = key ?? "";
+        label.text = key;
     }
 }

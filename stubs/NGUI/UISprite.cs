@@ -4,11 +4,11 @@ using UnityEngine;
 
 public class UISprite : UIWidget
 {
-    [SerializeField] private string mSpriteName = "";
+    [SerializeField] private string m_spriteName = "";
 
     public string spriteName
     {
-        get { return mSpriteName; }
-        set { mSpriteName = value ?? ""; }
+        get { return m_spriteName; }
+        set { m_spriteName = value ?? ""; }
     }
 }

@@ -4,18 +4,18 @@ using UnityEngine;
 
 public abstract class UIWidget : MonoBehaviour
 {
-    [SerializeField] private Color mColor = Color.white;
+    [SerializeField] private Color m_color = Color.white;
 
     public Color color
     {
-        get { return mColor; }
-        set { mColor = value; }
+        get { return m_color; }
+        set { m_color = value; }
     }
 
     public float alpha
     {
-        get { return mColor.a; }
-        set { Color c = mColor; c.a = value; mColor = c; }
+        get { return m_color.a; }
+        set { Color c = m_color; c.a = value; m_color = c; }
     }
 
     // Art is missing, so the pixel size is unknown: only the position is snapped to whole pixels.
