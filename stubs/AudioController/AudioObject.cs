@@ -17,9 +17,9 @@ public class AudioObject : MonoBehaviour
     internal bool paused;
     internal bool isPlaying;
 
-    private bool mLoop;
-    private float mTime;
-    private float mFadeLeft;
+    private bool m_loop;
+    private float m_played;
+    private float m_fadeLeft;
 
     public float clipLength
     {
@@ -30,7 +30,7 @@ public class AudioObject : MonoBehaviour
     {
         audioID = id ?? "";
         category = categoryName;
-        mLoop = loop;
+        m_loop = loop;
         isPlaying = true;
     }
 
@@ -48,7 +48,7 @@ public class AudioObject : MonoBehaviour
             }
             return;
         }
-        mFadeLeft = fadeOutLength;
+        m_fadeLeft = fadeOutLength;
     }
 
     internal void Stop()
@@ -71,22 +71,22 @@ public class AudioObject : MonoBehaviour
 
         float delta = Time.deltaTime;
 
-        if (mFadeLeft > 0f)
+        if (m_fadeLeft > 0f)
         {
-            mFadeLeft -= delta;
-            if (mFadeLeft <= 0f && stopAfterFadeOut)
+            m_fadeLeft -= delta;
+            if (m_fadeLeft <= 0f && stopAfterFadeOut)
             {
                 Stop();
                 return;
             }
         }
 
-        mTime += delta;
-        if (mTime >= BlankClipLength)
+        m_played += delta;
+        if (m_played >= BlankClipLength)
         {
-            if (mLoop)
+            if (m_loop)
             {
-                mTime -= BlankClipLength;
+                m_played -= BlankClipLength;
             }
             else
             {

@@ -13,19 +13,19 @@ namespace PathologicalGames
 
     public class SpawnPoolsDict
     {
-        private readonly Dictionary<string, SpawnPool> mPools = new Dictionary<string, SpawnPool>();
+        private readonly Dictionary<string, SpawnPool> m_pools = new Dictionary<string, SpawnPool>();
 
         public SpawnPool this[string poolName]
         {
             get
             {
                 SpawnPool pool;
-                if (!mPools.TryGetValue(poolName, out pool) || pool == null)
+                if (!m_pools.TryGetValue(poolName, out pool) || pool == null)
                 {
                     GameObject go = new GameObject(poolName + "Pool");
                     pool = go.AddComponent<SpawnPool>();
                     pool.poolName = poolName;
-                    mPools[poolName] = pool;
+                    m_pools[poolName] = pool;
                 }
                 return pool;
             }
