@@ -1,6 +1,6 @@
 // Stand-in for the anti-cheat toolkit's ObscuredInt: a plain int kept as it is (no hiding in
 // memory), a serializable value type like the original. Converts to and from int implicitly, so
-// int arithmetic and comparisons apply; ++ and -- give a new value.
+// int arithmetic and comparisons apply; ++ gives a new value.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -28,11 +28,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredInt operator ++(ObscuredInt input)
         {
             return new ObscuredInt(input.value + 1);
-        }
-
-        public static ObscuredInt operator --(ObscuredInt input)
-        {
-            return new ObscuredInt(input.value - 1);
         }
 
         public override string ToString()

@@ -21,7 +21,7 @@ using System.Text.Json;
 using System.Threading;
 using skCollisionDetectors;
 
-public sealed class GatewayServer : IDisposable
+public sealed class GatewayServer
 {
     public sealed class Account
     {
@@ -47,7 +47,7 @@ public sealed class GatewayServer : IDisposable
     }
 
     public const string ClientVersion = "1.0";
-    private static readonly string[] Commands = { "ajGb", "ajGlb", "ajHs", "ajGm", "ajGju", "ajJo", "ajCr" };
+    private static readonly string[] Commands = { "ajGb", "ajGlb", "ajHs", "ajGm", "ajGju", "ajJo" };
     private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
     private readonly HttpListener m_listener = new HttpListener();
@@ -108,8 +108,6 @@ public sealed class GatewayServer : IDisposable
         m_listener.Close();
         m_thread.Join();
     }
-
-    public void Dispose() { Stop(); }
 
     /// <summary>The account of that name, or null.</summary>
     public Account Find(string name)
@@ -228,7 +226,6 @@ public sealed class GatewayServer : IDisposable
             return Reply(false, "eN", 2);
         if (command == "ajAu") return Login(Decode(j, "ajUsr"), Decode(j, "ajPss"));
         if (Error != 0) return Reply(false, "eN", Error);
-        if (command == "pi") return Reply(true);
         if (Array.IndexOf(Commands, command) < 0) return Reply(false, "eN", 404);
         Account a = Authorized(Decode(j, "ajAuTk"), Decode(j, "ajUid"));
         if (a == null) return Reply(false, "eN", 403);
@@ -247,13 +244,11 @@ public sealed class GatewayServer : IDisposable
                 return MoveGems(a, Decode(j, "ajgA"));
             case "ajGju":
                 return Reply(true, "ajJU", deviceSent, "ajUJU", a.HasJoey, "tlS", joeyWait);
-            case "ajJo":
+            default: // ajJo, the last of Commands
                 if (joeyWait > 0) return Reply(false, "tlS", joeyWait);
                 m_state.DeviceJoeys[device] = Clock();
                 a.HasJoey = true;
                 return Reply(true, "ajJU", true);
-            default:
-                return Reply(false); // ajCr: no store here, so no receipt is paid
         }
     }
 

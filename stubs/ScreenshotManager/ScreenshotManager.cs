@@ -1,7 +1,8 @@
 // Stand-in for the screenshot plugin's ScreenshotManager. The device photo album is a folder:
 // Save (a coroutine) waits a frame, as the capture does, writes a blank 1x1 PNG into the album
-// of that name under AlbumFolder (a file already there gets a numbered sibling, as albums keep
-// every photo) and then raises ScreenshotFinishedSaving, whatever its callback argument says.
+// of that name under "Album" in the app's persistent data folder (a file already there gets a
+// numbered sibling, as albums keep every photo) and then raises ScreenshotFinishedSaving, whatever
+// its callback argument says.
 using System;
 using System.Collections;
 using System.IO;
@@ -11,9 +12,6 @@ public static class ScreenshotManager
 {
     public static event Action ScreenshotFinishedSaving;
 
-    // Where the albums live; settable. Left null: "Album" in the app's persistent data folder.
-    public static string AlbumFolder;
-
     // A valid 1x1 transparent PNG.
     private static readonly byte[] BlankPng = Convert.FromBase64String(
         "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mNgAAIAAAUAAen63NgAAAAASUVORK5CYII=");
@@ -22,8 +20,7 @@ public static class ScreenshotManager
     {
         yield return null;
 
-        string root = AlbumFolder ?? Path.Combine(Application.persistentDataPath, "Album");
-        string folder = Path.Combine(root, albumName);
+        string folder = Path.Combine(Application.persistentDataPath, "Album", albumName);
         Directory.CreateDirectory(folder);
 
         string path = Path.Combine(folder, fileName);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (not part of Unity's API): the scene's objects, the frame
-// (Start, Update, coroutines and Invoke, LateUpdate, animations, end-of-frame destroys and scene
+// (Start, Update, coroutines, LateUpdate, animations, end-of-frame destroys and scene
 // loads), messages by method name and the lifecycle calls. The example drives it.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         private static readonly List<GameObject> s_objects = new List<GameObject>();
-        private static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
+        private static readonly List<Object> s_destroyQueue = new List<Object>();
         private static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         private static string s_pendingLevel;
         private static AsyncOperation s_pendingOperation;
@@ -184,11 +184,11 @@ namespace UnityEngine
             else if (!wasActive && nowActive) Activated(go);
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if (ReferenceEquals(obj, null) || obj.m_destroyed || obj.m_pendingDestroy) return;
-            if (delay <= 0f) obj.m_pendingDestroy = true;
-            s_destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.timeAsDouble + delay));
+            obj.m_pendingDestroy = true;
+            s_destroyQueue.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -267,7 +267,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live)
             {
                 if (b.m_destroyed || !b.gameObject.activeInHierarchy) continue;
-                b.RunInvokes();
                 b.StepCoroutines();
             }
             foreach (MonoBehaviour b in live)
@@ -280,11 +279,10 @@ namespace UnityEngine
 
         private static void EndOfFrame()
         {
-            foreach (KeyValuePair<Object, double> entry in s_destroyQueue.ToArray())
+            foreach (Object obj in s_destroyQueue.ToArray())
             {
-                if (entry.Value > Time.timeAsDouble + 1e-6) continue;
-                s_destroyQueue.Remove(entry);
-                DestroyNow(entry.Key);
+                s_destroyQueue.Remove(obj);
+                DestroyNow(obj);
             }
             if (s_pendingLevel != null)
             {

@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.MonoBehaviour and its coroutines: StartCoroutine/StopCoroutine, Invoke,
+// Stand-in for UnityEngine.MonoBehaviour and its coroutines: StartCoroutine, StopAllCoroutines,
 // yield null, WaitForSeconds, nested IEnumerator or Coroutine, WWW and AsyncOperation.
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,24 +13,16 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-        internal readonly MonoBehaviour m_owner;
-        internal readonly string m_name;
-        internal readonly IEnumerator m_routine;
         internal object m_wait;
         internal double m_resumeAt;
         internal int m_lastFrame = -1;
         internal bool m_done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal Coroutine(IEnumerator routine)
         {
-            m_owner = owner;
-            m_routine = routine;
-            m_name = name;
             m_stack.Push(routine);
         }
 
@@ -83,26 +73,13 @@ namespace UnityEngine
         internal bool m_awoken;
         internal bool m_started;
         internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
-        internal readonly List<KeyValuePair<string, double>> m_invokes = new List<KeyValuePair<string, double>>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
-
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
-            return Start((IEnumerator)m.Invoke(this, args), methodName);
-        }
-
-        private Coroutine Start(IEnumerator routine, string name)
-        {
-            Coroutine c = new Coroutine(this, routine, name);
+            Coroutine c = new Coroutine(routine);
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the the game object '' is inactive!");
                 c.m_done = true;
                 return c;
             }
@@ -111,25 +88,6 @@ namespace UnityEngine
             c.Step();
             if (c.m_done) m_coroutines.Remove(c);
             return c;
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_coroutines) if (c.m_name == methodName) c.m_done = true;
-            m_coroutines.RemoveAll(c => c.m_done);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines) if (c.m_routine == routine) c.m_done = true;
-            m_coroutines.RemoveAll(c => c.m_done);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.m_done = true;
-            m_coroutines.Remove(routine);
         }
 
         public void StopAllCoroutines()
@@ -146,25 +104,6 @@ namespace UnityEngine
                 if (!gameObject.activeInHierarchy) break;
             }
             m_coroutines.RemoveAll(c => c.m_done);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            m_invokes.Add(new KeyValuePair<string, double>(methodName, Time.timeAsDouble + time));
-        }
-
-        public void CancelInvoke() { m_invokes.Clear(); }
-
-        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.Key == methodName); }
-
-        internal void RunInvokes()
-        {
-            foreach (KeyValuePair<string, double> i in m_invokes.ToArray())
-            {
-                if (Time.timeAsDouble + 1e-6 < i.Value) continue;
-                m_invokes.Remove(i);
-                Engine.Call(this, i.Key);
-            }
         }
     }
 }

@@ -39,19 +39,13 @@ namespace UnityEngine
 
         public override int GetHashCode() { return m_id; }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-
-        public static void Destroy(Object obj, float delay) { Engine.Destroy(obj, delay); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.m_keepOnLoad = true;
         }
-
-        public static Object Instantiate(Object original) { return Serialization.Clone(original, null, null); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -84,26 +78,11 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() where T : class { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string method) { m_gameObject.SendMessage(method); }
-        public void SendMessage(string method, object value) { m_gameObject.SendMessage(method, value); }
-        public void SendMessage(string method, object value, SendMessageOptions options) { m_gameObject.SendMessage(method, value, options); }
-        public void SendMessage(string method, SendMessageOptions options) { m_gameObject.SendMessage(method, options); }
-        public void BroadcastMessage(string method) { m_gameObject.BroadcastMessage(method); }
-        public void BroadcastMessage(string method, object value) { m_gameObject.BroadcastMessage(method, value); }
-        public bool CompareTag(string t) { return m_gameObject.tag == t; }
 
         internal virtual void AfterClone(Component source) { }
     }
@@ -142,11 +121,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -170,11 +144,7 @@ namespace UnityEngine
             }
         }
 
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         public void SetActive(bool value)
         {
@@ -215,15 +185,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components) if (c.GetType().Name == type && !c.m_destroyed) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() where T : class { return m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray(); }
-
-        public T GetComponentInChildren<T>() where T : class { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 
@@ -239,7 +201,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 
         public void SendMessage(string method, object value, SendMessageOptions options)
@@ -254,15 +215,6 @@ namespace UnityEngine
         {
             foreach (Transform t in m_transform.SelfAndDescendants())
                 if (t.gameObject.activeInHierarchy) Engine.SendMessage(t.gameObject, method, value);
-        }
-
-        public bool CompareTag(string t) { return tag == t; }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-                if (go.name == name && go.activeInHierarchy) return go;
-            return null;
         }
 
         public static GameObject FindWithTag(string tag)

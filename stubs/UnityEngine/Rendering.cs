@@ -13,10 +13,10 @@ namespace UnityEngine
     {
         internal static Camera s_main;
 
-        public float fieldOfView = 60f;
+        // The vertical field of view, in degrees: the game keeps Unity's default.
+        private const float FieldOfView = 60f;
+
         public float nearClipPlane = 0.3f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -49,17 +49,13 @@ namespace UnityEngine
 
         private float HalfHeightAt(float depth)
         {
-            if (orthographic) return orthographicSize;
             // A negative depth lies behind the camera: as in Unity, the point mirrors through it.
             if (Math.Abs(depth) < 1e-4f) depth = 1e-4f;
-            return depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return depth * (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Texture : Object
     {
@@ -129,35 +125,20 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer { }
-
     public class Collider : Component
     {
         public bool enabled = true;
     }
 
-    public class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-    }
+    public class BoxCollider : Collider { }
 
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool isPlaying { get; private set; }
-        public bool loop;
         public bool enableEmission = true;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public class AnimationClip : Object
     {
@@ -165,20 +146,16 @@ namespace UnityEngine
         public const float BlankLength = 1f;
 
         public float length = BlankLength;
-        public WrapMode wrapMode;
     }
 
-    public class AnimationState : IEquatable<AnimationState>
+    public class AnimationState
     {
         internal bool m_playing;
-        internal bool m_queued;
 
         public string name;
         public AnimationClip clip;
         public float time;
         public float speed = 1f;
-        public float weight;
-        public int layer;
         public bool enabled;
         public WrapMode wrapMode;
 
@@ -189,8 +166,6 @@ namespace UnityEngine
             get { return length > 0f ? time / length : 0f; }
             set { time = value * length; }
         }
-
-        public bool Equals(AnimationState other) { return ReferenceEquals(this, other); }
     }
 
     public class Animation : Behaviour, IEnumerable
@@ -199,8 +174,6 @@ namespace UnityEngine
         private readonly List<AnimationState> m_queue = new List<AnimationState>();
 
         [SerializeField] private List<AnimationClip> m_clips = new List<AnimationClip>();
-        public AnimationClip clip;
-        public WrapMode wrapMode;
 
         public AnimationState this[string name] { get { return State(name); } }
 
@@ -212,7 +185,7 @@ namespace UnityEngine
         {
             if (!m_clips.Contains(c)) m_clips.Add(c);
             AnimationState s = m_states.FirstOrDefault(x => x.name == name);
-            if (s == null) m_states.Add(s = new AnimationState { name = name, wrapMode = c.wrapMode });
+            if (s == null) m_states.Add(s = new AnimationState { name = name });
             s.clip = c;
         }
 
@@ -224,48 +197,31 @@ namespace UnityEngine
             return m_states.FirstOrDefault(s => s.name == name);
         }
 
-        private WrapMode Wrap(AnimationState s) { return s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode; }
-
-        public bool Play() { return clip != null && Play(clip.name); }
-
-        public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
-
-        public bool Play(string name, PlayMode mode)
+        public bool Play(string name)
         {
             AnimationState s = State(name);
             if (s == null) return false;
             foreach (AnimationState other in m_states) if (other != s) other.m_playing = other.enabled = false;
             m_queue.Clear();
             s.m_playing = s.enabled = true;
-            s.weight = 1f;
             // A state played backwards (negative speed) starts where its time was set, or at its end.
             if (s.speed < 0f) { if (s.time <= 0f || s.time > s.length) s.time = s.length; }
-            else if (s.time >= s.length || s.time < 0f || Wrap(s) == WrapMode.Once) s.time = 0f;
+            else if (s.time >= s.length || s.time < 0f || s.wrapMode == WrapMode.Once) s.time = 0f;
             return true;
         }
 
         public void CrossFade(string name) { Play(name); }
 
-        public void CrossFade(string name, float fadeLength) { Play(name); }
-
-        public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name); }
-
-        public AnimationState PlayQueued(string name) { return PlayQueued(name, QueueMode.CompleteOthers); }
-
-        public AnimationState PlayQueued(string name, QueueMode mode)
+        public AnimationState PlayQueued(string name)
         {
             AnimationState s = State(name);
             if (s == null) return null;
-            if (mode == QueueMode.PlayNow || !isPlaying) { Play(name); return s; }
+            if (!isPlaying) { Play(name); return s; }
             m_queue.Add(s);
             return s;
         }
 
         public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
-
-        public AnimationState CrossFadeQueued(string name, float fadeLength) { return PlayQueued(name); }
-
-        public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode mode) { return PlayQueued(name, mode); }
 
         public bool IsPlaying(string name)
         {
@@ -273,26 +229,12 @@ namespace UnityEngine
             return s != null && s.m_playing;
         }
 
-        public void Stop()
-        {
-            foreach (AnimationState s in m_states) { s.m_playing = s.enabled = false; s.time = 0f; }
-            m_queue.Clear();
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = State(name);
-            if (s != null) { s.m_playing = s.enabled = false; s.time = 0f; }
-        }
-
-        public void Sample() { }
-
         internal void Advance(float dt)
         {
             foreach (AnimationState s in m_states.Where(x => x.m_playing).ToArray())
             {
                 s.time += dt * s.speed;
-                WrapMode mode = Wrap(s);
+                WrapMode mode = s.wrapMode;
                 if (s.time >= 0f && s.time < s.length) continue;
                 if (mode == WrapMode.Loop || mode == WrapMode.PingPong) s.time = (s.time % s.length + s.length) % s.length;
                 else if (mode == WrapMode.ClampForever) s.time = s.time < 0f ? 0f : s.length;

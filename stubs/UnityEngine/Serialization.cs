@@ -15,22 +15,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            T obj = (T)Activator.CreateInstance(typeof(T), true);
-            Serialization.FillDefaults(obj);
-            return obj;
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject obj = (ScriptableObject)Activator.CreateInstance(type, true);
-            Serialization.FillDefaults(obj);
-            return obj;
-        }
-    }
+    public class ScriptableObject : Object { }
 
     public static class Serialization
     {

@@ -13,18 +13,16 @@ namespace UnityEngine
     {
         public const float FixedDelta = 1f / 60f;
 
-        public static float deltaTime { get { return FixedDelta * timeScale; } }
-        public static float timeScale = 1f;
+        public static float deltaTime { get { return FixedDelta; } }
         public static int frameCount { get; private set; }
         internal static double timeAsDouble { get; private set; }
-        public static float time { get { return (float)timeAsDouble; } }
 
         internal static void Advance() { frameCount++; timeAsDouble += FixedDelta; }
 
-        internal static void Reset() { frameCount = 0; timeAsDouble = 0; timeScale = 1f; }
+        internal static void Reset() { frameCount = 0; timeAsDouble = 0; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -67,13 +65,10 @@ namespace UnityEngine
         public static int ErrorCount { get; internal set; }
 
         public static void Log(object message) { Output(message?.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Output("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { ErrorCount++; Output("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { ErrorCount++; Output("Exception: " + e); }
-        public static void DrawLine(Vector3 from, Vector3 to, Color color) { }
     }
 
     public static class PlayerPrefs
@@ -131,9 +126,9 @@ namespace UnityEngine
         public static void Reload() { s_values = null; }
     }
 
-    public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -158,14 +153,11 @@ namespace UnityEngine
         }
 
         public static void Quit() { Engine.QuitRequested = true; }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
         internal void Finish() { isDone = true; }
     }
 
@@ -192,7 +184,7 @@ namespace UnityEngine
         public const int NeverSleep = -1;
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, AutoRotation }
 
     public static class Screen
     {
@@ -222,17 +214,15 @@ namespace UnityEngine
         public static int GetQualityLevel() { return s_level; }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { CancelOnInput }
 
     public static class Handheld
     {
-        public static bool ActivityIndicator { get; private set; }
-        public static int Vibrations { get; private set; }
         public static string LastMovie { get; private set; }
 
-        public static void StartActivityIndicator() { ActivityIndicator = true; }
-        public static void StopActivityIndicator() { ActivityIndicator = false; }
-        public static void Vibrate() { Vibrations++; }
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
+        public static void Vibrate() { }
 
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode mode)
         {

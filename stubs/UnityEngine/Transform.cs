@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Transform: parent/child hierarchy with local and world position,
-// rotation and scale, Translate, Rotate, LookAt, Find and GetChild.
+// rotation and scale, Translate, Rotate, LookAt and GetChild.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -21,8 +21,6 @@ namespace UnityEngine
             get { return m_parent; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -51,28 +49,9 @@ namespace UnityEngine
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in t.m_children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
         internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
-            foreach (Transform c in new List<Transform>(m_children))
-                foreach (Transform d in c.SelfAndDescendants()) yield return d;
-        }
-
-        internal IEnumerable<Transform> AllDescendants()
-        {
             foreach (Transform c in new List<Transform>(m_children))
                 foreach (Transform d in c.SelfAndDescendants()) yield return d;
         }
@@ -110,10 +89,6 @@ namespace UnityEngine
             set { localRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
@@ -130,8 +105,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.World ? translation : rotation * translation;
@@ -139,18 +112,12 @@ namespace UnityEngine
 
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
         public void Rotate(Vector3 euler, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(euler);
             if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 

@@ -19,7 +19,7 @@ namespace UnityEngine
         public void AddField(string name, int value) { AddField(name, value.ToString()); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private readonly Task m_task;
@@ -59,7 +59,5 @@ namespace UnityEngine
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 
         public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
-
-        public void Dispose() { }
     }
 }
