@@ -1,16 +1,15 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The online account (J22-J27) against the game server stand-in on a free loopback port.</summary>
-public class OnlineTests : GameTest, IDisposable
+public class OnlineTests : GameTest
 {
     private readonly GatewayServer m_server = GatewayServer.Start(0, "--account", "ann:secret", "--account", "bob:pass", "--buddy", "ann:bob", "--account", "a&b=c:p=w&d");
 
     public OnlineTests() { MobileConnect.prodGatewayURL = Host.Gateway = m_server.Url; }
 
-    public void Dispose() { m_server.Stop(); }
+    public override void Dispose() { m_server.Stop(); base.Dispose(); }
 
     /// <summary>Types the name and password into the login popup and logs in; a reply keeps frames in real time.</summary>
     private static void LogIn(string name, string password)

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -5,12 +6,18 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A fresh player with its own data folder for each test.</summary>
-public abstract class GameTest
+/// <summary>A fresh player with its own data folder for each test; the folder is removed after it.</summary>
+public abstract class GameTest : IDisposable
 {
     protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "jumper-tests", Path.GetRandomFileName());
 
     protected GameTest() { Host.Start(DataFolder); }
+
+    // Nothing writes the folder between tests: the next Host.Start only points the player elsewhere.
+    public virtual void Dispose()
+    {
+        if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+    }
 
     protected static ObjectManager Objects { get { return Core.GameManager.ObjectManager; } }
 

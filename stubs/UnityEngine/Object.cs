@@ -2,10 +2,8 @@
 // this keeps the object model the game relies on (names, destroyed objects equal to null, deferred
 // Destroy, Instantiate as a deep copy, DontDestroyOnLoad, FindObjectsOfType).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
