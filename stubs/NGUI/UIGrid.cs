@@ -1,7 +1,7 @@
-// Stand-in for NGUI 2.x's UIGrid as the game's grids use it: Reposition stands the children that are
-// active in the hierarchy in one row, in hierarchy order, a cell of 200 apart from x 0 on, each
-// keeping its depth (z). The game only ever turns sorted off, so nothing is sorted. A Reposition
-// asked for before Start is done at Start and again at the next Update.
+// Stand-in for NGUI 2.x's UIGrid as the game's grids use it: Reposition lines up the children that
+// are active in the hierarchy in one row, in hierarchy order, at x 0, 200, 400 and so on and y 0,
+// each keeping its depth (z). The game only ever turns sorted off, so nothing is sorted. A
+// Reposition asked for before Start is done at Start and again at the next Update.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour

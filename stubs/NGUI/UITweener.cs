@@ -3,9 +3,9 @@
 // is enabled, in the direction the last Play gave (forward at first). Once: it stops at the end it
 // was heading for, sends callWhenFinished to eventReceiver (when both are set, with the tweener as
 // argument) and switches itself off, unless that message played it again the other way, when it
-// keeps running. Loop: past the end it starts over. PingPong: it turns round at either end. A tween
-// without a duration gets to its end in one frame. Play switches the tween on; Reset puts it at the
-// start of its direction and shows it there.
+// keeps running. Loop: past one end it goes on from the other. PingPong: it turns round at either
+// end. A tween without a duration gets to its end in one frame. Play switches the tween on; Reset
+// puts it at the start of its direction and shows it there.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
