@@ -9,7 +9,7 @@ public class UISlider : MonoBehaviour
     public Transform foreground;
     public Transform thumb;
 
-    [SerializeField] private float rawValue = 1f;
+    [SerializeField] private float m_value = 1f;
 
     private float m_width = -1f;
     private bool m_held;
@@ -18,13 +18,13 @@ public class UISlider : MonoBehaviour
 
     public float sliderValue
     {
-        get { return rawValue; }
+        get { return m_value; }
         set { Show(value); }
     }
 
     protected void Start()
     {
-        Show(rawValue);
+        Show(m_value);
     }
 
     protected void Update()
@@ -39,7 +39,7 @@ public class UISlider : MonoBehaviour
     {
         m_held = pressed && m_width > 0f;
         m_heldAtX = Input.mousePosition.x;
-        m_heldAtValue = rawValue;
+        m_heldAtValue = m_value;
     }
 
     private void Show(float value)
@@ -48,9 +48,9 @@ public class UISlider : MonoBehaviour
         {
             m_width = foreground != null ? foreground.localScale.x : 0f;
         }
-        rawValue = Mathf.Clamp01(value);
+        m_value = Mathf.Clamp01(value);
 
-        float end = m_width * rawValue;
+        float end = m_width * m_value;
         if (foreground != null)
         {
             foreground.localScale = new Vector3(end, foreground.localScale.y, foreground.localScale.z);
