@@ -122,6 +122,7 @@ public class FensaRioManager
     public void Heartbeat()
     {
         CheckInternet();
+        CheckLoggedIn();
 
         if (m_autoLogin)
         {
@@ -634,7 +635,7 @@ public class FensaRioManager
         //  ERROR CONDITION
         m_grantingJoey = false;
 
-        Dictionary<String, object> data = (Dictionary<String, object>)dataObj;
+        Dictionary<String, object> data = (dataObj as Dictionary<String, object>) ?? new Dictionary<String, object>();
 
         //  You already transfered a joey on this device
         if (data.ContainsKey("tlS"))
@@ -910,7 +911,7 @@ public class FensaRioManager
         Debug.Log("grantGemsFailBack");
 
         //  ERROR CONDITION
-        Dictionary<String, object> data = (Dictionary<String, object>)dataObj;
+        Dictionary<String, object> data = (dataObj as Dictionary<String, object>) ?? new Dictionary<String, object>();
 
         int lTotalDownloaded = -1;
         if (data.ContainsKey("tdG"))

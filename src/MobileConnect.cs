@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using FensaRio;
 
 public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
@@ -149,7 +150,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 						if(queryFailCallBack.ContainsKey(www) && queryFailCallBack[www] != null)
 						{
 							queryFailCallBack[www](null, string.Empty);
-							queryFailCallBack[www] = null;
+							queryFailCallBack.Remove(www);
 						}
 
 						yield break;
@@ -171,7 +172,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 				}
 				else
 				{
-					dataObj = returnData;
+					dataObj = returnData.Cast<DictionaryEntry>().ToDictionary(entry => (string)entry.Key, entry => entry.Value);
 				}
 
 				string binaryStr = string.Empty;
@@ -206,11 +207,11 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 				if (queryCallBack[returnData["qId"]] != null)
 				{
 					(queryCallBack[returnData["qId"]] as delegateNetworkData)(dataObj, binaryStr);
-					queryCallBack[returnData["qId"]] = null;
+					queryCallBack.Remove(returnData["qId"]);
 
 					if(queryFailCallBack.ContainsKey(www) && queryFailCallBack[www] != null)
 					{
-						queryFailCallBack[www] = null;
+						queryFailCallBack.Remove(www);
 					}
 				}
 
@@ -253,7 +254,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 				if(queryFailCallBack.ContainsKey(www) && queryFailCallBack[www] != null)
 				{
 					queryFailCallBack[www](null, string.Empty);
-					queryFailCallBack[www] = null;
+					queryFailCallBack.Remove(www);
 				}
 			}
 		}
@@ -276,7 +277,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 			if(queryFailCallBack.ContainsKey(www) && queryFailCallBack[www] != null)
 			{
 				queryFailCallBack[www](null, string.Empty);
-				queryFailCallBack[www] = null;
+				queryFailCallBack.Remove(www);
 			}
 		}
 	}
@@ -312,7 +313,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 		dataObj["ajUsr"] = username;
 		dataObj["ajPss"] = password;
 		
-		SendData("ajAu", dataObj, callBack);
+		SendData("ajAu", dataObj, callBack, failCallBack);
 	}
 	
 	public void FensaRioLogout()
@@ -331,7 +332,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 	{
 		Hashtable dataObj = new Hashtable();
 		
-		SendData("ajGb", dataObj, callBack);
+		SendData("ajGb", dataObj, callBack, failCallBack);
 	}
 	
 	public void GrantGems(int gems, delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)
@@ -340,7 +341,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 
 		dataObj["ajgA"] = WWW.EscapeURL(skCollisionDetectors.ServerData.Process( (gems * 3).ToString()) );
 
-		SendData("ajGm", dataObj, callBack);
+		SendData("ajGm", dataObj, callBack, failCallBack);
 	}
 
 	public void SetHighScore(int score, Dictionary<string, int> scoreMetaData, delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)
@@ -353,19 +354,19 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 		foreach (KeyValuePair<string, int> entry in scoreMetaData)
 		{
 			string miniKey = "3." + entry.Key;
-			float miniValue = ( entry.Value * float.Parse(miniKey) );
-			scoreMetaHashTable[entry.Key] = WWW.EscapeURL( skCollisionDetectors.ServerData.Process( ( (System.Single)miniValue ).ToString() ) );
+			float miniValue = ( entry.Value * float.Parse(miniKey, System.Globalization.CultureInfo.InvariantCulture) );
+			scoreMetaHashTable[entry.Key] = WWW.EscapeURL( skCollisionDetectors.ServerData.Process( ( (System.Single)miniValue ).ToString(System.Globalization.CultureInfo.InvariantCulture) ) );
 		}
 		
 		dataObj["ajHsMd"] = scoreMetaHashTable;
 		
-		SendData("ajHs", dataObj, callBack);
+		SendData("ajHs", dataObj, callBack, failCallBack);
 	}
 
 	public void GetLeaderboard(delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)
 	{
 		Hashtable dataObj = new Hashtable();
-		SendData("ajGlb", dataObj, callBack);
+		SendData("ajGlb", dataObj, callBack, failCallBack);
 	}
 
 	public void Ping(delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)
@@ -383,7 +384,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 	public void GrantJoey(delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)
 	{
 		Hashtable dataObj = new Hashtable();
-		SendData("ajJo", dataObj, callBack);
+		SendData("ajJo", dataObj, callBack, failCallBack);
 	}
 
 	public void GetJoeyUnlockedStatus(delegateNetworkData callBack = null, delegateNetworkData failCallBack = null)

@@ -1,4 +1,7 @@
+using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +89,18 @@ public class OnlineTests : GameTest
         Assert.Equal(1500, ann.Best);
         Assert.Equal(3, ann.Counts[5]);
         Assert.Equal(0, (int)Core.StatManager.GetHighestScore());
+    }
+
+    [Fact]
+    public void PickupCountsReachTheServerWhereTheDecimalMarkIsAComma()
+    {
+        ToMenu();
+        LogIn("ann", "secret");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { EndRun(1000, 2); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(2, m_server.Find("ann").Counts[5]);
     }
 
     /// <summary>The end of a run as the results screen saves it: height, rockets used, Actor_Player.SaveStats.</summary>
@@ -222,8 +237,11 @@ public class OnlineTests : GameTest
         m_server.Stop();
         Host.Press("Results", "BtnClicked_Buddies");
         Host.Frames(60);
-        Assert.Contains("m_locError: Unable to connect to FensaRio.com servers", Host.Show());
+        Assert.Contains("m_locError: errorbuddies", Host.Show());
         Host.Press("TopBar", "BtnClicked_AJLogout");
+        LogIn("ann", "secret");
+        Assert.Contains("m_locError: errorlogin", Host.Show());
+        Assert.False(Core.FensaRioManager.LoggingIn);
         Application.internetReachability = NetworkReachability.NotReachable;
         Host.Frames(1);
         Host.Press("TopBar", "BtnClicked_AJLogin");
@@ -232,15 +250,40 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void WithTheServerStoppedTheLoginTimesOutAfterTwentySeconds()
+    public void WithAServerThatNeverAnswersTheLoginTimesOutAfterTwentySeconds()
     {
         ToMenu();
-        m_server.Stop();
+        using HttpListener silent = ServeInstead(null);
         LogIn("ann", "secret");
         Host.Frames(1050);
         Assert.Contains("m_locTalking: talkinglogin", Host.Show());
         Host.Frames(40);
         Assert.Contains("m_locError: errortimeout", Host.Show());
         Assert.False(Core.FensaRioManager.LoggingIn);
+    }
+
+    [Fact]
+    public void AnErrorNumberInAReplyWithoutJsonShowsItsPopup()
+    {
+        ToMenu();
+        using HttpListener server = ServeInstead("eN=2&qId=1");
+        LogIn("ann", "secret");
+        Assert.Contains("m_locErrorTitle: Out of Date", Host.Show());
+    }
+
+    /// <summary>Stops the stand-in and serves its address with a listener that answers the first post with that body, or never (null).</summary>
+    private HttpListener ServeInstead(string body)
+    {
+        m_server.Stop();
+        HttpListener listener = new HttpListener();
+        listener.Prefixes.Add(m_server.Url);
+        listener.Start();
+        if (body != null) listener.BeginGetContext(result =>
+        {
+            HttpListenerResponse response = listener.EndGetContext(result).Response;
+            response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
+            response.Close();
+        }, null);
+        return listener;
     }
 }
