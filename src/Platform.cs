@@ -105,8 +105,8 @@ public class Platform : CollidingActor
             SharedData.SpawnFX(m_fxJump, gameObject, 1f);
         }
 
-        // The destruct effect plays on every jump, whatever the type or earlier use.
-        if (m_fxDestruct != null)
+        // The destruct effect plays only as the platform breaks: a breakable one's first use.
+        if (m_fxDestruct != null && !m_jumpedOn && m_type == EPlatformType.BREAKABLE)
         {
             SharedData.SpawnFX(m_fxDestruct, gameObject, 1f);        
         }

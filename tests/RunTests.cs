@@ -367,14 +367,32 @@ public class RunTests : GameTest
         Assert.True(breakable.gameObject.activeInHierarchy);
 
         // Falling, the player lands on the platform below, bounces, and the breakable one breaks:
-        // it leaves its place (the pool may hand it out again at once, higher up).
+        // it leaves its place (the pool may hand it out again at once, higher up) with its destruct
+        // effect (the data has no effect art: the test gives one, kept alive).
+        FX destruct = Engine.CreatePrefab("Destruct").AddComponent<FX>();
+        destruct.m_lifeTime = 0f;
+        System.Func<int> effects = () => Object.FindObjectsOfType<FX>().Count(f => f.name.StartsWith("Destruct"));
         Until(() => Player.Falling);
         breakable = breakables();
+        breakable.m_fxDestruct = destruct;
         Vector3 at = Player.transform.position + Vector3.down * 0.1f;
         Place(breakable, at);
         Host.Frames(5);
         Assert.False(Player.Falling);
         Assert.False(breakable.gameObject.activeInHierarchy && Vector3.Distance(breakable.transform.position, at) < 1f);
+        Assert.Equal(1, effects());
+
+        // An unbreakable one, landed on twice, stays and plays no destruct effect.
+        Platform solid = Objects.LevelManager.m_platforms.First(p => p.m_type == Platform.EPlatformType.UNBREAKABLE);
+        solid.m_fxDestruct = destruct;
+        for (int i = 0; i < 2; i++)
+        {
+            Until(() => Player.Falling);
+            Place(solid, Player.transform.position + Vector3.down * 0.1f);
+            Host.Frames(5);
+            Assert.False(Player.Falling);
+        }
+        Assert.Equal(1, effects());
     }
 
     [Fact]
