@@ -1085,7 +1085,7 @@ public class Actor_Player : CollidingActor
 		
 		m_jumpType = InJumpType;
 
-		SetJumpType(true);
+		SetJumpType(InPlayAnim);
 		
 		SetJumpAccel();
 	}
@@ -1457,7 +1457,6 @@ public class Actor_Player : CollidingActor
 		if ( InDamageType != EDamageType.FALLING )
 		{
 			sndLength = SharedData.PlayAudio("Player Impact").clipLength;
-			yield return new WaitForSeconds(sndLength);
 		}
 		
 		yield return new WaitForSeconds(sndLength);

@@ -26,8 +26,8 @@ public class Bonus_Fan : Bonus
 
         m_blades.Rotate(Vector3.up * UnityEngine.Time.deltaTime * m_bladeSpeed);
 
-        // The fan loop starts the first time the fan is seen and plays only once per fan, since
-        // the reference is never cleared.
+        // The fan loop starts the first time the fan is seen after each spawn; despawning clears
+        // the reference.
         if (m_movingAudio == null)
         {
             if (SharedData.IsVisible(m_renderers))
@@ -56,5 +56,6 @@ public class Bonus_Fan : Bonus
         base.OnDespawned();
 
         if (m_movingAudio != null) { m_movingAudio.FadeOut(1f); }
+        m_movingAudio = null;
     }
 }

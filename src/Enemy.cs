@@ -307,7 +307,7 @@ public class Enemy : CollidingActor
 
         if (m_movingAudio != null)
         {
-            m_audioIdle.stopAfterFadeOut = true;
+            m_movingAudio.stopAfterFadeOut = true;
             m_movingAudio.FadeOut(0.15f);
         }
         

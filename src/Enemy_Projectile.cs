@@ -82,8 +82,7 @@ public class Enemy_Projectile : CollidingActor
 
             Despawn();
         }
-
-        if(m_lifeTime > 0f)
+        else if(m_lifeTime > 0f)
         {
             m_lifeTime -= UnityEngine.Time.deltaTime;
             if(m_lifeTime <= 0f)

@@ -597,14 +597,13 @@ public class LevelManager : Actor
             float randPrecent = SharedData.Randomize(100.0f);
             float selectedPercent = 0.0f;
             // Entries act as thresholds for one roll from 0 to 100, and the first threshold at or
-            // above the roll wins. If none matches, the index of the last entry still comes back
-            // without moving the spacing height.
+            // above the roll wins. If none matches, no pickup (-1) comes back.
             for (int i = 0; i < m_regionInfoPlatform.m_pickups.Count; i++)
             {
-                index = m_regionInfoPlatform.m_pickups[i].m_index;
                 selectedPercent = m_regionInfoPlatform.m_pickups[i].m_percentage;
                 if (randPrecent <= selectedPercent)
                 {
+                    index = m_regionInfoPlatform.m_pickups[i].m_index;
                     m_lastPickupHeight = yCoord + m_regionInfoPlatform.m_pickupHeightIncrement;
                     break;
                 }
