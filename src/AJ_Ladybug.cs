@@ -387,6 +387,8 @@ public class AJ_Ladybug : Actor
 
         // Stop must run while tweenGroup still names the old group, before Fly switches it to 3.
         Stop();
+        // The first tap's timer would call Idle mid-flight, clearing the Wait callback.
+        m_tapTimer.enabled = false;
         Fly();
         m_timer = 40;
         m_mainTranslate.duration = m_flyAwayDuration;
@@ -529,6 +531,8 @@ public class AJ_Ladybug : Actor
             {
                 Tweeners[i].Reset();
                 Tweeners[i].Play(InForward);
+                // Stop halts the group at its start instead of leaving it running backwards.
+                Tweeners[i].enabled = InForward;
             }
         }
     }
