@@ -498,13 +498,14 @@ public static class SharedData
           {
             if (InLabel.text.EndsWith(m_carat))
             {
-              InLabel.text.TrimEnd(m_carat.ToCharArray());
+              InLabel.text = InLabel.text.TrimEnd(m_carat.ToCharArray());
               m_currentCarat = string.Empty;
             }
           }
           else if (!InLabel.text.EndsWith(m_carat))
           {
             m_currentCarat = m_carat;
+            InLabel.text += m_currentCarat;
           }
           m_caratBlinkTimer = m_caratBlinkTime;
         }

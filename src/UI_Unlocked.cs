@@ -32,6 +32,7 @@ public class UI_Unlocked : UI
         m_titleLabel.key = "youunlockeditems";
         m_titleLabel.Localize();
 
+		m_currentUnlockIdx = 0;
 		GetNextData();
 		Play();
 	}
