@@ -66,14 +66,14 @@ public class UI_ColorPicker : UI
 	
 	public void TweenBlob()
 	{
-		// Only the first active blob plays its scale highlight.
+		// Only the first active blob plays its scale and position highlights.
 		if(m_blob1.activeSelf)
 			SharedData.PlayTween(m_highLightSc1,true,true);
 		else if(m_blob2.activeSelf)
 			SharedData.PlayTween(m_highLightSc2,true,true);
 		else if(m_blob3.activeSelf)
 			SharedData.PlayTween(m_highLightSc3,true,true);
-		else if(m_blob1.activeSelf)
+		if(m_blob1.activeSelf)
 			SharedData.PlayTween(m_highLightPo1,true,true);
 		else if(m_blob2.activeSelf)
 			SharedData.PlayTween(m_highLightPo2,true,true);

@@ -37,9 +37,7 @@ public class UI_Gears_Horizontal : UI
 			{
 				float moveX = m_panels[i].transform.localPosition.x;
 				m_eulerGear_L_LG.z = moveX * m_rotationSpeed1;
-				// The right gear uses the same speed as the left; m_rotationSpeed2 is not read
-				// here.
-				m_eulerGear_R_LG.z = moveX * m_rotationSpeed1 * 1.0f;
+				m_eulerGear_R_LG.z = moveX * m_rotationSpeed2;
 				// With several active panels, the last one in the list sets the final angle.
 				m_gear_R_LG.transform.eulerAngles = m_eulerGear_R_LG;
 				m_gear_L_LG.transform.eulerAngles = m_eulerGear_L_LG;

@@ -1568,7 +1568,7 @@ public class UI_Menu : UI
         PowerupObject.name = InName;
 
         // The attachment is found by name under the player. If it is missing, an error is logged
-        // and the powerup is parented at the root.
+        // and the powerup is parented at the root, keeping its own layer.
         Transform AttachmentTransform = Core.GameManager.ObjectManager.Player.transform.FindChildByName(InShopData.m_powerupAttachment, false);
 
         if (AttachmentTransform == null)
@@ -1607,7 +1607,10 @@ public class UI_Menu : UI
 
         // The whole powerup hierarchy takes the layer of the attachment point, so it renders with
         // the player.
-        PowerupObject.transform.SetLayer(PowerupObject.transform.parent.gameObject.layer);
+        if (AttachmentTransform != null)
+        {
+            PowerupObject.transform.SetLayer(PowerupObject.transform.parent.gameObject.layer);
+        }
 
         if (InShopData.m_powerupType == DataHolder_Shop.EPowerupType.JETPACK)
         {

@@ -162,14 +162,13 @@ public class UI_Summary : UI
 		m_labelGemsFade.text= "+" + SharedData.FormatNumber( m_currentGems ); //This value is separate for fade effect
 		m_labelHeight.text = SharedData.FormatNumber( m_currentHeight );
 
-        // Gates the next step. It is computed before AddScore, so a target raised this frame holds
-        // the next step back.
-        m_callNextCountUp = (m_currentScore == m_desiredScore);
-
-
         AddHeight();
 		AddGems();
 		AddScore();
+
+        // Gates the next step. It is computed after AddScore, so a target raised this frame holds
+        // the next step back.
+        m_callNextCountUp = (m_currentScore == m_desiredScore);
 	}
 
 	// UI Events

@@ -82,8 +82,9 @@ public class UI_Toast : UI
 
 	public void ClearToasts()
 	{
-		// If a toast is on screen it stays; ToastReset then has nothing to remove.
-		m_toasts.Clear();
+		// A toast on screen stays at the head until ToastReset removes it.
+		int keep = m_showingToast ? 1 : 0;
+		m_toasts.RemoveRange( keep, m_toasts.Count - keep );
 	}
 
 
