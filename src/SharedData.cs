@@ -73,7 +73,7 @@ public static class SharedData
 
 		public static string Decrypt(string InString)
 		{
-			return EncrptString(InString);		
+			return EncryptString(InString);		
 		}
 
 	#endregion
@@ -93,11 +93,11 @@ public static class SharedData
 
 	#region Strings
 
-	public static string EncrptString(string InString)
+	public static string EncryptString(string InString)
 	{
-		string Convertedstring = InString;
+		string ConvertedString = InString;
 
-		return Convertedstring;
+		return ConvertedString;
 	}
 
 	#endregion
@@ -286,12 +286,12 @@ public static class SharedData
     /// <summary>
     /// Copies the source layer onto the target and, recursively, onto every descendant.
     /// </summary>
-    public static void SetLayer(GameObject InGameObjecToChange, GameObject InGameObject)
+    public static void SetLayer(GameObject InGameObjectToChange, GameObject InGameObject)
     {
-      InGameObjecToChange.layer = InGameObject.layer;
-      for (int i = 0; i < InGameObjecToChange.transform.childCount; i++)
+      InGameObjectToChange.layer = InGameObject.layer;
+      for (int i = 0; i < InGameObjectToChange.transform.childCount; i++)
       {
-        Transform ChildTransform = InGameObjecToChange.transform.GetChild(i);
+        Transform ChildTransform = InGameObjectToChange.transform.GetChild(i);
         ChildTransform.gameObject.layer = InGameObject.layer;
         SetLayer(ChildTransform.gameObject, InGameObject);
       }
