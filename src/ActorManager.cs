@@ -41,11 +41,11 @@ public class ActorManager
         // Heartbeat would throw.
         foreach (Actor CurrentActor in m_actors)
         {
-          bool DONO = CurrentActor == null
+          bool SkipActor = CurrentActor == null
                    || (!IsStateGame && CurrentActor.RequiresGamePlayHeartbeat)
                    || !CurrentActor.gameObject.activeInHierarchy;
 
-          if (!DONO)
+          if (!SkipActor)
           {
             CurrentActor.Heartbeat();
           }

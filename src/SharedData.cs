@@ -321,11 +321,11 @@ public static class SharedData
         List<Actor> ChildActors = new List<Actor>();
         ChildActors = SharedData.GetAllChildActors(Child, true);
         
-        foreach (Actor InActor in ChildActors)
+        foreach (Actor ChildActor in ChildActors)
         {
-          if (!Actors.Contains(InActor))
+          if (!Actors.Contains(ChildActor))
           {
-            Actors.Add(InActor);
+            Actors.Add(ChildActor);
           }
         }
       }
