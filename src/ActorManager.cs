@@ -64,8 +64,7 @@ public class ActorManager
         m_actors.Add(InActor);
         if (InActor is CollidingActor)
         {
-          CollidingActor TempCollidingActor = InActor as CollidingActor;
-          m_collidingActors.Add(TempCollidingActor);
+          m_collidingActors.Add(InActor as CollidingActor);
         }
       }
     }
@@ -74,8 +73,7 @@ public class ActorManager
     {
       if (InActor is CollidingActor)
       {
-        CollidingActor TempCollidingActor = InActor as CollidingActor;
-        m_collidingActors.Remove(TempCollidingActor);
+        m_collidingActors.Remove(InActor as CollidingActor);
       }
 
       m_actors.Remove(InActor);

@@ -318,8 +318,7 @@ public static class SharedData
 
       foreach(Transform Child in inParent)
       {
-        List<Actor> ChildActors = new List<Actor>();
-        ChildActors = SharedData.GetAllChildActors(Child, true);
+        List<Actor> ChildActors = SharedData.GetAllChildActors(Child, true);
         
         foreach (Actor ChildActor in ChildActors)
         {
