@@ -778,26 +778,22 @@ public class StatManager
     }
     public int ExternalGetEyeID()
     {
-        int defaultReturn = LoadInt(m_sEye, 0);
-        return defaultReturn;
+        return LoadInt(m_sEye, 0);
     }
 
     public void ExternalSaveEyeID(int InID)
     {
-        int idToSave = InID;
-        SaveInt(m_sEye, idToSave);
+        SaveInt(m_sEye, InID);
     }
 
     public int GetPatternID()
     {
-        int defaultReturn = LoadInt(m_sPattern, 0);
-        return defaultReturn;
+        return LoadInt(m_sPattern, 0);
     }
 
     public void SavePatternID(CodeStage.AntiCheat.ObscuredTypes.ObscuredInt InID)
     {
-        int idToSave = InID;
-        SaveInt(m_sPattern, idToSave);
+        SaveInt(m_sPattern, InID);
     }
 
     private string GetColorName(DataHolder_Shop.ShopData InShopData, EColors InColorType)
