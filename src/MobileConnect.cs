@@ -89,7 +89,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 			}
 
 			dataObj["cCv"] = clientVersion;
-			dataObj["dTy"] = (int)0; //iphone
+			dataObj["dTy"] = 0; //iphone
 
 			form.AddField("j", MiniJSON.Json.Serialize(dataObj));
 			form.AddField("qId", queryId);
@@ -355,7 +355,7 @@ public class MobileConnect : FENSANORMonoSingleton<MobileConnect>
 		{
 			string miniKey = "3." + entry.Key;
 			float miniValue = ( entry.Value * float.Parse(miniKey, System.Globalization.CultureInfo.InvariantCulture) );
-			scoreMetaHashTable[entry.Key] = WWW.EscapeURL( skCollisionDetectors.ServerData.Process( ( (System.Single)miniValue ).ToString(System.Globalization.CultureInfo.InvariantCulture) ) );
+			scoreMetaHashTable[entry.Key] = WWW.EscapeURL( skCollisionDetectors.ServerData.Process( miniValue.ToString(System.Globalization.CultureInfo.InvariantCulture) ) );
 		}
 		
 		dataObj["ajHsMd"] = scoreMetaHashTable;
