@@ -41,11 +41,11 @@ public class ActorManager
         // Heartbeat would throw.
         foreach (Actor CurrentActor in m_actors)
         {
-          bool DONO = CurrentActor == null
+          bool SkipActor = CurrentActor == null
                    || (!IsStateGame && CurrentActor.RequiresGamePlayHeartbeat)
                    || !CurrentActor.gameObject.activeInHierarchy;
 
-          if (!DONO)
+          if (!SkipActor)
           {
             CurrentActor.Heartbeat();
           }
@@ -64,8 +64,7 @@ public class ActorManager
         m_actors.Add(InActor);
         if (InActor is CollidingActor)
         {
-          CollidingActor TempCollidingActor = InActor as CollidingActor;
-          m_collidingActors.Add(TempCollidingActor);
+          m_collidingActors.Add(InActor as CollidingActor);
         }
       }
     }
@@ -74,8 +73,7 @@ public class ActorManager
     {
       if (InActor is CollidingActor)
       {
-        CollidingActor TempCollidingActor = InActor as CollidingActor;
-        m_collidingActors.Remove(TempCollidingActor);
+        m_collidingActors.Remove(InActor as CollidingActor);
       }
 
       m_actors.Remove(InActor);
