@@ -178,8 +178,7 @@ public class LevelManager : Actor
 
 
         GameObject ground = m_tileInfo.m_prefabGround;
-        System.Object obj = SharedData.Instance(ground);
-        GameObject spawnedGround = (GameObject)obj;
+        GameObject spawnedGround = (GameObject)SharedData.Instance(ground);
 
         spawnedGround.transform.SetLayer(LayerMask.NameToLayer("Background"));
         spawnedGround.transform.parent = gameObject.transform;
@@ -441,8 +440,7 @@ public class LevelManager : Actor
             // m_percent is a 0 to 100 chance that this attachment appears on a wall.
             if (randPercent <= attached.m_percent)
             {
-                List<Transform> transfoms = new List<Transform>();
-                transfoms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
+                List<Transform> transfoms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
                 if (transfoms.Count > 0)
                 {
                     Transform finalTransform = SharedData.RandomTransform(transfoms);
@@ -451,8 +449,7 @@ public class LevelManager : Actor
                         GameObject mainParentNode = null;
                         if (attached.m_prefab != null)
                         {
-                            System.Object obj = SharedData.Instance(attached.m_prefab);
-                            mainParentNode = (GameObject)obj;
+                            mainParentNode = (GameObject)SharedData.Instance(attached.m_prefab);
                         }
                         else
                         {
@@ -466,11 +463,9 @@ public class LevelManager : Actor
 
                         string attachName = SharedData.RandomString(attached.m_resourceName);
 
-                        System.Object obj2 = SharedData.Load(attachName);
-                        GameObject attachmentPrefab = (GameObject)obj2;
+                        GameObject attachmentPrefab = (GameObject)SharedData.Load(attachName);
 
-                        System.Object obj3 = SharedData.Instance((UnityEngine.Object)attachmentPrefab);
-                        GameObject attachment = (GameObject)obj3;
+                        GameObject attachment = (GameObject)SharedData.Instance(attachmentPrefab);
 
                         attachment.transform.parent = mainParentNode.transform;
                         attachment.transform.localPosition = SharedData.Zero;
@@ -772,8 +767,7 @@ public class LevelManager : Actor
        
         Transform transPlatform = SharedData.Spawn(platform.m_prefabPlatform.transform, spawnPos, SharedData.Identity, "Platforms");                 
                 
-        Platform script = null;        
-        script = transPlatform.GetComponent<Platform>();
+        Platform script = transPlatform.GetComponent<Platform>();
 
         if (script.Moveable == null)
         {

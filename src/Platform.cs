@@ -154,8 +154,7 @@ public class Platform : CollidingActor
 
     private void RemoveAttachment()
     {
-        List<Actor> children = new List<Actor>();
-        children = SharedData.GetAllChildActors(gameObject.transform, false);
+        List<Actor> children = SharedData.GetAllChildActors(gameObject.transform, false);
 
         foreach (Actor child in children)
         {
