@@ -968,10 +968,10 @@ public class Actor_Player : CollidingActor
 			// Death by falling
 			bool viewPos = m_viewportPosition.y < 0f;
 			bool aliveFlag = m_health > 0f;
-			bool notVisable = !m_isVisible;
+			bool notVisible = !m_isVisible;
 			
 			// Fell out of the bottom of the screen
-			if(viewPos && aliveFlag && notVisable && m_jumpFlag) { SustainDamage(m_health, EDamageType.FALLING); }
+			if(viewPos && aliveFlag && notVisible && m_jumpFlag) { SustainDamage(m_health, EDamageType.FALLING); }
 		}
 		else
 		{

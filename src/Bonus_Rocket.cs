@@ -43,10 +43,10 @@ public class Bonus_Rocket : Bonus
             // Tilt maps to a lean of up to about 45 degrees; a reading of 0.5 gives -22.5 degrees
             // on z.
             m_desiredEuler.z = -horizontalTilt * 45f;
-            Quaternion lerpTEoEuler = Quaternion.Euler(m_desiredEuler);
+            Quaternion lerpToEuler = Quaternion.Euler(m_desiredEuler);
             // Rate 5 eases towards the tilt angle rather than snapping, which smooths jitter in
             // the accelerometer.
-            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpTEoEuler, UnityEngine.Time.deltaTime * 5f);
+            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpToEuler, UnityEngine.Time.deltaTime * 5f);
         }
     }
 

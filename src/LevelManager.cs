@@ -440,10 +440,10 @@ public class LevelManager : Actor
             // m_percent is a 0 to 100 chance that this attachment appears on a wall.
             if (randPercent <= attached.m_percent)
             {
-                List<Transform> transfoms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
-                if (transfoms.Count > 0)
+                List<Transform> transforms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
+                if (transforms.Count > 0)
                 {
-                    Transform finalTransform = SharedData.RandomTransform(transfoms);
+                    Transform finalTransform = SharedData.RandomTransform(transforms);
                     if (finalTransform != null)
                     {
                         GameObject mainParentNode = null;
@@ -589,14 +589,14 @@ public class LevelManager : Actor
 
         if (diff <= 0.0f)
         {
-            float randPrecent = SharedData.Randomize(100.0f);
+            float randPercent = SharedData.Randomize(100.0f);
             float selectedPercent = 0.0f;
             // Entries act as thresholds for one roll from 0 to 100, and the first threshold at or
             // above the roll wins. If none matches, no pickup (-1) comes back.
             for (int i = 0; i < m_regionInfoPlatform.m_pickups.Count; i++)
             {
                 selectedPercent = m_regionInfoPlatform.m_pickups[i].m_percentage;
-                if (randPrecent <= selectedPercent)
+                if (randPercent <= selectedPercent)
                 {
                     index = m_regionInfoPlatform.m_pickups[i].m_index;
                     m_lastPickupHeight = yCoord + m_regionInfoPlatform.m_pickupHeightIncrement;
