@@ -674,14 +674,14 @@ public class Actor_Player : CollidingActor
 		// Shop anims
 		if(m_currentState == StatManager.ELocalStateManager.MENU)
 		{
-			AnimalAccessoryAttachPoint InPoint = Core.GameManager.ObjectManager.Menu.CurrentClothingLocation;
+			AnimalAccessoryAttachPoint attachPoint = Core.GameManager.ObjectManager.Menu.CurrentClothingLocation;
 			
 			List<string> animSet = new List<string>();
 			
-			if(InPoint == AnimalAccessoryAttachPoint.Head) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopHead; }
-			else if(InPoint == AnimalAccessoryAttachPoint.Back) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopBack; }
-			else if(InPoint == AnimalAccessoryAttachPoint.Feet) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopShoes; }
-			else if(InPoint == AnimalAccessoryAttachPoint.Hands) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopArms; }
+			if(attachPoint == AnimalAccessoryAttachPoint.Head) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopHead; }
+			else if(attachPoint == AnimalAccessoryAttachPoint.Back) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopBack; }
+			else if(attachPoint == AnimalAccessoryAttachPoint.Feet) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopShoes; }
+			else if(attachPoint == AnimalAccessoryAttachPoint.Hands) { animSet = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopArms; }
 			else
 			{
 				if(m_rotate) { PlayAnim(Core.GameManager.ObjectManager.DataHolderAnimation.m_shopMove); }
@@ -950,8 +950,8 @@ public class Actor_Player : CollidingActor
 				}
 				
 				// Animation
-				bool flag = AnimComponent.IsPlaying(Core.GameManager.ObjectManager.DataHolderAnimation.m_fall);
-				if(!flag) { PlayAnim(Core.GameManager.ObjectManager.DataHolderAnimation.m_fall); }
+				bool fallPlaying = AnimComponent.IsPlaying(Core.GameManager.ObjectManager.DataHolderAnimation.m_fall);
+				if(!fallPlaying) { PlayAnim(Core.GameManager.ObjectManager.DataHolderAnimation.m_fall); }
 				
 				// Death triggers
 				if(m_attachedBonus != null) { m_attachedBonus.Fall(); }
@@ -966,12 +966,12 @@ public class Actor_Player : CollidingActor
 			}
 			
 			// Death by falling
-			bool viewPos = m_viewportPosition.y < 0f;
+			bool belowScreen = m_viewportPosition.y < 0f;
 			bool aliveFlag = m_health > 0f;
 			bool notVisible = !m_isVisible;
 			
 			// Fell out of the bottom of the screen
-			if(viewPos && aliveFlag && notVisible && m_jumpFlag) { SustainDamage(m_health, EDamageType.FALLING); }
+			if(belowScreen && aliveFlag && notVisible && m_jumpFlag) { SustainDamage(m_health, EDamageType.FALLING); }
 		}
 		else
 		{
@@ -1019,18 +1019,18 @@ public class Actor_Player : CollidingActor
 	{
 		if(m_currentState == StatManager.ELocalStateManager.MENU)
 		{
-			bool flag = false;
+			bool idlePlaying = false;
 			for(int i = 0; i < Core.GameManager.ObjectManager.DataHolderAnimation.m_shopIdles.Count; i++)
 			{
 				string an = Core.GameManager.ObjectManager.DataHolderAnimation.m_shopIdles[i];
 				
 				if(AnimComponent.IsPlaying(an))
 				{
-					flag = true; break;
+					idlePlaying = true; break;
 				}
 			}
 			
-			if(!flag)
+			if(!idlePlaying)
 			{
 				PlayShopIdleAnim(Core.GameManager.ObjectManager.DataHolderAnimation.m_shopIdles, true);
 			}
@@ -1473,14 +1473,14 @@ public class Actor_Player : CollidingActor
 		int heightInt = (int)Core.GameManager.ObjectManager.LevelManager.HeightGainedInt;
 		int gemsInt = (int)Core.GameManager.ObjectManager.LevelManager.GemsGained;
 		// The score is height plus gems. Example: a height of 120 and 15 gems gives 135.
-		int currentBonus = heightInt + gemsInt;
+		int score = heightInt + gemsInt;
 
 		// Survive time is rounded to whole seconds for the session log, so 12.5 becomes 12
 		// (banker's rounding) and 12.6 becomes 13.
 		int seconds = Mathf.RoundToInt(m_surviveTime);
 
 		// Use single update method that doesnt save statmanager id
-		Core.StatManager.SaveHighestScores(currentBonus,
+		Core.StatManager.SaveHighestScores(score,
 		                                   m_revives,
 		                                   m_fans,
 		                                   m_springs,
@@ -1492,7 +1492,7 @@ public class Actor_Player : CollidingActor
 		                                   m_magnets);
 		
 		// Use single update method that doesnt save statmanager id
-		Core.StatManager.ExternalSetScore(currentBonus,
+		Core.StatManager.ExternalSetScore(score,
 		                                  m_revives,
 		                                  m_fans,
 		                                  m_springs,
@@ -1503,7 +1503,7 @@ public class Actor_Player : CollidingActor
 		                                  m_shields,
 		                                  m_magnets);
 
-		Core.FensaRioManager.SetHighScores(currentBonus,
+		Core.FensaRioManager.SetHighScores(score,
 		                                    m_revives,
 		                                    m_fans,
 		                                    m_springs,
@@ -1515,7 +1515,7 @@ public class Actor_Player : CollidingActor
 		                                    m_magnets);
 		
 		// Save the data in the live operations
-		FENSANORMonoSingleton<MetricsControl>.instance.LogSession(currentBonus, seconds, heightInt, gemsInt, m_modeOfDeath);
+		FENSANORMonoSingleton<MetricsControl>.instance.LogSession(score, seconds, heightInt, gemsInt, m_modeOfDeath);
 	}
 	
 	/// <summary>

@@ -66,14 +66,14 @@ public class CollidingActor : Actor
         if (m_center != currPos)
         {
             m_center = currPos;
-            Vector3 tmp = m_offset;
+            Vector3 offset = m_offset;
             if(m_isPlayer)
             {
                 // The player's offset mirrors with facing; with offset x 0.2 and Facing -1, the
                 // box centre moves 0.2 to the left.
-                tmp.x = m_offset.x * Core.GameManager.ObjectManager.Player.Facing;
+                offset.x = m_offset.x * Core.GameManager.ObjectManager.Player.Facing;
             }
-            m_center = SharedData.VectorAdd(m_center, tmp);
+            m_center = SharedData.VectorAdd(m_center, offset);
 
             m_collisionRect.center = m_center;
             

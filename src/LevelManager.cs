@@ -617,7 +617,7 @@ public class LevelManager : Actor
         if (InPlatform.Attachment == null && InPlatform.m_type == Platform.EPlatformType.DEFAULT)
         {            
             int yCoord = Mathf.FloorToInt(m_globalPlatformInfo.m_coordY * MoveLevelYMultiplier);
-            int diffFromLastPickup = m_lastMonkeySpawn - yCoord;
+            int diffFromLastSpawn = m_lastMonkeySpawn - yCoord;
 
             for (int index = 0; index < Core.GameManager.ObjectManager.DataHolderMonkey.m_monkeys.Count; index++)
             {
@@ -634,7 +634,7 @@ public class LevelManager : Actor
                 {
                     regionIndex = m_regionIndex;
                 }
-                if (monkeyInfo != null && diffFromLastPickup <= 0.0f && yCoord >= monkeyInfo.m_heightIncrement && regionIndex == monkeyInfo.m_tileIndex)
+                if (monkeyInfo != null && diffFromLastSpawn <= 0.0f && yCoord >= monkeyInfo.m_heightIncrement && regionIndex == monkeyInfo.m_tileIndex)
                 {
                     if (monkeyInfo.m_spawnOnce)
                     {

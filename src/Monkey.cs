@@ -155,9 +155,9 @@ public class Monkey : Actor
         }
         
         // A new throw may only start from idle, never during a throw already running.
-        bool _throw = !m_throw && m_gemsThrown < GemAmount && GemAmount > 0 && PlayingIdleAnim();
+        bool canThrow = !m_throw && m_gemsThrown < GemAmount && GemAmount > 0 && PlayingIdleAnim();
 
-        if (_throw)
+        if (canThrow)
         {
             float dist = Vector3.Distance(Core.GameManager.ObjectManager.Player.transform.position, gameObject.transform.position);
             
