@@ -46,7 +46,7 @@ public class Enemy : CollidingActor
 
             float dirRoll = SharedData.Randomize(100f);
             // Random first direction; shots alternate after that.
-            m_shootRight = dirRoll <= 50f ? true : false;
+            m_shootRight = dirRoll <= 50f;
 
             PlayLook();
         }

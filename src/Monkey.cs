@@ -78,11 +78,11 @@ public class Monkey : Actor
         // neither matches, the previous hand is kept.
         if (Core.GameManager.ObjectManager.DataHolderMonkey.m_throw[m_animThrowIdx].ToLower().Contains("_l"))
         {
-            m_hand = TransExtensions.FindChildByName(AnimComponent.transform, "lhand_accessory_attach", false);
+            m_hand = AnimComponent.transform.FindChildByName("lhand_accessory_attach", false);
         }
         else if (Core.GameManager.ObjectManager.DataHolderMonkey.m_throw[m_animThrowIdx].ToLower().Contains("_r"))
         {
-            m_hand = TransExtensions.FindChildByName(AnimComponent.transform, "rhand_accessory_attach", false);
+            m_hand = AnimComponent.transform.FindChildByName("rhand_accessory_attach", false);
         }
 
         // A gem still held from an earlier life would otherwise stay parented to this monkey.
@@ -249,7 +249,7 @@ public class Monkey : Actor
         m_lastGem.InitGem();
         
         // The wrapper takes the gem's layer so it renders and collides the same way.
-        TransExtensions.SetLayer(g.transform, trans.gameObject.layer);
+        g.transform.SetLayer(trans.gameObject.layer);
     }
     
     public override void Despawn()
