@@ -39,9 +39,9 @@ public class Bonus_Cannon : Bonus
             Quaternion lerpToEuler = Quaternion.Euler(m_lerpTo);
             // Using deltaTime as the lerp factor closes only part of the gap each frame, so the
             // barrel eases towards its target and may not arrive before firing.
-            m_rotator.rotation = Quaternion.Lerp(m_rotator.rotation, lerpToEuler, UnityEngine.Time.deltaTime);
+            m_rotator.rotation = Quaternion.Lerp(m_rotator.rotation, lerpToEuler, Time.deltaTime);
 
-            m_lerpTimer -= UnityEngine.Time.deltaTime;
+            m_lerpTimer -= Time.deltaTime;
             if (m_lerpTimer <= 0f)
             {
                 GameObject spawned = (GameObject)SharedData.Instance(m_prefabShootFX);

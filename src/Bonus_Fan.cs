@@ -24,7 +24,7 @@ public class Bonus_Fan : Bonus
     {
         base.Heartbeat();
 
-        m_blades.Rotate(Vector3.up * UnityEngine.Time.deltaTime * m_bladeSpeed);
+        m_blades.Rotate(Vector3.up * Time.deltaTime * m_bladeSpeed);
 
         // The fan loop starts the first time the fan is seen after each spawn; despawning clears
         // the reference.

@@ -55,11 +55,11 @@ public class Bonus_Gem : Bonus
         {
             // Moves along its own forward axis and then turns to face the player, so the gem homes
             // in one frame behind the turn.
-            gameObject.transform.Translate(Vector3.forward * UnityEngine.Time.deltaTime * m_suckSpeed);
+            gameObject.transform.Translate(Vector3.forward * Time.deltaTime * m_suckSpeed);
             gameObject.transform.LookAt(Core.GameManager.ObjectManager.Player.transform.position);
         }
 
-        m_spawnedModel.transform.Rotate(Vector3.up * UnityEngine.Time.deltaTime * 150f);
+        m_spawnedModel.transform.Rotate(Vector3.up * Time.deltaTime * 150f);
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public class Bonus_Rocket : Bonus
             Quaternion lerpToEuler = Quaternion.Euler(m_desiredEuler);
             // Rate 5 eases towards the tilt angle rather than snapping, which smooths jitter in
             // the accelerometer.
-            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpToEuler, UnityEngine.Time.deltaTime * 5f);
+            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpToEuler, Time.deltaTime * 5f);
         }
     }
 

@@ -13,8 +13,8 @@ public class Bonus_Trampoline : Bonus
     {
         base.Initialize();
 
-        AnimComponent[m_animIdle].wrapMode = UnityEngine.WrapMode.Loop;
-        AnimComponent[m_animJump].wrapMode = UnityEngine.WrapMode.Once;
+        AnimComponent[m_animIdle].wrapMode = WrapMode.Loop;
+        AnimComponent[m_animJump].wrapMode = WrapMode.Once;
         AnimComponent.Play(m_animIdle);
     }
 

@@ -162,7 +162,7 @@ public class Enemy : CollidingActor
         // interval.
         if (m_shootTimer > 0f)
         {
-            m_shootTimer -= UnityEngine.Time.deltaTime;
+            m_shootTimer -= Time.deltaTime;
             if(m_shootTimer <= 0f)
             {
                 Transform projectile = SharedData.Spawn(m_projectile.transform, gameObject.transform.position, SharedData.Identity, "Enemies");
@@ -206,7 +206,7 @@ public class Enemy : CollidingActor
         {
             anim = Core.GameManager.ObjectManager.DataHolderEnemy.m_animLookR.RandomString();
         }
-        AnimComponent[anim].wrapMode = UnityEngine.WrapMode.Loop;
+        AnimComponent[anim].wrapMode = WrapMode.Loop;
         if (InQueue)
         {
             AnimComponent.PlayQueued(anim);
@@ -220,7 +220,7 @@ public class Enemy : CollidingActor
     private void PlayIdle(bool InQueue = false)
     {
         string anim = Core.GameManager.ObjectManager.DataHolderEnemy.m_animIdle.RandomString();
-        AnimComponent[anim].wrapMode = UnityEngine.WrapMode.Loop;
+        AnimComponent[anim].wrapMode = WrapMode.Loop;
         if (InQueue)
         {
             AnimComponent.PlayQueued(anim);
@@ -234,7 +234,7 @@ public class Enemy : CollidingActor
     private void PlayPortalIn(bool InQueue = false)
     {
         string anim = Core.GameManager.ObjectManager.DataHolderEnemy.m_animSpawnIn.RandomString();
-        AnimComponent[anim].wrapMode = UnityEngine.WrapMode.Once;
+        AnimComponent[anim].wrapMode = WrapMode.Once;
         if (InQueue)
         {
             AnimComponent.PlayQueued(anim);
@@ -248,7 +248,7 @@ public class Enemy : CollidingActor
     private void PlayHit(bool InQueue = false)
     {
         string anim = Core.GameManager.ObjectManager.DataHolderEnemy.m_animHit.RandomString();
-        AnimComponent[anim].wrapMode = UnityEngine.WrapMode.Once;
+        AnimComponent[anim].wrapMode = WrapMode.Once;
         if (InQueue)
         {
             AnimComponent.PlayQueued(anim);
@@ -262,7 +262,7 @@ public class Enemy : CollidingActor
     private void PlayAttack(bool InQueue = false)
     {
         string anim = Core.GameManager.ObjectManager.DataHolderEnemy.m_animAttack.RandomString();
-        AnimComponent[anim].wrapMode = UnityEngine.WrapMode.Once;
+        AnimComponent[anim].wrapMode = WrapMode.Once;
         if (InQueue)
         {
             AnimComponent.PlayQueued(anim);

@@ -50,22 +50,22 @@ public class Enemy_Projectile : CollidingActor
         {
             case EDirection.UP:
             {
-                Moveable.CoordY += m_projectileSpeed * UnityEngine.Time.deltaTime;
+                Moveable.CoordY += m_projectileSpeed * Time.deltaTime;
                 break;
             }
             case EDirection.DOWN:
             {
-                Moveable.CoordY -= m_projectileSpeed * UnityEngine.Time.deltaTime;
+                Moveable.CoordY -= m_projectileSpeed * Time.deltaTime;
                 break;
             }
             case EDirection.LEFT:
             {
-                Moveable.CoordX -= m_projectileSpeed * UnityEngine.Time.deltaTime;
+                Moveable.CoordX -= m_projectileSpeed * Time.deltaTime;
                 break;
             }
             case EDirection.RIGHT:
             {
-                Moveable.CoordX += m_projectileSpeed * UnityEngine.Time.deltaTime;
+                Moveable.CoordX += m_projectileSpeed * Time.deltaTime;
                 break;
             }
         }
@@ -84,7 +84,7 @@ public class Enemy_Projectile : CollidingActor
         }
         else if(m_lifeTime > 0f)
         {
-            m_lifeTime -= UnityEngine.Time.deltaTime;
+            m_lifeTime -= Time.deltaTime;
             if(m_lifeTime <= 0f)
             {
                 Despawn();
