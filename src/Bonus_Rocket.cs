@@ -36,9 +36,7 @@ public class Bonus_Rocket : Bonus
 
         if (m_playerAttached)
         {
-            float horizontalTilt = 0f;
-
-            horizontalTilt = Input.acceleration.x;
+            float horizontalTilt = Input.acceleration.x;
 
             // Tilt maps to a lean of up to about 45 degrees; a reading of 0.5 gives -22.5 degrees
             // on z.
