@@ -36,17 +36,15 @@ public class Bonus_Rocket : Bonus
 
         if (m_playerAttached)
         {
-            float horizontalTilt = 0f;
-
-            horizontalTilt = Input.acceleration.x;
+            float horizontalTilt = Input.acceleration.x;
 
             // Tilt maps to a lean of up to about 45 degrees; a reading of 0.5 gives -22.5 degrees
             // on z.
             m_desiredEuler.z = -horizontalTilt * 45f;
-            Quaternion lerpTEoEuler = Quaternion.Euler(m_desiredEuler);
+            Quaternion lerpToEuler = Quaternion.Euler(m_desiredEuler);
             // Rate 5 eases towards the tilt angle rather than snapping, which smooths jitter in
             // the accelerometer.
-            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpTEoEuler, UnityEngine.Time.deltaTime * 5f);
+            gameObject.transform.rotation = Quaternion.Lerp(gameObject.transform.rotation, lerpToEuler, Time.deltaTime * 5f);
         }
     }
 

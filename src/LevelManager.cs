@@ -178,8 +178,7 @@ public class LevelManager : Actor
 
 
         GameObject ground = m_tileInfo.m_prefabGround;
-        System.Object obj = SharedData.Instance(ground);
-        GameObject spawnedGround = (GameObject)obj;
+        GameObject spawnedGround = (GameObject)SharedData.Instance(ground);
 
         spawnedGround.transform.SetLayer(LayerMask.NameToLayer("Background"));
         spawnedGround.transform.parent = gameObject.transform;
@@ -441,18 +440,16 @@ public class LevelManager : Actor
             // m_percent is a 0 to 100 chance that this attachment appears on a wall.
             if (randPercent <= attached.m_percent)
             {
-                List<Transform> transfoms = new List<Transform>();
-                transfoms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
-                if (transfoms.Count > 0)
+                List<Transform> transforms = InWall.transform.FindChildrenByName(new string[1] { attached.m_nodeName });
+                if (transforms.Count > 0)
                 {
-                    Transform finalTransform = SharedData.RandomTransform(transfoms);
+                    Transform finalTransform = SharedData.RandomTransform(transforms);
                     if (finalTransform != null)
                     {
                         GameObject mainParentNode = null;
                         if (attached.m_prefab != null)
                         {
-                            System.Object obj = SharedData.Instance(attached.m_prefab);
-                            mainParentNode = (GameObject)obj;
+                            mainParentNode = (GameObject)SharedData.Instance(attached.m_prefab);
                         }
                         else
                         {
@@ -466,11 +463,9 @@ public class LevelManager : Actor
 
                         string attachName = SharedData.RandomString(attached.m_resourceName);
 
-                        System.Object obj2 = SharedData.Load(attachName);
-                        GameObject attachmentPrefab = (GameObject)obj2;
+                        GameObject attachmentPrefab = (GameObject)SharedData.Load(attachName);
 
-                        System.Object obj3 = SharedData.Instance((UnityEngine.Object)attachmentPrefab);
-                        GameObject attachment = (GameObject)obj3;
+                        GameObject attachment = (GameObject)SharedData.Instance(attachmentPrefab);
 
                         attachment.transform.parent = mainParentNode.transform;
                         attachment.transform.localPosition = SharedData.Zero;
@@ -594,14 +589,14 @@ public class LevelManager : Actor
 
         if (diff <= 0.0f)
         {
-            float randPrecent = SharedData.Randomize(100.0f);
+            float randPercent = SharedData.Randomize(100.0f);
             float selectedPercent = 0.0f;
             // Entries act as thresholds for one roll from 0 to 100, and the first threshold at or
             // above the roll wins. If none matches, no pickup (-1) comes back.
             for (int i = 0; i < m_regionInfoPlatform.m_pickups.Count; i++)
             {
                 selectedPercent = m_regionInfoPlatform.m_pickups[i].m_percentage;
-                if (randPrecent <= selectedPercent)
+                if (randPercent <= selectedPercent)
                 {
                     index = m_regionInfoPlatform.m_pickups[i].m_index;
                     m_lastPickupHeight = yCoord + m_regionInfoPlatform.m_pickupHeightIncrement;
@@ -622,7 +617,7 @@ public class LevelManager : Actor
         if (InPlatform.Attachment == null && InPlatform.m_type == Platform.EPlatformType.DEFAULT)
         {            
             int yCoord = Mathf.FloorToInt(m_globalPlatformInfo.m_coordY * MoveLevelYMultiplier);
-            int diffFromLastPickup = m_lastMonkeySpawn - yCoord;
+            int diffFromLastSpawn = m_lastMonkeySpawn - yCoord;
 
             for (int index = 0; index < Core.GameManager.ObjectManager.DataHolderMonkey.m_monkeys.Count; index++)
             {
@@ -639,7 +634,7 @@ public class LevelManager : Actor
                 {
                     regionIndex = m_regionIndex;
                 }
-                if (monkeyInfo != null && diffFromLastPickup <= 0.0f && yCoord >= monkeyInfo.m_heightIncrement && regionIndex == monkeyInfo.m_tileIndex)
+                if (monkeyInfo != null && diffFromLastSpawn <= 0.0f && yCoord >= monkeyInfo.m_heightIncrement && regionIndex == monkeyInfo.m_tileIndex)
                 {
                     if (monkeyInfo.m_spawnOnce)
                     {
@@ -772,8 +767,7 @@ public class LevelManager : Actor
        
         Transform transPlatform = SharedData.Spawn(platform.m_prefabPlatform.transform, spawnPos, SharedData.Identity, "Platforms");                 
                 
-        Platform script = null;        
-        script = transPlatform.GetComponent<Platform>();
+        Platform script = transPlatform.GetComponent<Platform>();
 
         if (script.Moveable == null)
         {
