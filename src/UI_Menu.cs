@@ -430,7 +430,7 @@ public class UI_Menu : UI
                 // The saved names are read again for every shop entry, but they only matter for
                 // clothing.
                 string CurrentAccHead = (string)Core.StatManager.ExternalGetAccessoryAttached(AnimalAccessoryAttachPoint.Head);
-                string CurrentAccBodies = (string)Core.StatManager.ExternalGetAccessoryAttached(AnimalAccessoryAttachPoint.Back);
+                string CurrentAccBack = (string)Core.StatManager.ExternalGetAccessoryAttached(AnimalAccessoryAttachPoint.Back);
                 string CurrentAccFeet = (string)Core.StatManager.ExternalGetAccessoryAttached(AnimalAccessoryAttachPoint.Feet);
                 string ShopDefName = ShopData.m_animalAccessoryDef.defName;
 
@@ -438,7 +438,7 @@ public class UI_Menu : UI
                 {
                     this.EquipAccessory(ShopData);
                 }
-                else if (ShopDefName == CurrentAccBodies)
+                else if (ShopDefName == CurrentAccBack)
                 {
                     this.EquipAccessory(ShopData);
                 }
@@ -635,13 +635,13 @@ public class UI_Menu : UI
         // example, the colour at list index 3 must be child 3.
         InGrid.sorted = false;
 
-        Color Color = Color.white;
+        Color PickerColor = Color.white;
         GameObject ColorPickerInst = null;
         UI_ColorPicker ColorPicker = null;
 
         for (int i = 0; i < InColors.Count; i++)
         {
-            Color = InColors[i];
+            PickerColor = InColors[i];
             ColorPickerInst = SharedData.Instance(this.m_prefabColorPicker) as GameObject;
 
             ColorPickerInst.name = "Color: " + i.ToString();
@@ -651,7 +651,7 @@ public class UI_Menu : UI
             ColorPickerInst.transform.localScale = SharedData.One;
 
             ColorPicker = ColorPickerInst.GetComponent<UI_ColorPicker>();
-            ColorPicker.m_color = Color;
+            ColorPicker.m_color = PickerColor;
             ColorPicker.m_centeredObject = InCenterChild;
         }
     }
@@ -751,8 +751,7 @@ public class UI_Menu : UI
         bool IsPatternsActive = m_currentCategory == DataHolder_Shop.EShopCategory.AVATAR && m_currentCustomize == DataHolder_Shop.EShopCustomize.PATTERN;
         SharedData.SetActiveUI(this.m_selectionPatterns, IsPatternsActive);
 
-        bool IsEyesActive2 = m_currentCategory == DataHolder_Shop.EShopCategory.AVATAR && m_currentCustomize == DataHolder_Shop.EShopCustomize.EYES;
-        SharedData.SetActiveUI(this.m_selectionEyes, IsEyesActive2);
+        SharedData.SetActiveUI(this.m_selectionEyes, IsEyesActive);
 
         bool IsMain = m_currentCategory == DataHolder_Shop.EShopCategory.UNASSIGNED && m_currentClothingLocation == AnimalAccessoryAttachPoint.All;
         SharedData.SetActiveUI(this.m_selectionMain, IsMain);
@@ -775,14 +774,14 @@ public class UI_Menu : UI
         bool IsClothing = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.All;
         SharedData.SetActiveUI(this.m_selectionClothing, IsClothing);
 
-        bool IsClothingHead2 = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.Head;
-        SharedData.SetActiveUI(this.m_selectionClothingHead, IsClothingHead2);
+        bool IsClothingHeadTab = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.Head;
+        SharedData.SetActiveUI(this.m_selectionClothingHead, IsClothingHeadTab);
 
         bool IsClothingBody = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.Back;
         SharedData.SetActiveUI(this.m_selectionClothingBody, IsClothingBody);
 
-        bool IsClothingFeet2 = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.Feet;
-        SharedData.SetActiveUI(this.m_selectionClothingFeet, IsClothingFeet2);
+        bool IsClothingFeetTab = m_currentCategory == DataHolder_Shop.EShopCategory.CLOTHING && m_currentClothingLocation == AnimalAccessoryAttachPoint.Feet;
+        SharedData.SetActiveUI(this.m_selectionClothingFeet, IsClothingFeetTab);
 
         bool IsMainStuff = m_currentCategory == DataHolder_Shop.EShopCategory.UNASSIGNED && m_currentClothingLocation == AnimalAccessoryAttachPoint.All;
         SharedData.SetActiveUI(this.m_buttonPlay, IsMainStuff);
@@ -850,7 +849,7 @@ public class UI_Menu : UI
             if (this.m_currentCustomize == DataHolder_Shop.EShopCustomize.EYES)
             {
                 int CurrentEye = Core.StatManager.ExternalGetEyeID();
-                UI_ShopPurchaseable EyeItemIndex = null;
+                UI_ShopPurchaseable EyeItem = null;
 
                 for (int i = 0; i < m_gridEyes.transform.childCount; i++)
                 {
@@ -859,19 +858,19 @@ public class UI_Menu : UI
 
                     if (ShopPurchaseable != null && ShopPurchaseable.ShopData != null && ShopPurchaseable.ShopData.m_index == CurrentEye)
                     {
-                        EyeItemIndex = ShopPurchaseable;
+                        EyeItem = ShopPurchaseable;
 
                         break;
                     }
                 }
 
                 // If no tile matches the saved ID, null is passed and nothing is equipped.
-                this.SetSelectedItem(EyeItemIndex);
+                this.SetSelectedItem(EyeItem);
             }
             else if (this.m_currentCustomize == DataHolder_Shop.EShopCustomize.PATTERN)
             {
                 int CurrentPattern = Core.StatManager.GetPatternID();
-                UI_ShopPurchaseable PatternItemIndex = null;
+                UI_ShopPurchaseable PatternItem = null;
 
                 for (int i = 0; i < m_gridPattern.transform.childCount; i++)
                 {
@@ -880,13 +879,13 @@ public class UI_Menu : UI
 
                     if (ShopPurchaseable != null && ShopPurchaseable.ShopData != null && ShopPurchaseable.ShopData.m_index == CurrentPattern)
                     {
-                        PatternItemIndex = ShopPurchaseable;
+                        PatternItem = ShopPurchaseable;
 
                         break;
                     }
                 }
 
-                this.SetSelectedItem(PatternItemIndex);
+                this.SetSelectedItem(PatternItem);
             }
 
             // The new mode is stored only after the reselect above, so the reselect still saw the
@@ -1022,9 +1021,9 @@ public class UI_Menu : UI
         bool IsClothing = this.m_itemPreviewed != null && this.m_itemPreviewed.ShopData.m_type == DataHolder_Shop.EType.CLOTHING;
         // The description line is shown for every powerup, and for clothing only while it is
         // locked. Unlocked clothing shows just its name.
-        bool ActiveTest = IsClothing && !IsUnlocked || IsPowerup;
+        bool ShowDescription = IsClothing && !IsUnlocked || IsPowerup;
 
-        SharedData.SetActiveUI(this.m_itemDescription.gameObject, ActiveTest);
+        SharedData.SetActiveUI(this.m_itemDescription.gameObject, ShowDescription);
     }
 
     public void SetPattern(int InID)
