@@ -196,8 +196,8 @@ public class UI_ShopPurchaseable : UI
 
 		// These two flags decide when the price object is shown: unlocked items not yet bought, or
 		// any unlocked powerup.
-		bool hidePrice = !m_purchased && m_unlocked;
-		bool hidePriceIfPowerup = m_unlocked && m_shopData.m_type == DataHolder_Shop.EType.POWERUP;
+		bool showPrice = !m_purchased && m_unlocked;
+		bool showPriceIfPowerup = m_unlocked && m_shopData.m_type == DataHolder_Shop.EType.POWERUP;
 		// Highlighted means clicked on this tile or currently previewed. Selected drives the
 		// equipped marker, for equipped or previewed items.
 		bool isHighlighted = m_selected || Core.GameManager.ObjectManager.Menu.ItemPreviewed == this;
@@ -215,7 +215,7 @@ public class UI_ShopPurchaseable : UI
 
 		m_equippedGO.SetActiveUI( isSelected );
 		m_selectedGO.SetActiveUI( isHighlighted );
-		m_price.SetActiveUI(  hidePrice || hidePriceIfPowerup );
+		m_price.SetActiveUI(  showPrice || showPriceIfPowerup );
 		m_amount.SetActiveUI( (drawBuyPerUse && useAmount > 0) );
 		m_lockedGO.SetActiveUI( !m_unlocked );
 
@@ -315,9 +315,9 @@ public class UI_ShopPurchaseable : UI
 			Core.GameManager.ObjectManager.Menu.m_uiAvatarCenterOnChildL.CenterOn( childLMain, true );
 
 			UIGrid gridR = Core.GameManager.ObjectManager.Menu.m_avatarColorPickerGridR;
-            int colorIdxLSecondary = Core.StatManager.GetColor(null, StatManager.EColors.SECONDARY);
-            Transform childLSecondary = GetChild( gridR, colorIdxLSecondary );
-            Core.GameManager.ObjectManager.Menu.m_uiAvatarCenterOnChildR.CenterOn( childLSecondary, true );
+            int colorIdxRSecondary = Core.StatManager.GetColor(null, StatManager.EColors.SECONDARY);
+            Transform childRSecondary = GetChild( gridR, colorIdxRSecondary );
+            Core.GameManager.ObjectManager.Menu.m_uiAvatarCenterOnChildR.CenterOn( childRSecondary, true );
 		}
 
 		m_selected = true;
