@@ -48,10 +48,10 @@ public class UI_ColorPicker : UI
 		GameObject blob = m_blobList[randomIndex];	
 		m_sprite = m_blobSpriteList[randomIndex];
 		
-		HSLColor foo = new HSLColor(m_color);
+		HSLColor hsl = new HSLColor(m_color);
 		// Doubles saturation, so a colour at s 0.4 turns to 0.8.
-		foo.s *= 2.0f;
-		m_sprite.color = foo.ToRGBA();
+		hsl.s *= 2.0f;
+		m_sprite.color = hsl.ToRGBA();
 		blob.SetActive(true);
 	}
 
