@@ -362,18 +362,18 @@ public class UI_TopBar : UI
     public void BtnClicked_Options()
     {
         // Options cannot open while a run is starting or playing and the player is dead.
-        bool article = true;
+        bool canOpen = true;
 
         StatManager.ELocalStateManager state = Core.StatManager.LocalStateManager;
         if (state == StatManager.ELocalStateManager.TRANS_TO_GAMEPLAY || state == StatManager.ELocalStateManager.GAMEPLAY)
         {
             if (!Core.GameManager.ObjectManager.Player.Alive)
             {
-                article = false;
+                canOpen = false;
             }
         }
 
-        if (article)
+        if (canOpen)
         {
             Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.SETTINGS, "open");
             SharedData.SetActiveUI(m_options, true);
@@ -654,13 +654,13 @@ public class UI_TopBar : UI
 
     public void BtnClicked_LoginClose()
     {
-        bool ie = Core.FensaRioManager.InternetConnected;
+        bool online = Core.FensaRioManager.InternetConnected;
 
         // logged in as u
-        bool li = ie && Core.FensaRioManager.IsLoggedIn;
+        bool loggedIn = online && Core.FensaRioManager.IsLoggedIn;
 
         // transfer your joey
-        if(li && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered())
+        if(loggedIn && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered())
         {
             Debug.Log("BtnClicked_LoginClose: JOEY_TRANSFERED");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_TRANSFERED;
@@ -677,25 +677,25 @@ public class UI_TopBar : UI
 
     public void BtnClicked_JoeyUnlocked_Closed()
     {
-        bool ie = Core.FensaRioManager.InternetConnected;
-        bool li = ie && Core.FensaRioManager.IsLoggedIn;
+        bool online = Core.FensaRioManager.InternetConnected;
+        bool loggedIn = online && Core.FensaRioManager.IsLoggedIn;
 
-        Actor_Player.EScreenProgress type = Core.GameManager.ObjectManager.Player.ScreenProgress;
+        Actor_Player.EScreenProgress progress = Core.GameManager.ObjectManager.Player.ScreenProgress;
 
         // Order is the priority: login prompt first, then Joey transfer, then leaderboard. Each
         // step is skipped if progress is already there.
-        if(!Core.StatManager.GetLoginPrompted() && ie && !Core.FensaRioManager.IsLoggedIn && type != Actor_Player.EScreenProgress.LOGIN)
+        if(!Core.StatManager.GetLoginPrompted() && online && !Core.FensaRioManager.IsLoggedIn && progress != Actor_Player.EScreenProgress.LOGIN)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: LOGIN");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LOGIN;
         }
-        else if(li && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered() && type != Actor_Player.EScreenProgress.JOEY_TRANSFERED)
+        else if(loggedIn && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered() && progress != Actor_Player.EScreenProgress.JOEY_TRANSFERED)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: JOEY_TRANSFERED");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_TRANSFERED;
         }
         // leaderboard
-        else if(Core.GameManager.ObjectManager.Player.InGamePlay && !Core.GameManager.ObjectManager.Player.Alive && type != Actor_Player.EScreenProgress.LEADERBOARD)
+        else if(Core.GameManager.ObjectManager.Player.InGamePlay && !Core.GameManager.ObjectManager.Player.Alive && progress != Actor_Player.EScreenProgress.LEADERBOARD)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: LEADERBOARD");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LEADERBOARD;
