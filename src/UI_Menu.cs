@@ -584,9 +584,7 @@ public class UI_Menu : UI
 
     private Transform GetChild(UIGrid InGrid, int InIdx)
     {
-        Transform ChildTransform = InGrid.transform.GetChild(InIdx);
-
-        return ChildTransform;
+        return InGrid.transform.GetChild(InIdx);
     }
 
     private void InitNone(UIGrid InGrid)

@@ -325,8 +325,7 @@ public class UI_ShopPurchaseable : UI
 
 	private Transform GetChild( UIGrid InGrid, int InIdx)
 	{
-		Transform child = InGrid.transform.GetChild( InIdx );
-		return child;
+		return InGrid.transform.GetChild( InIdx );
 	}
 
 	public void BtnClicked_Buy()
