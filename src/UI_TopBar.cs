@@ -392,9 +392,7 @@ public class UI_TopBar : UI
         // way.
         ObscuredInt gems = Core.StatManager.GetGems();
 
-        string sGems = string.Empty;
-
-        sGems = SharedData.FormatNumber((int)gems);
+        string sGems = SharedData.FormatNumber((int)gems);
         m_gemTransferAmount.text = sGems;
 
         if ((int) gems > 0)
@@ -414,8 +412,7 @@ public class UI_TopBar : UI
         // opened.
         int gems = (int)Core.StatManager.GetGems();
 
-        string sGems = string.Empty;
-        sGems = SharedData.FormatNumber((int)gems);
+        string sGems = SharedData.FormatNumber(gems);
         m_gemTransferingAmount.text = sGems;
 
         SharedData.SetActiveUI(m_popupGemsTransfer, false);
