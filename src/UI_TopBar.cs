@@ -33,10 +33,6 @@ public class UI_TopBar : UI
     public GameObject m_popupJoeyRequirement;
     public GameObject m_popupNewsletter;
 
-    public UI_TopBar()
-    {
-    }
-
     public GameObject m_inGameHUD_TL;
     public GameObject m_inGameHUD_TR;
     public GameObject m_magFX;
