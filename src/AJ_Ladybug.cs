@@ -121,15 +121,15 @@ public class AJ_Ladybug : Actor
 			m_timer -= Time.deltaTime;
 			if(m_timer <= 0)
 			{
-				float Rng = SharedData.Randomize(100f);
+				float roll = SharedData.Randomize(100f);
 				// Unity's Vector3 == is approximate, so a tween that ends on m_pos1 or m_pos2
 				// counts as being there. A roll of exactly 40, or a roll that picks the spot
 				// already occupied, falls through and retries in 5 s.
-				if(Rng < 40 && m_mainTranslateGO.transform.localPosition != m_pos1)
+				if(roll < 40 && m_mainTranslateGO.transform.localPosition != m_pos1)
 				{
 					MoveToPos1();
 				}
-				else if (Rng > 40 && m_mainTranslateGO.transform.localPosition != m_pos2)
+				else if (roll > 40 && m_mainTranslateGO.transform.localPosition != m_pos2)
 				{
 					MoveToPos2();
 				}
