@@ -33,10 +33,6 @@ public class UI_TopBar : UI
     public GameObject m_popupJoeyRequirement;
     public GameObject m_popupNewsletter;
 
-    public UI_TopBar()
-    {
-    }
-
     public GameObject m_inGameHUD_TL;
     public GameObject m_inGameHUD_TR;
     public GameObject m_magFX;
@@ -362,18 +358,18 @@ public class UI_TopBar : UI
     public void BtnClicked_Options()
     {
         // Options cannot open while a run is starting or playing and the player is dead.
-        bool article = true;
+        bool canOpen = true;
 
         StatManager.ELocalStateManager state = Core.StatManager.LocalStateManager;
         if (state == StatManager.ELocalStateManager.TRANS_TO_GAMEPLAY || state == StatManager.ELocalStateManager.GAMEPLAY)
         {
             if (!Core.GameManager.ObjectManager.Player.Alive)
             {
-                article = false;
+                canOpen = false;
             }
         }
 
-        if (article)
+        if (canOpen)
         {
             Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.SETTINGS, "open");
             SharedData.SetActiveUI(m_options, true);
@@ -392,9 +388,7 @@ public class UI_TopBar : UI
         // way.
         ObscuredInt gems = Core.StatManager.GetGems();
 
-        string sGems = string.Empty;
-
-        sGems = SharedData.FormatNumber((int)gems);
+        string sGems = SharedData.FormatNumber((int)gems);
         m_gemTransferAmount.text = sGems;
 
         if ((int) gems > 0)
@@ -414,8 +408,7 @@ public class UI_TopBar : UI
         // opened.
         int gems = (int)Core.StatManager.GetGems();
 
-        string sGems = string.Empty;
-        sGems = SharedData.FormatNumber((int)gems);
+        string sGems = SharedData.FormatNumber(gems);
         m_gemTransferingAmount.text = sGems;
 
         SharedData.SetActiveUI(m_popupGemsTransfer, false);
@@ -654,13 +647,13 @@ public class UI_TopBar : UI
 
     public void BtnClicked_LoginClose()
     {
-        bool ie = Core.FensaRioManager.InternetConnected;
+        bool online = Core.FensaRioManager.InternetConnected;
 
         // logged in as u
-        bool li = ie && Core.FensaRioManager.IsLoggedIn;
+        bool loggedIn = online && Core.FensaRioManager.IsLoggedIn;
 
         // transfer your joey
-        if(li && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered())
+        if(loggedIn && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered())
         {
             Debug.Log("BtnClicked_LoginClose: JOEY_TRANSFERED");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_TRANSFERED;
@@ -677,25 +670,25 @@ public class UI_TopBar : UI
 
     public void BtnClicked_JoeyUnlocked_Closed()
     {
-        bool ie = Core.FensaRioManager.InternetConnected;
-        bool li = ie && Core.FensaRioManager.IsLoggedIn;
+        bool online = Core.FensaRioManager.InternetConnected;
+        bool loggedIn = online && Core.FensaRioManager.IsLoggedIn;
 
-        Actor_Player.EScreenProgress type = Core.GameManager.ObjectManager.Player.ScreenProgress;
+        Actor_Player.EScreenProgress progress = Core.GameManager.ObjectManager.Player.ScreenProgress;
 
         // Order is the priority: login prompt first, then Joey transfer, then leaderboard. Each
         // step is skipped if progress is already there.
-        if(!Core.StatManager.GetLoginPrompted() && ie && !Core.FensaRioManager.IsLoggedIn && type != Actor_Player.EScreenProgress.LOGIN)
+        if(!Core.StatManager.GetLoginPrompted() && online && !Core.FensaRioManager.IsLoggedIn && progress != Actor_Player.EScreenProgress.LOGIN)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: LOGIN");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LOGIN;
         }
-        else if(li && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered() && type != Actor_Player.EScreenProgress.JOEY_TRANSFERED)
+        else if(loggedIn && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered() && progress != Actor_Player.EScreenProgress.JOEY_TRANSFERED)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: JOEY_TRANSFERED");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_TRANSFERED;
         }
         // leaderboard
-        else if(Core.GameManager.ObjectManager.Player.InGamePlay && !Core.GameManager.ObjectManager.Player.Alive && type != Actor_Player.EScreenProgress.LEADERBOARD)
+        else if(Core.GameManager.ObjectManager.Player.InGamePlay && !Core.GameManager.ObjectManager.Player.Alive && progress != Actor_Player.EScreenProgress.LEADERBOARD)
         {
             Debug.Log("BtnClicked_JoeyUnlocked_Closed: LEADERBOARD");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LEADERBOARD;
