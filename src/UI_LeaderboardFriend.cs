@@ -15,16 +15,16 @@ public class UI_LeaderboardFriend : UI
 	
 	bool m_friendSet;
 	
-	bool m_edittable;
-	public bool Edittable
+	bool m_editable;
+	public bool Editable
 	{
 		get
 		{
-			return m_edittable;
+			return m_editable;
 		}
 		set
 		{
-			m_edittable = value;
+			m_editable = value;
 		}
 	}
 	
@@ -158,7 +158,7 @@ public class UI_LeaderboardFriend : UI
 		m_score = 0;
 		m_revives = 0;
 		m_rank = 0;
-		m_edittable = false;
+		m_editable = false;
 		m_highlight = false;
 		FormatDisplay();
 	}
@@ -220,12 +220,12 @@ public class UI_LeaderboardFriend : UI
 		
 		// Only the row whose score equals the new score is editable and highlighted; if several
 		// rows share that score, all match.
-		m_edittable = InNewScore==m_score;
+		m_editable = InNewScore==m_score;
 		m_highlight = InNewScore==m_score;
 		// Names cannot be edited from the menu.
 		if (Core.StatManager.LocalStateManager==StatManager.ELocalStateManager.MENU)
 		{
-			m_edittable = false;
+			m_editable = false;
 		}
 		FormatDisplay();
 	}
@@ -242,7 +242,7 @@ public class UI_LeaderboardFriend : UI
 			return;
 		}
 		
-		if (m_edittable)
+		if (m_editable)
 		{
 			if (!m_keyboardOpened)
 			{
@@ -275,7 +275,7 @@ public class UI_LeaderboardFriend : UI
 					{
 						SaveLeaderboard();
 						m_keyboard = null;
-						m_edittable = false;
+						m_editable = false;
 					}
 					else
 					{
@@ -289,7 +289,7 @@ public class UI_LeaderboardFriend : UI
 							m_labelName.text = playerName;
 							SaveLeaderboard();
 							m_keyboard = null;
-							m_edittable = false;
+							m_editable = false;
 						}
 					}
 				}
@@ -314,6 +314,6 @@ public class UI_LeaderboardFriend : UI
 		// Writes the name into the local leaderboard entry at this row's index.
 		Core.StatManager.LocalLeaderboardPlayers[m_actualID].m_name = playerName;
 		Core.StatManager.SaveScoreNames();
-		m_edittable = false;
+		m_editable = false;
 	}
 }

@@ -379,7 +379,7 @@ public class UI_Results : UI
 	{
 		for(int i=0; i<m_leaderboardFriends.Count; ++i)
 		{
-			if(m_leaderboardFriends[i].Edittable)
+			if(m_leaderboardFriends[i].Editable)
 			{
 				m_leaderboardFriends[i].SaveLeaderboard();
 			}
