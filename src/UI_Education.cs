@@ -164,9 +164,7 @@ public class UI_Education : UI
 	
 	bool AnimPlaying()
 	{
-		bool a = m_book.animation.IsPlaying(m_animTurnPage.name) || m_book.animation.IsPlaying("Intro");
-		
-		return a;
+		return m_book.animation.IsPlaying(m_animTurnPage.name) || m_book.animation.IsPlaying("Intro");
 	}
 	
 	public void BtnClicked_PriorPage()
@@ -313,10 +311,8 @@ public class UI_Education : UI
 		
 		SetLandscape(true);
 		
-		bool wait = false;
-		
 		// CancelOnInput lets a tap end the video early.
-		wait = Handheld.PlayFullScreenMovie(InURL,Color.black,FullScreenMovieControlMode.CancelOnInput);
+		bool wait = Handheld.PlayFullScreenMovie(InURL,Color.black,FullScreenMovieControlMode.CancelOnInput);
 		
 		Debug.Log("Play Movie");
 		

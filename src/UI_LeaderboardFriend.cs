@@ -65,10 +65,8 @@ public class UI_LeaderboardFriend : UI
 			return;
 		}
 
-		bool keyboardOpen = false;
-		
 		// Taps are ignored while the keyboard is up, so typing does not open a friend's details.
-		keyboardOpen = TouchScreenKeyboard.visible;
+		bool keyboardOpen = TouchScreenKeyboard.visible;
 		
 		if (!keyboardOpen)
 		{

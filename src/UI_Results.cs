@@ -508,9 +508,7 @@ public class UI_Results : UI
 	
 	private bool KeyboardOnScreen()
 	{
-		bool onScreen = false;
-		onScreen = TouchScreenKeyboard.visible;
-		return onScreen;
+		return TouchScreenKeyboard.visible;
 	}
 
 	public void BtnClicked_BackNotLoggedIn()

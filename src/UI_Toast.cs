@@ -131,10 +131,8 @@ public class UI_Toast : UI
 
 	private void SetToast()
 	{
-		bool show = false;
-
 		// An empty string hides the matching element instead of setting it.
-		show = m_toasts[0].m_locKey.Length > 0;
+		bool show = m_toasts[0].m_locKey.Length > 0;
 		if( show )
 		{
 			m_locKey.key = m_toasts[0].m_locKey;
