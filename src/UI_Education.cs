@@ -223,9 +223,9 @@ public class UI_Education : UI
 	
 	public void BtnClicked_PlayMovie()
 	{
-		bool a = m_page2 == DataHolder_Education.m_educationPages.Count;
+		bool lastSpread = m_page2 == DataHolder_Education.m_educationPages.Count;
 		
-		if(a == false)
+		if(lastSpread == false)
 		{
 			return;
 		}
@@ -347,15 +347,15 @@ public class UI_Education : UI
 	/// </summary>
 	bool InternetError()
 	{
-		bool a = false;
+		bool error = false;
 		
 		if(Core.FensaRioManager.InternetConnected == false)
 		{
 			Core.GameManager.ObjectManager.TopBar.Error("errorinternet","error");
-			a = true;
+			error = true;
 		}	
 		
-		return a;
+		return error;
 	}
 
 }

@@ -66,8 +66,8 @@ public class UI_Options : UI
 		}
 		SharedData.SetActiveUI (m_exitAJJump, Core.StatManager.LocalStateManager == StatManager.ELocalStateManager.GAMEPLAY);
 		
-		bool loginCheckUsed = Core.FensaRioManager.IsLoggedIn;
-		if(loginCheckUsed)
+		bool loggedIn = Core.FensaRioManager.IsLoggedIn;
+		if(loggedIn)
 		{
 			SharedData.SetActiveUI (m_loggedIn, true);
 			SharedData.SetActiveUI (m_loggedOut, false);

@@ -177,10 +177,8 @@ public class UI_Results : UI
 			m_showUnlocks = showUnlocks;
 		}
 		
-		bool gameOrShopIsShowingUnlocks = screenProgress == Actor_Player.EScreenProgress.LEADERBOARD || 
+		bool showLeaderboard = screenProgress == Actor_Player.EScreenProgress.LEADERBOARD || 
 			Core.GameManager.ObjectManager.Menu.CurrentCategory == DataHolder_Shop.EShopCategory.LEADERBOARDS;
-
-		bool showLeaderboard = gameOrShopIsShowingUnlocks;
 			
 		SharedData.SetActiveUI(m_root, showLeaderboard || showSummary);
 		
@@ -419,7 +417,7 @@ public class UI_Results : UI
 	{
 		m_leaderboard = InLeaderboard;
 		
-		bool loginCheckUsed = Core.FensaRioManager.IsLoggedIn;
+		bool loggedIn = Core.FensaRioManager.IsLoggedIn;
 
 		switch(m_leaderboard)
 		{
@@ -435,7 +433,7 @@ public class UI_Results : UI
 			Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.LEADERBOARD, "buddies");
 			// When logged out the highlight stays on the previous tab, the rows are cleared and
 			// the login prompt is shown.
-			if(loginCheckUsed)
+			if(loggedIn)
 			{
 				m_devicePlank.color = m_tabBaseColor;
 				m_buddiesPlank.color = m_tabHighlightColor;
@@ -453,7 +451,7 @@ public class UI_Results : UI
 			break;
 		case ELeaderboard.AJ:
 			Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.LEADERBOARD, "fensario");
-			if(loginCheckUsed)
+			if(loggedIn)
 			{
 				m_devicePlank.color = m_tabBaseColor;
 				m_buddiesPlank.color = m_tabBaseColor;

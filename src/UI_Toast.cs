@@ -36,19 +36,19 @@ public class UI_Toast : UI
 
 	public void AddToast( Toast InToast, bool IsItemUnlock = false )
 	{
-        // Toasts are de-duplicated by localisation key. "add" becomes true when the key is already
+        // Toasts are de-duplicated by localisation key. "queued" becomes true when the key is already
         // queued, and the new toast is then dropped.
-        bool add = false;
+        bool queued = false;
         foreach(Toast currentToast in m_toasts)
         {
             if(currentToast.m_locKey == InToast.m_locKey)
             {
-                add = true;
+                queued = true;
                 break;
             }
         }
 
-        if(!add)
+        if(!queued)
         {
 		    if( IsItemUnlock )
 			{
