@@ -163,7 +163,7 @@ public class UI_Hud : UI
 		
 		for (int i=0; i<m_friendScores.Count; i++)
 		{
-			Vector3 playerPosition = (m_friendScores[i]).gameObject.transform.position;
+			Vector3 playerPosition = m_friendScores[i].gameObject.transform.position;
 			// Friend scores are turned into level units by the same multiplier, then shifted by
 			// the current scroll and jump offset.
 			playerPosition.y = m_friendScores[i].Score/Core.GameManager.ObjectManager.LevelManager.MoveLevelYMultiplier;
@@ -176,8 +176,8 @@ public class UI_Hud : UI
 			playerPosition.x = 0;
 			playerPosition.z = 0;
 			
-			(m_friendScores[i]).gameObject.transform.position = playerPosition;
-			SharedData.SetActiveUI((m_friendScores[i]).gameObject,true);
+			m_friendScores[i].gameObject.transform.position = playerPosition;
+			SharedData.SetActiveUI(m_friendScores[i].gameObject,true);
 		}
 	}
 	

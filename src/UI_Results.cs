@@ -149,7 +149,7 @@ public class UI_Results : UI
 			go.transform.localPosition = SharedData.Zero;
 			go.transform.localRotation = SharedData.Identity;
 			go.transform.localScale = SharedData.One;
-			go.gameObject.name = "Friend: " + i;
+			go.name = "Friend: " + i;
 			
 			UI_LeaderboardFriend leaderboardFriend = go.GetComponent<UI_LeaderboardFriend>();
 			m_leaderboardFriends.Add (leaderboardFriend);

@@ -98,7 +98,7 @@ public class UI_Summary : UI
 			{
 				m_bonus.SetActiveUI(false);
 				m_labelBonusGems.text = SharedData.FormatNumber( m_currentGemBonus );
-				Core.GameManager.ObjectManager.LevelManager.GemsGained += (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)m_currentGemBonus;
+				Core.GameManager.ObjectManager.LevelManager.GemsGained += m_currentGemBonus;
 				m_desiredGems += m_currentGemBonus;
 				m_totalGemBonus += m_currentGemBonus;
 				m_currentGemBonus = 0;
@@ -179,22 +179,22 @@ public class UI_Summary : UI
 		Actor_Player.EScreenProgress screenProgress = Core.GameManager.ObjectManager.Player.ScreenProgress;
         if((int)Core.GameManager.ObjectManager.LevelManager.HeightGainedInt >= (int)Core.StatManager.JoeyHeightRequired && !Core.StatManager.GetJoeyUnlocked() && screenProgress != Actor_Player.EScreenProgress.JOEY_UNLOCKED )
 		{
-			UnityEngine.Debug.Log ("BtnClicked_SummaryFinish: Set JOEY_UNLOCKED");
+			Debug.Log ("BtnClicked_SummaryFinish: Set JOEY_UNLOCKED");
 			Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_UNLOCKED;
 		}
 		else if(Core.FensaRioManager.InternetConnected && Core.FensaRioManager.IsLoggedIn && Core.StatManager.GetJoeyUnlocked() && !Core.StatManager.GetJoeyTransfered() && !Core.StatManager.GetJoeyTransferedUser() && screenProgress != Actor_Player.EScreenProgress.JOEY_TRANSFERED)
 		{
-			UnityEngine.Debug.Log ("BtnClicked_SummaryFinish: Set JOEY_TRANSFERED");
+			Debug.Log ("BtnClicked_SummaryFinish: Set JOEY_TRANSFERED");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.JOEY_TRANSFERED;
 		}
 		else if(Core.FensaRioManager.InternetConnected && !Core.FensaRioManager.IsLoggedIn && !Core.StatManager.GetLoginPrompted() && screenProgress != Actor_Player.EScreenProgress.LOGIN)
 		{
-			UnityEngine.Debug.Log ("BtnClicked_SummaryFinish: Set LOGIN");
+			Debug.Log ("BtnClicked_SummaryFinish: Set LOGIN");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LOGIN;
 		}
 		else if(screenProgress != Actor_Player.EScreenProgress.LEADERBOARD)
 		{
-			UnityEngine.Debug.Log ("BtnClicked_SummaryFinish: Set LEADERBOARD");
+			Debug.Log ("BtnClicked_SummaryFinish: Set LEADERBOARD");
             Core.GameManager.ObjectManager.Player.ScreenProgress = Actor_Player.EScreenProgress.LEADERBOARD;
 		}
 

@@ -115,7 +115,7 @@ public class UI_Toast : UI
 		{
 			m_tween.duration = m_toasts[0].m_timerOut;
 		}
-		m_tween.eventReceiver = this.gameObject;
+		m_tween.eventReceiver = gameObject;
 		m_tween.callWhenFinished = "ToastReset";
 	}
 
