@@ -1,4 +1,5 @@
-using UnityEngine;using System.Collections;
+using UnityEngine;
+
 /// <summary>
 /// Replays its colour tween from the start every time the object is enabled.
 /// </summary>
