@@ -237,14 +237,14 @@ public class UI_Education : UI
 		PlayMovie();
 	}
 	
-	IEnumerator UpdatePages(EPageProgress InPage)
+	IEnumerator UpdatePages(EPageProgress InProgress)
 	{	
-		if(InPage == EPageProgress.NEXT)
+		if(InProgress == EPageProgress.NEXT)
 		{
 			m_page1_mat.mainTexture = m_page2_mat.mainTexture;
 			yield return StartCoroutine(LoadPage(m_page1, m_page2_mat));
 		}
-		else if(InPage == EPageProgress.PRIOR)
+		else if(InProgress == EPageProgress.PRIOR)
 		{
 			m_page2_mat.mainTexture = m_page1_mat.mainTexture;
 			yield return StartCoroutine(LoadPage(m_page1, m_page1_mat));

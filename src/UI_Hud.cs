@@ -59,17 +59,17 @@ public class UI_Hud : UI
 		
 		Actor_Player.EScreenProgress progress = Core.GameManager.ObjectManager.Player.ScreenProgress;
 		
-		bool demand = Core.StatManager.LocalStateManager==StatManager.ELocalStateManager.GAMEPLAY &&
+		bool showHud = Core.StatManager.LocalStateManager==StatManager.ELocalStateManager.GAMEPLAY &&
 			progress!=Actor_Player.EScreenProgress.LEADERBOARD &&
 			progress!=Actor_Player.EScreenProgress.SUMMARY;
 		
-		SharedData.SetActiveUI(m_root,demand);
+		SharedData.SetActiveUI(m_root,showHud);
 		
 		bool reviving = progress==Actor_Player.EScreenProgress.REVIVE;
 		
 		// The countdown label shows only while paused; once unpaused the timer keeps running
 		// without a label.
-		bool showResume = demand && m_resumeTimer>0 && Core.GameManager.GetPaused();
+		bool showResume = showHud && m_resumeTimer>0 && Core.GameManager.GetPaused();
 		
 		SharedData.SetActiveUI(m_labelResumeTime.gameObject,showResume);
 		
@@ -78,7 +78,7 @@ public class UI_Hud : UI
 			m_labelResumeTime.text = SharedData.FormatNumber(m_resumeTimer);
 		}
 		
-		if (demand)
+		if (showHud)
 		{
 			// The countdown freezes while the options panel is open.
 			if (m_resumeTimer>0 && !Core.GameManager.ObjectManager.TopBar.m_options.activeSelf)

@@ -194,11 +194,11 @@ public class UI_LeaderboardFriend : UI
 	{
 		bool highlight = false;
 
-		string myName = m_name.ToLower();
+		string rowName = m_name.ToLower();
 
-		string playerName = Core.StatManager.GetFensaRioLoginName().ToLower();
+		string loginName = Core.StatManager.GetFensaRioLoginName().ToLower();
 		
-		if (myName==playerName)
+		if (rowName==loginName)
 		{
 			highlight = true;
 		}
