@@ -164,9 +164,7 @@ public class UI_Education : UI
 	
 	bool AnimPlaying()
 	{
-		bool a = m_book.animation.IsPlaying(m_animTurnPage.name) || m_book.animation.IsPlaying("Intro");
-		
-		return a;
+		return m_book.animation.IsPlaying(m_animTurnPage.name) || m_book.animation.IsPlaying("Intro");
 	}
 	
 	public void BtnClicked_PriorPage()
@@ -225,9 +223,9 @@ public class UI_Education : UI
 	
 	public void BtnClicked_PlayMovie()
 	{
-		bool a = m_page2 == DataHolder_Education.m_educationPages.Count;
+		bool lastSpread = m_page2 == DataHolder_Education.m_educationPages.Count;
 		
-		if(a == false)
+		if(lastSpread == false)
 		{
 			return;
 		}
@@ -239,14 +237,14 @@ public class UI_Education : UI
 		PlayMovie();
 	}
 	
-	IEnumerator UpdatePages(EPageProgress InPage)
+	IEnumerator UpdatePages(EPageProgress InProgress)
 	{	
-		if(InPage == EPageProgress.NEXT)
+		if(InProgress == EPageProgress.NEXT)
 		{
 			m_page1_mat.mainTexture = m_page2_mat.mainTexture;
 			yield return StartCoroutine(LoadPage(m_page1, m_page2_mat));
 		}
-		else if(InPage == EPageProgress.PRIOR)
+		else if(InProgress == EPageProgress.PRIOR)
 		{
 			m_page2_mat.mainTexture = m_page1_mat.mainTexture;
 			yield return StartCoroutine(LoadPage(m_page1, m_page1_mat));
@@ -313,10 +311,8 @@ public class UI_Education : UI
 		
 		SetLandscape(true);
 		
-		bool wait = false;
-		
 		// CancelOnInput lets a tap end the video early.
-		wait = Handheld.PlayFullScreenMovie(InURL,Color.black,FullScreenMovieControlMode.CancelOnInput);
+		bool wait = Handheld.PlayFullScreenMovie(InURL,Color.black,FullScreenMovieControlMode.CancelOnInput);
 		
 		Debug.Log("Play Movie");
 		
@@ -351,15 +347,15 @@ public class UI_Education : UI
 	/// </summary>
 	bool InternetError()
 	{
-		bool a = false;
+		bool error = false;
 		
 		if(Core.FensaRioManager.InternetConnected == false)
 		{
 			Core.GameManager.ObjectManager.TopBar.Error("errorinternet","error");
-			a = true;
+			error = true;
 		}	
 		
-		return a;
+		return error;
 	}
 
 }

@@ -15,16 +15,16 @@ public class UI_LeaderboardFriend : UI
 	
 	bool m_friendSet;
 	
-	bool m_edittable;
-	public bool Edittable
+	bool m_editable;
+	public bool Editable
 	{
 		get
 		{
-			return m_edittable;
+			return m_editable;
 		}
 		set
 		{
-			m_edittable = value;
+			m_editable = value;
 		}
 	}
 	
@@ -65,10 +65,8 @@ public class UI_LeaderboardFriend : UI
 			return;
 		}
 
-		bool keyboardOpen = false;
-		
 		// Taps are ignored while the keyboard is up, so typing does not open a friend's details.
-		keyboardOpen = TouchScreenKeyboard.visible;
+		bool keyboardOpen = TouchScreenKeyboard.visible;
 		
 		if (!keyboardOpen)
 		{
@@ -158,7 +156,7 @@ public class UI_LeaderboardFriend : UI
 		m_score = 0;
 		m_revives = 0;
 		m_rank = 0;
-		m_edittable = false;
+		m_editable = false;
 		m_highlight = false;
 		FormatDisplay();
 	}
@@ -196,11 +194,11 @@ public class UI_LeaderboardFriend : UI
 	{
 		bool highlight = false;
 
-		string myName = m_name.ToLower();
+		string rowName = m_name.ToLower();
 
-		string playerName = Core.StatManager.GetFensaRioLoginName().ToLower();
+		string loginName = Core.StatManager.GetFensaRioLoginName().ToLower();
 		
-		if (myName==playerName)
+		if (rowName==loginName)
 		{
 			highlight = true;
 		}
@@ -220,12 +218,12 @@ public class UI_LeaderboardFriend : UI
 		
 		// Only the row whose score equals the new score is editable and highlighted; if several
 		// rows share that score, all match.
-		m_edittable = InNewScore==m_score;
+		m_editable = InNewScore==m_score;
 		m_highlight = InNewScore==m_score;
 		// Names cannot be edited from the menu.
 		if (Core.StatManager.LocalStateManager==StatManager.ELocalStateManager.MENU)
 		{
-			m_edittable = false;
+			m_editable = false;
 		}
 		FormatDisplay();
 	}
@@ -242,7 +240,7 @@ public class UI_LeaderboardFriend : UI
 			return;
 		}
 		
-		if (m_edittable)
+		if (m_editable)
 		{
 			if (!m_keyboardOpened)
 			{
@@ -275,7 +273,7 @@ public class UI_LeaderboardFriend : UI
 					{
 						SaveLeaderboard();
 						m_keyboard = null;
-						m_edittable = false;
+						m_editable = false;
 					}
 					else
 					{
@@ -289,7 +287,7 @@ public class UI_LeaderboardFriend : UI
 							m_labelName.text = playerName;
 							SaveLeaderboard();
 							m_keyboard = null;
-							m_edittable = false;
+							m_editable = false;
 						}
 					}
 				}
@@ -314,6 +312,6 @@ public class UI_LeaderboardFriend : UI
 		// Writes the name into the local leaderboard entry at this row's index.
 		Core.StatManager.LocalLeaderboardPlayers[m_actualID].m_name = playerName;
 		Core.StatManager.SaveScoreNames();
-		m_edittable = false;
+		m_editable = false;
 	}
 }

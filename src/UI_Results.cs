@@ -149,7 +149,7 @@ public class UI_Results : UI
 			go.transform.localPosition = SharedData.Zero;
 			go.transform.localRotation = SharedData.Identity;
 			go.transform.localScale = SharedData.One;
-			go.gameObject.name = "Friend: " + i;
+			go.name = "Friend: " + i;
 			
 			UI_LeaderboardFriend leaderboardFriend = go.GetComponent<UI_LeaderboardFriend>();
 			m_leaderboardFriends.Add (leaderboardFriend);
@@ -177,10 +177,8 @@ public class UI_Results : UI
 			m_showUnlocks = showUnlocks;
 		}
 		
-		bool gameOrShopIsShowingUnlocks = screenProgress == Actor_Player.EScreenProgress.LEADERBOARD || 
+		bool showLeaderboard = screenProgress == Actor_Player.EScreenProgress.LEADERBOARD || 
 			Core.GameManager.ObjectManager.Menu.CurrentCategory == DataHolder_Shop.EShopCategory.LEADERBOARDS;
-
-		bool showLeaderboard = gameOrShopIsShowingUnlocks;
 			
 		SharedData.SetActiveUI(m_root, showLeaderboard || showSummary);
 		
@@ -379,7 +377,7 @@ public class UI_Results : UI
 	{
 		for(int i=0; i<m_leaderboardFriends.Count; ++i)
 		{
-			if(m_leaderboardFriends[i].Edittable)
+			if(m_leaderboardFriends[i].Editable)
 			{
 				m_leaderboardFriends[i].SaveLeaderboard();
 			}
@@ -419,7 +417,7 @@ public class UI_Results : UI
 	{
 		m_leaderboard = InLeaderboard;
 		
-		bool loginCheckUsed = Core.FensaRioManager.IsLoggedIn;
+		bool loggedIn = Core.FensaRioManager.IsLoggedIn;
 
 		switch(m_leaderboard)
 		{
@@ -435,7 +433,7 @@ public class UI_Results : UI
 			Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.LEADERBOARD, "buddies");
 			// When logged out the highlight stays on the previous tab, the rows are cleared and
 			// the login prompt is shown.
-			if(loginCheckUsed)
+			if(loggedIn)
 			{
 				m_devicePlank.color = m_tabBaseColor;
 				m_buddiesPlank.color = m_tabHighlightColor;
@@ -453,7 +451,7 @@ public class UI_Results : UI
 			break;
 		case ELeaderboard.AJ:
 			Core.AnalyticsManager.AnalyticsEvent(AnalyticsManager.EURI.LEADERBOARD, "fensario");
-			if(loginCheckUsed)
+			if(loggedIn)
 			{
 				m_devicePlank.color = m_tabBaseColor;
 				m_buddiesPlank.color = m_tabBaseColor;
@@ -508,9 +506,7 @@ public class UI_Results : UI
 	
 	private bool KeyboardOnScreen()
 	{
-		bool onScreen = false;
-		onScreen = TouchScreenKeyboard.visible;
-		return onScreen;
+		return TouchScreenKeyboard.visible;
 	}
 
 	public void BtnClicked_BackNotLoggedIn()

@@ -36,19 +36,19 @@ public class UI_Toast : UI
 
 	public void AddToast( Toast InToast, bool IsItemUnlock = false )
 	{
-        // Toasts are de-duplicated by localisation key. "add" becomes true when the key is already
+        // Toasts are de-duplicated by localisation key. "queued" becomes true when the key is already
         // queued, and the new toast is then dropped.
-        bool add = false;
+        bool queued = false;
         foreach(Toast currentToast in m_toasts)
         {
             if(currentToast.m_locKey == InToast.m_locKey)
             {
-                add = true;
+                queued = true;
                 break;
             }
         }
 
-        if(!add)
+        if(!queued)
         {
 		    if( IsItemUnlock )
 			{
@@ -115,7 +115,7 @@ public class UI_Toast : UI
 		{
 			m_tween.duration = m_toasts[0].m_timerOut;
 		}
-		m_tween.eventReceiver = this.gameObject;
+		m_tween.eventReceiver = gameObject;
 		m_tween.callWhenFinished = "ToastReset";
 	}
 
@@ -131,10 +131,8 @@ public class UI_Toast : UI
 
 	private void SetToast()
 	{
-		bool show = false;
-
 		// An empty string hides the matching element instead of setting it.
-		show = m_toasts[0].m_locKey.Length > 0;
+		bool show = m_toasts[0].m_locKey.Length > 0;
 		if( show )
 		{
 			m_locKey.key = m_toasts[0].m_locKey;
